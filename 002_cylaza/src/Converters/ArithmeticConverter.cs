@@ -1,0 +1,98 @@
+using System;
+using System.Globalization;
+using Xamarin.Forms;
+
+namespace cylaza.Converters
+{
+    /// <summary>
+    /// Binding converter. The parameter is an operator followed by a number, e.g. "*2" turns 5 into
+    /// "10"; results are returned as strings.
+    /// </summary>
+    public class ArithmeticConverter : IValueConverter
+    {
+        public static char Multiply = '*';
+        public static char Divide = '/';
+        public static char Add = '+';
+        public static char Subtract = '-';
+
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            var result = "0";
+            double decVal;
+
+            try
+            {
+                var proporcion = parameter as string;
+                // A parameter shorter than two characters returns the number 0, not the string "0"
+                // used elsewhere.
+                if (proporcion != null && proporcion.Length < 2)
+                {
+                    return 0;
+                }
+                char type = '+';
+                var operatorString = string.Empty;
+
+                var param = parameter as string;
+                if (!string.IsNullOrEmpty(param))
+                {
+                    type = param[0];
+                    // An unknown operator returns "0".
+                    if ("*/+-".IndexOf(type) < 0)
+                        return result;
+
+                    operatorString = param.Substring(1);
+                }
+
+
+                // A null value throws here, and the empty catch turns that into "0".
+                if (string.IsNullOrEmpty(value.ToString()))
+                {
+                    value = "0";
+                }
+
+                if (string.IsNullOrEmpty(operatorString))
+                {
+                    operatorString = "0";
+                }
+
+
+                double decValue;
+
+                if (!double.TryParse(value.ToString(), out decValue))
+                {
+                    return result;
+                }
+                if (!double.TryParse(operatorString, out decVal))
+                {
+                    return value.ToString();
+                }
+
+                if (type == Multiply)
+                    result = (decValue * decVal).ToString();
+
+                if (type == Divide)
+                    result = (decValue / decVal).ToString();
+
+                if (type == Add)
+                    result = (decValue + decVal).ToString();
+
+
+                if (type == Subtract)
+                    result = (decValue - decVal).ToString();
+
+            }
+            catch (Exception)
+            {
+
+            }
+
+            return result;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace cylaza.Model
+{
+    /// <summary>
+    /// Carries a coupon id alone.
+    /// </summary>
+    public class CuponDTO
+    {
+        public int IdCupon { get; set; }
+    }
+}

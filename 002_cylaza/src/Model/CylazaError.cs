@@ -1,0 +1,10 @@
+namespace cylaza.Model
+{
+    /// <summary>
+    /// Plain error message payload.
+    /// </summary>
+    public class CylazaError
+        {
+        public string Message { get; set; }
+        }
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Net;
+using Xamarin.Forms;
+
+namespace cylaza.ViewModels
+{
+    /// <summary>
+    /// Binding converter that downloads the image at the bound URL and wraps the bytes as an
+    /// ImageSource.
+    /// </summary>
+    public class ImageSourceConverter : IValueConverter
+    {
+ 
+        private static WebClient Client = new WebClient();
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+
+
+            if (value == null)
+            {
+                return null;
+            }
+            // Downloads synchronously on the binding call; a download error goes straight to the
+            // caller.
+            var byteArray = Client.DownloadData(value.ToString());
+
+
+            // The factory builds a new stream on each call, so the image can be read more than
+            // once.
+            return ImageSource.FromStream(() => new MemoryStream(byteArray));
+
+
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using cylaza.Services.AppCenter;
+using cylaza.ViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace cylaza.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SinInternetPage : BaseContentPage
+    {
+        /// <summary>
+        /// Shown when there is no connection; its commands come from SinInternetViewModel.
+        /// </summary>
+        public SinInternetPage()
+        {
+            InitializeComponent();
+            BindingContext = new SinInternetViewModel();
+        }
+    }
+}

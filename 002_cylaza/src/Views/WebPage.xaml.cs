@@ -1,0 +1,29 @@
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Newtonsoft.Json;
+using Plugin.Geolocator;
+using Plugin.Geolocator.Abstractions;
+using Plugin.DeviceInfo;
+using Xamarin.Essentials;
+
+namespace cylaza.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class WebPage : CustomNavBar
+    {
+        public WebPage()
+        {
+            InitializeComponent();
+            // Subscribed after InitializeComponent, which creates webViewControl from the XAML.
+            webViewControl.Navigating += WebViewControl_Navigating;
+        }
+
+        private void WebViewControl_Navigating(object sender, WebNavigatingEventArgs e)
+        {
+            // Every navigation the view starts opens in the default browser; a URL that Uri cannot
+            // parse throws here.
+            Launcher.OpenAsync(new Uri(e.Url));
+        }
+    }
+}
