@@ -1,0 +1,6 @@
+namespace LorvoNo.Helpers
+{
+    public static class GeneralHelper
+    {
+    }
+}

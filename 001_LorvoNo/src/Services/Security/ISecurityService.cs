@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace LorvoNo.Services.Security
+{
+    public interface ISecurityService
+    {
+        Task<string> ObtenFacePassActual();
+    }
+}

@@ -1,0 +1,8 @@
+namespace LorvoNo.Validations
+{
+    public interface IValidationRule<T>
+    {
+        string ValidationMessage { get; set; }
+        bool Check(T value);
+    }
+}

@@ -1,0 +1,7 @@
+namespace LorvoNo.Validations
+{
+    public interface IValidity
+    {
+        bool IsValid { get; set; }
+    }
+}
