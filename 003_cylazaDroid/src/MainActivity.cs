@@ -13,7 +13,6 @@ using cylaza.Services.Storage;
 using cylaza.Model;
 using Xamarin.Forms;
 using Xamarin.Essentials;
-using cylaza.Services.Location;
 using FFImageLoading.Forms.Platform;
 using Plugin.CurrentActivity;
 using Plugin.Permissions;

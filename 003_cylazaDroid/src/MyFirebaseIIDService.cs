@@ -3,7 +3,6 @@ using Android.App;
 using Android.Util;
 using Firebase.Iid;
 using Firebase.Messaging;
-using cylaza.API.Support;
 using Xamarin.Essentials;
 
 namespace cylaza.Droid

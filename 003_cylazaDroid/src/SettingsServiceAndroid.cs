@@ -10,6 +10,7 @@ using Xamarin.Essentials;
 using Plugin.CurrentActivity;
 using AndroidApp = Android.App.Application;
 
+[assembly: Xamarin.Forms.Dependency(typeof(cylaza.Droid.SettingsServiceAndroid))]
 namespace cylaza.Droid
 {
     public class SettingsServiceAndroid : ISettingsService

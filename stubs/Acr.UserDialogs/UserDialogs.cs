@@ -13,6 +13,9 @@ namespace Acr.UserDialogs
     {
         public static IUserDialogs Instance { get; set; } = new ConsoleUserDialogs();
 
+        /// <summary>On a device this hands the dialogs their activity; here they show on the console.</summary>
+        public static void Init(object activity) { }
+
         /// <summary>Every dialog shown, as printed.</summary>
         public static List<string> Shown { get; } = new List<string>();
 

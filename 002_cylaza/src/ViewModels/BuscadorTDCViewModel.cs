@@ -459,16 +459,16 @@ namespace cylaza.ViewModels
                 if(result.Datos != null)
                 {
                     var data = (OrquestadorResponse)result.Datos;
-                    var busqueda = JsonConvert.DeserializeObject<DetalleSucursal[]>(data.mensaje);
+                    var busquedas = JsonConvert.DeserializeObject<DetalleSucursal[]>(data.mensaje);
 
-                    foreach (DetalleSucursal d in busqueda)
+                    foreach (DetalleSucursal d in busquedas)
                     {
                         d.TDC = true;
                     }
 
                     var results = new BusquedaDTO();
                     results.Afiliacion = 4;
-                    results.Sucursales = busqueda;
+                    results.Sucursales = busquedas;
                     await navigationService.ProcessAction("resultados_busqueda", results);
                 }
             }

@@ -9,7 +9,6 @@ namespace cylaza.ViewModels
     using System.Threading.Tasks;
     using System.Windows.Input;
     using cylaza.Model;
-    using cylaza.Resources;
     using cylaza.Services.GeoLocator;
     using cylaza.Services.Orquestador;
     using cylaza.Services.Storage;

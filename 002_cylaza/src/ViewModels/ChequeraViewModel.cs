@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using cylaza.Model;
-using cylaza.Resources;
 using cylaza.Services.Orquestador;
 using cylaza.Services.Storage;
 using Xamarin.Forms;

@@ -18,6 +18,13 @@ namespace cylaza.ViewModels
             this.SucursalActual = SucursalActual;
         }
 
+        /// <summary>
+        /// A coupon entry: only the list's first entry carries the branch.
+        /// </summary>
+        public CuponContainer(Cupon cupon, DetalleSucursalViewModel viewModel) : this(cupon, viewModel, null)
+        {
+        }
+
         public bool EsCupon
         {
             get { return Cupon != null; }

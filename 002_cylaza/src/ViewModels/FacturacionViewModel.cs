@@ -56,7 +56,7 @@ namespace cylaza.ViewModels
                 RemoteResponseDTO result = await orquestadorService.ConsultaFactura(membresiaActual.NO_TARJETA.Trim());
                 if (!string.IsNullOrEmpty(result.Error.Descripcion) || !string.IsNullOrEmpty(result.Error.Description))
                 {
-                    if (JsonConvert.DeserializeObject<OrquestadorResponse>(result.Datos.ToString()).mensaje.ToUpper().Contains("YA CUENTA CON FACTURA SOLICITADA"))
+                    if (((OrquestadorResponse)result.Datos).mensaje.ToUpper().Contains("YA CUENTA CON FACTURA SOLICITADA"))
                     {
                         hasFacturacion = "Se ha solicitado la factura para membresia " + membresiaActual.NO_TARJETA.Trim()+"-"+membresiaActual.NOMBRE_TARJETA.Trim();
                     }

@@ -512,7 +512,7 @@ namespace cylaza.ViewModels
                 // A reply without an error object counts as success.
                 if (response.Error == null || response.Error.No == ErrorCode.NO_ERROR)
                 {
-                    OrquestadorResponse datos = response.Datos;
+                    OrquestadorResponse datos = (OrquestadorResponse)response.Datos;
                     ResponseRegimenFiscal responseRegimenFiscal = JsonConvert.DeserializeObject<ResponseRegimenFiscal>(datos.mensaje, settings);
 
                     foreach (var dato in responseRegimenFiscal.datos.regimenCFDI)
@@ -570,7 +570,7 @@ namespace cylaza.ViewModels
 
                 if (response.Error == null || response.Error.No == ErrorCode.NO_ERROR)
                 {
-                    OrquestadorResponse datos = response.Datos;
+                    OrquestadorResponse datos = (OrquestadorResponse)response.Datos;
                     ResponseDireccionFiscal responseDireccion = JsonConvert.DeserializeObject<ResponseDireccionFiscal>(datos.mensaje, settings);
 
                     foreach (var dato in responseDireccion.datos.Colonias)
@@ -703,7 +703,7 @@ namespace cylaza.ViewModels
                 // the other loads.
                 if (response.Error == null)
                 {
-                    OrquestadorResponse datos = response.Datos;
+                    OrquestadorResponse datos = (OrquestadorResponse)response.Datos;
                     ConsultaDireccionFiscalResponse responseResult = JsonConvert.DeserializeObject<ConsultaDireccionFiscalResponse>(datos.mensaje);
 
                     // The person type is set first so CargaRegimenFiscal loads the matching

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using LorvoNo.Services.Container;
-using LorvoNo.Services.Device;
 using LorvoNo.ViewModels.Base;
 using cylaza.Services.Storage;
 using Xamarin.Forms;

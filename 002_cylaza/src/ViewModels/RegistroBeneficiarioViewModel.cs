@@ -7,10 +7,7 @@ using LorvoNo.Services.Container;
 using LorvoNo.Services.Remote;
 using LorvoNo.ViewModels.Base;
 using cylaza.Model;
-using cylaza.Services.Navigation;
 using cylaza.Services.Orquestador;
-using cylaza.Services.PersonalData;
-using cylaza.Services.Rest;
 using cylaza.Services.Storage;
 using Xamarin.Forms;
 

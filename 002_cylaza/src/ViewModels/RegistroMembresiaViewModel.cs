@@ -12,7 +12,6 @@ using cylaza.Model;
 using cylaza.Services.AppCenter;
 using cylaza.Services.Crypto;
 using cylaza.Services.Orquestador;
-using cylaza.Services.Rest;
 using cylaza.Services.Storage;
 using Xamarin.Forms;
 

@@ -1,7 +1,6 @@
 using LorvoNo.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using LorvoNo.Utils;
 using cylaza.ViewModels;
 
 namespace cylaza.Views

@@ -1,6 +1,4 @@
-using LorvoNo.ViewModels.Promocion;
 using LorvoNo.Views;
-using cylaza.Modelos;
 using cylaza.ViewModels;
 using cylaza.Widgets;
 using Xamarin.Essentials;
@@ -10,5 +8,8 @@ using Xamarin.Forms.Xaml;
 namespace cylaza.Views {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class CompraPage : CustomNavBar {
+		public CompraPage() {
+			InitializeComponent();
+		}
 	}
 }

@@ -1,7 +1,5 @@
 using FFImageLoading.Forms;
 using LorvoNo.Converters;
-using cylaza.Extensions;
-using cylaza.Models;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
@@ -10,6 +8,8 @@ namespace cylaza.Views
 #pragma warning disable CS4014
     public partial class CuponDetallePage : CustomNavBar
     {
+        private ImageButton s1, s2, s3, s4, s5;
+        private Button okButton;
        
         /// <summary>
         /// Builds the whole page in code. The binding context, which supplies the coupon, commands
@@ -352,7 +352,7 @@ namespace cylaza.Views
                 ColumnSpacing = 0,
                 RowSpacing = 0
             };
-            var okButton = new Button
+            okButton = new Button
             {
                 Margin = new Thickness(10, 0, 10, 0),
                 HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -412,12 +412,33 @@ namespace cylaza.Views
             return star;
         }
 
+        /// <summary>
+        /// The tapped star and those before it stay lit, the rest dim; the count (1 to 5) goes
+        /// to CalificaCuponCommand as its parameter.
+        /// </summary>
+        private void s1_Clicked(object sender, System.EventArgs e)
+        {
+            var estrellas = new[] { s1, s2, s3, s4, s5 };
+            var calificacion = System.Array.IndexOf(estrellas, sender) + 1;
+            for (int i = 0; i < estrellas.Length; i++)
+                estrellas[i].Opacity = i < calificacion ? 1 : 0.3;
+            okButton.CommandParameter = calificacion;
+        }
+
+        /// <summary>
+        /// The text reaches Comentarios through its binding; the view model validates it into
+        /// ComentarioValidator.
+        /// </summary>
+        private void Editor_TextChanged(object sender, TextChangedEventArgs e)
+        {
+        }
+
         private View CreateSpinner()
         {
             // Added last to the root grid so it draws above both the detail and the popup, and
             // blocks input while IsBusy is true.
             var spinner = new LorvoNo.Views.SpinnerView();
-            spinner.SetValue(Layout.PaddingProperty, new Thickness(0, 0, 0, 0));
+            spinner.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0, 0, 0, 0));
             AbsoluteLayout.SetLayoutBounds(spinner, new Rectangle(0, 0, 1, 1));
             AbsoluteLayout.SetLayoutFlags(spinner, AbsoluteLayoutFlags.All);
             spinner.BackgroundColor = GetResource<Color>("SpinnerBackground");

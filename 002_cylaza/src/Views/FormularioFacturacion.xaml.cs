@@ -1,6 +1,4 @@
 using System;
-using LorvoNo.Business;
-using cylaza.Models;
 using cylaza.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

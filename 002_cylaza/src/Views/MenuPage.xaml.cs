@@ -1,4 +1,3 @@
-using LorvoNo.Strings;
 using Xamarin.Forms;
 namespace cylaza.Views
 {

@@ -1,10 +1,5 @@
 using LorvoNo.Constants;
-using LorvoNo.Virtual;
-using LorvoNo.Utils;
-using APIMonitoreo;
-using LorvoNo.Components;
 using cylaza.Constants;
-using LorvoNo.Repositories;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using cylaza.Services;
-using cylaza.Services.Dialog;
 using cylaza.Helpers;
 
 namespace cylaza.Views

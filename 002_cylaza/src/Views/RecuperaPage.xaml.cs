@@ -2,19 +2,10 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using LorvoNo.Widgets;
 using Plugin.DeviceInfo;
-using LorvoNo.Models;
-using LorvoNo.Common;
 using Microsoft.AppCenter.Crashes;
-using LorvoNo.Common.Helpers;
-using LorvoNo.Widgets.RoundedButton;
-using cylaza.DataBase;
-using LorvoNo.Util;
 using Plugin.Connectivity;
-using LorvoNo.APIServices;
 using Plugin.Media.Abstractions;
 using Plugin.Media;
-using cylaza.Common;
-using static cylaza.Common.Api;
 
 namespace cylaza.Views
 {

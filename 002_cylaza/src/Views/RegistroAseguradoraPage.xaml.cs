@@ -1,5 +1,4 @@
 using LorvoNo.Behaviors;
-using LorvoNo.Enumeration;
 using cylaza.Helpers;
 using cylaza.Services;
 using Xamarin.Forms;

@@ -1,7 +1,6 @@
 using LorvoNo.Behaviors;
 using LorvoNo.Effects;
 
-using cylaza.Resx;
 using cylaza.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

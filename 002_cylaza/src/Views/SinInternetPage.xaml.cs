@@ -6,7 +6,7 @@ using Xamarin.Forms.Xaml;
 namespace cylaza.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class SinInternetPage : BaseContentPage
+    public partial class SinInternetPage : CustomNavBar
     {
         /// <summary>
         /// Shown when there is no connection; its commands come from SinInternetViewModel.

@@ -1,6 +1,7 @@
 using LorvoNo.Behaviors;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using cylaza.ViewModels;
 
 namespace cylaza.Views
 {
@@ -10,11 +11,13 @@ namespace cylaza.Views
 
         /// <summary>
         /// Tips load from the XAML Appearing behavior, not here, so they reload on every
-        /// appearance.
+        /// appearance. The feed is not loaded here; TipsViewModel loads it when CargaTipsCommand
+        /// runs.
         /// </summary>
         public TipsPage()
         {
             InitializeComponent();
+            BindingContext = new TipsViewModel();
             // Set after InitializeComponent so the page is marked as a root page.
             IsRoot = true;
         }

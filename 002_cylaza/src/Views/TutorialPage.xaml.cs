@@ -1,17 +1,21 @@
 using LorvoNo;
-using cylaza.Resources;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using cylaza.ViewModels;
 
 namespace cylaza.Views
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TutorialPage : CustomNavBar
     {
         /// <summary>
-        /// Sets no BindingContext, which the MuestraVideo and VideoCommand bindings need.
+        /// The view model starts with the video hidden until its VideoCommand runs.
         /// </summary>
         public TutorialPage()
         {
             InitializeComponent();
+
+            BindingContext = new TutorialViewModel();
             IsRoot = true;
         }
     }

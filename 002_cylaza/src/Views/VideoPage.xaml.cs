@@ -2,12 +2,13 @@ using System;
 using System.Windows.Input;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using cylaza.ViewModels;
 
 namespace cylaza.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class VideoPage: BaseContentPage
+    public partial class VideoPage: CustomNavBar
     {
         public VideoPage()
         {
@@ -23,8 +24,7 @@ namespace cylaza.Views
             string uriWeb = "https://embedwistia-a.akamaihd.net/deliveries/<VIDEO_ID>.bin?Expires=<EXPIRES>&Signature=<SIGNATURE>&Key-Pair-Id=<KEY_PAIR_ID>";
 
             viewVideoW.Source = uriWeb;
-            viewVideoW.EnableZoomControls = false;
-            viewVideoW.EnableZoomControls = false;
+            viewVideoW.On<Xamarin.Forms.PlatformConfiguration.Android>().EnableZoomControls(false);
         }
         public ICommand VideoCommand
         {

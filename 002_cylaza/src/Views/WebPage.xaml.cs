@@ -6,6 +6,7 @@ using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
 using Plugin.DeviceInfo;
 using Xamarin.Essentials;
+using cylaza.ViewModels;
 
 namespace cylaza.Views
 {
@@ -15,6 +16,7 @@ namespace cylaza.Views
         public WebPage()
         {
             InitializeComponent();
+            BindingContext = new WebViewModel();
             // Subscribed after InitializeComponent, which creates webViewControl from the XAML.
             webViewControl.Navigating += WebViewControl_Navigating;
         }

@@ -21,7 +21,10 @@ namespace HeadlessForms
     {
         static readonly object candado = new object();
 
-        public static UiLoop Loop { get; private set; }
+        /// <summary>The UI thread; it runs before Install, as the activity's main thread does.</summary>
+        public static UiLoop Loop { get; } = new UiLoop { AfterEach = SyncPages };
+
+        static bool instalado;
 
         /// <summary>File that holds Application.Properties between starts.</summary>
         public static string PropertiesPath = Path.Combine(Path.GetTempPath(), "cylaza", "properties.xml");
@@ -38,9 +41,9 @@ namespace HeadlessForms
         {
             lock (candado)
             {
-                if (Loop != null)
+                if (instalado)
                     return;
-                Loop = new UiLoop { AfterEach = SyncPages };
+                instalado = true;
                 Device.PlatformServices = new PlatformServices();
                 Device.Info = new HeadlessDeviceInfo();
                 Device.SetIdiom(TargetIdiom.Phone);
@@ -226,6 +229,26 @@ namespace HeadlessForms
             }
         }
 
+        /// <summary>The app's private storage (Forms caches downloaded images there).</summary>
+        class AppStore : IIsolatedStorageFile
+        {
+            static string Ruta(string path) => Path.Combine(Path.GetTempPath(), "cylaza", "store", path);
+
+            public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Ruta(path)));
+
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Ruta(path)));
+
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Ruta(path)));
+
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Ruta(path))));
+
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) =>
+                Task.FromResult<Stream>(new FileStream(Ruta(path), mode, access));
+
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) =>
+                Task.FromResult<Stream>(new FileStream(Ruta(path), mode, access, share));
+        }
+
         class PlatformServices : IPlatformServices
         {
             public bool IsInvokeRequired => !Loop.IsUiThread;
@@ -271,7 +294,7 @@ namespace HeadlessForms
                     return new MemoryStream(await cliente.GetByteArrayAsync(uri, cancellationToken));
             }
 
-            public IIsolatedStorageFile GetUserStoreForApplication() => null;
+            public IIsolatedStorageFile GetUserStoreForApplication() => new AppStore();
 
             public void OpenUriAction(Uri uri) => Show("[OPEN] " + uri);
 

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization.Json;
 using System.Threading.Tasks;
-using cylaza.DTO;
 using cylaza.Model;
 
 namespace cylaza.Services.Orquestador

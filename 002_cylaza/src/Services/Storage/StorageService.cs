@@ -24,6 +24,7 @@ namespace cylaza.Services.Storage
         private Estado _estado;
         private ImagenMembresia _imagenMembresia;
         private Usuario _usuario;
+        private DetalleSucursal _detalleSucursal;
         private JsonSerializerSettings settings = new JsonSerializerSettings
         {
             NullValueHandling = NullValueHandling.Ignore,
@@ -182,6 +183,19 @@ namespace cylaza.Services.Storage
             {
                 var serializedObject = JsonConvert.SerializeObject(cupones);
                 Application.Current.Properties[cuponeskey] = serializedObject;
+            }
+            await Application.Current.SavePropertiesAsync();
+        }
+
+        public async Task GuardaDetalleSucursalSeleccionada(DetalleSucursal detalleSucursal)
+        {
+            _detalleSucursal = detalleSucursal;
+            if (detalleSucursal == null)
+                Application.Current.Properties.Remove("detalleSucursal");
+            else
+            {
+                var serializedObject = JsonConvert.SerializeObject(detalleSucursal);
+                Application.Current.Properties["detalleSucursal"] = serializedObject;
             }
             await Application.Current.SavePropertiesAsync();
         }

@@ -1,0 +1,96 @@
+using cylaza.Constants;
+using cylaza.Model;
+using cylaza.Services.Crypto;
+using cylaza.Services.GeoLocator;
+using cylaza.Services.Orquestador;
+using cylaza.Services.Storage;
+using cylaza.ViewModels;
+using cylaza.Views;
+using LorvoNo.Services.Container;
+using LorvoNo.Services.Navigation;
+using Autofac;
+using Xamarin.Forms;
+
+namespace cylaza
+{
+    public partial class App : Application
+    {
+        /// <summary>
+        /// Screen size in pixels, set by the platform head once the app is loaded.
+        /// </summary>
+        public static int ScreenWidth;
+        public static int ScreenHeight;
+        public static int idAplicacion = 2;
+        public static bool OpenPayProduction = false;
+        static bool registrado;
+
+        public App()
+        {
+            InitializeComponent();
+
+            // The container and the actions are set up once per process, even when the activity
+            // loads a new App.
+            if (!registrado)
+            {
+                ContainerService.Builder.RegisterType<StorageService>().As<IStorageService>();
+                ContainerService.Builder.RegisterType<CryptoService>().As<ICryptoService>();
+                ContainerService.Builder.RegisterType<GeoLocatorService>().As<IGeoLocatorService>();
+                ContainerService.Builder.RegisterType<MockOrquestadorServices>().As<IOrquestadorService>();
+                ContainerService.init();
+                RegistraAcciones(ContainerService.Resolve<INavigationService>());
+                registrado = true;
+            }
+
+            // A stored membership opens the main page; otherwise the user signs in first.
+            var navigationService = ContainerService.Resolve<INavigationService>();
+            if (ContainerService.Resolve<IStorageService>().MembresiaActual() != null)
+                navigationService.ProcessAction(Strings.ACTION_PRESENTA_MAIN);
+            else
+                navigationService.ProcessAction(Strings.ACTION_PRESENTA_LOGIN);
+        }
+
+        /// <summary>
+        /// Opened from a tapped notification: it is marked as pending and shown once signed in.
+        /// </summary>
+        public App(Notificacion notificacion) : this()
+        {
+            ContainerService.Resolve<IStorageService>().NotificacionAsync(true);
+            if (ContainerService.Resolve<IStorageService>().MembresiaActual() != null)
+                ContainerService.Resolve<INavigationService>().ProcessAction(Strings.ACTION_PRESENTA_DETALLE_NOTIFICACION, notificacion);
+        }
+
+        static void RegistraAcciones(INavigationService navigationService)
+        {
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_LOGIN, typeof(LoginViewModel), typeof(LoginPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_MAIN, typeof(MainViewModel), typeof(MainPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_REGISTRO, typeof(RegistroViewModel), typeof(RegistroPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_REGISTRO_ASEGURADORA, typeof(RegistroAseguradoraViewModel), typeof(RegistroAseguradoraPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_REGISTRO_MEMBRESIA, typeof(RegistroMembresiaViewModel), typeof(RegistroMembresiaPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_REGISTRO_RENOVACION, typeof(RegistroRenovacionViewModel), typeof(RegistroRenovacionPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_MENU_REGISTRO, typeof(MenuRegistroViewModel), typeof(MenuRegistroPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_COMPRA, typeof(CompraViewModel), typeof(CompraPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_PAGARRENOVACION, typeof(PagarRenovacionViewModel), typeof(PagarRenovacionPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_RECUPERA, typeof(RecuperaViewModel), typeof(RecuperaPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_NUESTRA_RED, typeof(RedViewModel), typeof(RedPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_RESULTADOS_BUSQUEDA, typeof(ResultadosBusquedaViewModel), typeof(ResultadosBusquedaPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_CHEQUERA, typeof(ChequeraViewModel), typeof(ChequeraPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_OFERTA, typeof(OfertaLimitadaViewModel), typeof(OfertaLimitadaPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_EMERGENCIA, typeof(EmergenciaViewModel), typeof(EmergenciaPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_MEDICO, typeof(MedicoViewModel), typeof(MedicoPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_VIDEO, typeof(VideoViewModel), typeof(VideoPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_MEMBRESIA, typeof(MembresiaViewModel), typeof(MembresiaPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_MEMBRESIA_CYLAZA, typeof(MembresiasViewModel), typeof(MembresiasPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_BENEFICIARIO, typeof(BeneficiarioViewModel), typeof(BeneficiarioPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_AGREGA_TARJETA, typeof(AgregaTarjetaViewModel), typeof(AgregaTarjetaPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_CONSEJOSVIDEOS, typeof(TipsViewModel), typeof(TipsPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_TUTORIAL, typeof(TutorialViewModel), typeof(TutorialPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_SIN_INTERNET, typeof(SinInternetViewModel), typeof(SinInternetPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_GARANTIA, typeof(GarantiaViewModel), typeof(GarantiaPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_FACTURACION, typeof(FacturacionViewModel), typeof(FacturacionPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_NOSOTROS, typeof(NosotrosViewModel), typeof(NosotrosPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_WEB, typeof(WebViewModel), typeof(WebPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_POPUP_GENERICO, typeof(PopUpGenericoViewModel), typeof(PopUpGenericoPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_FORMULARIO_FACTURACION, typeof(FormularioFacturacionViewModel), typeof(FormularioFacturacion));
+        }
+    }
+}

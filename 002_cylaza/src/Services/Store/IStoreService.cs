@@ -1,0 +1,10 @@
+namespace cylaza.Services.Store
+{
+    /// <summary>
+    /// The app's page in the platform store (DependencyService).
+    /// </summary>
+    public interface IStoreService
+    {
+        string GetStoreURL();
+    }
+}

@@ -1,0 +1,59 @@
+// Stands in for the orchestration server (ServicioOrquesta) the app talks to: one POST endpoint
+// that runs the named operation on in-memory state loaded from seed.json, plus the version document
+// and the membership card images. Listens on http://127.0.0.1:5180 unless --urls says otherwise.
+using System.Text.Json.Nodes;
+
+var builder = WebApplication.CreateBuilder(args);
+builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
+var app = builder.Build();
+
+// Operaciones por nombre de endpoint; cada área vive en su propio archivo.
+var endpoints = new Dictionary<string, Func<JsonObject, string>>
+{
+    // Cuentas.cs
+    ["Login"] = Login, ["Registro"] = Registro, ["ValidaCorreo"] = ValidaCorreo, ["Recupera"] = Recupera,
+    ["ActualizaMembresia"] = ActualizaMembresia, ["DesvinculaCuenta"] = DesvinculaCuenta, ["AgregaTokenFBTitular"] = AgregaTokenFBTitular,
+};
+
+app.MapPost("/ServicioOrquesta/api/Orquestador", (Peticion peticion, HttpRequest request) =>
+{
+    lock (Estado)
+    {
+        UrlBase = $"{request.Scheme}://{request.Host}";
+        try
+        {
+            if (peticion.endpoint == null || !endpoints.TryGetValue(peticion.endpoint, out var operacion))
+                throw Falla(404, $"El endpoint '{peticion.endpoint}' no existe en el orquestador");
+            var parametros = JsonNode.Parse(string.IsNullOrEmpty(peticion.parametros) ? "{}" : peticion.parametros) as JsonObject ?? new JsonObject();
+            return Results.Json(new { mensaje = operacion(parametros), error = false });
+        }
+        catch (FallaOrquestador f)
+        {
+            var documento = new { ResponseEstatus = 400, OK = false, error = new { No = f.No.ToString(), Descripcion = f.Message, f.Message } };
+            return Results.Json(new { mensaje = System.Text.Json.JsonSerializer.Serialize(documento), error = true });
+        }
+    }
+});
+app.MapGet("/version", () => Results.Text(Estado["version"]!.ToJsonString(), "application/json"));
+// Imagen de tarjeta (frente y reverso): un PNG blanco de 1x1 (escala de grises).
+app.MapGet("/tarjetas/{nombre}", () => Results.File(Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAAAAAA6fptVAAAACklEQVR4nGP4DwABAQEAsTj2FAAAAABJRU5ErkJggg=="), "image/png"));
+
+app.Run(builder.Configuration["urls"] ?? "http://127.0.0.1:5180");
+
+record Peticion(string parametros, string api, string endpoint);
+
+class FallaOrquestador(int no, string descripcion) : Exception(descripcion)
+{
+    public int No => no;
+}
+
+partial class Program
+{
+    static readonly JsonObject Estado = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")))!.AsObject();
+    static string UrlBase = "";
+
+    static FallaOrquestador Falla(int no, string descripcion) => new(no, descripcion);
+    static string Texto(JsonNode n) => n?.ToString() ?? "";
+    static int Entero(JsonNode n) => int.TryParse(Texto(n), out var i) ? i : 0;
+    static bool Igual(string a, string b) => string.Equals(a.Trim(), b.Trim(), StringComparison.OrdinalIgnoreCase);
+}
