@@ -35,7 +35,7 @@ namespace cylaza
                 ContainerService.Builder.RegisterType<StorageService>().As<IStorageService>();
                 ContainerService.Builder.RegisterType<CryptoService>().As<ICryptoService>();
                 ContainerService.Builder.RegisterType<GeoLocatorService>().As<IGeoLocatorService>();
-                ContainerService.Builder.RegisterType<MockOrquestadorServices>().As<IOrquestadorService>();
+                ContainerService.Builder.RegisterType<OrquestadorServices>().As<IOrquestadorService>();
                 ContainerService.init();
                 RegistraAcciones(ContainerService.Resolve<INavigationService>());
                 registrado = true;
@@ -50,13 +50,22 @@ namespace cylaza
         }
 
         /// <summary>
-        /// Opened from a tapped notification: it is marked as pending and shown once signed in.
+        /// Opened from a tapped notification: it is marked as pending and, for a signed-in member,
+        /// shown over the main page.
         /// </summary>
         public App(Notificacion notificacion) : this()
         {
             ContainerService.Resolve<IStorageService>().NotificacionAsync(true);
-            if (ContainerService.Resolve<IStorageService>().MembresiaActual() != null)
-                ContainerService.Resolve<INavigationService>().ProcessAction(Strings.ACTION_PRESENTA_DETALLE_NOTIFICACION, notificacion);
+            if (MainPage is MainPage)
+            {
+                // The main page picks its first screen when it appears; the notification goes over it, once.
+                void Muestra(object sender, System.EventArgs e)
+                {
+                    MainPage.Appearing -= Muestra;
+                    ContainerService.Resolve<INavigationService>().ProcessAction(Strings.ACTION_PRESENTA_DETALLE_NOTIFICACION, notificacion);
+                }
+                MainPage.Appearing += Muestra;
+            }
         }
 
         static void RegistraAcciones(INavigationService navigationService)
@@ -91,6 +100,7 @@ namespace cylaza
             navigationService.addActionHandler(Strings.ACTION_PRESENTA_WEB, typeof(WebViewModel), typeof(WebPage));
             navigationService.addActionHandler(Strings.ACTION_PRESENTA_POPUP_GENERICO, typeof(PopUpGenericoViewModel), typeof(PopUpGenericoPage));
             navigationService.addActionHandler(Strings.ACTION_PRESENTA_FORMULARIO_FACTURACION, typeof(FormularioFacturacionViewModel), typeof(FormularioFacturacion));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_DETALLE_NOTIFICACION, typeof(DetalleNotificacionViewModel), typeof(DetalleNotificacionPage));
         }
     }
 }

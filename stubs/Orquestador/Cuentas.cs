@@ -3,7 +3,7 @@
 using System.Globalization;
 using System.Text.Json.Nodes;
 
-partial class Program
+public partial class Program
 {
     static IEnumerable<JsonObject> Membresias => Estado["membresias"]!.AsArray().OfType<JsonObject>();
     static JsonObject PorNumero(string numero) => Membresias.FirstOrDefault(m => Igual(Texto(m["NO_TARJETA"]), numero));

@@ -3,42 +3,8 @@
 // and the membership card images. Listens on http://127.0.0.1:5180 unless --urls says otherwise.
 using System.Text.Json.Nodes;
 
-var builder = WebApplication.CreateBuilder(args);
-builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
-var app = builder.Build();
-
-// Operaciones por nombre de endpoint; cada área vive en su propio archivo.
-var endpoints = new Dictionary<string, Func<JsonObject, string>>
-{
-    // Cuentas.cs
-    ["Login"] = Login, ["Registro"] = Registro, ["ValidaCorreo"] = ValidaCorreo, ["Recupera"] = Recupera,
-    ["ActualizaMembresia"] = ActualizaMembresia, ["DesvinculaCuenta"] = DesvinculaCuenta, ["AgregaTokenFBTitular"] = AgregaTokenFBTitular,
-};
-
-app.MapPost("/ServicioOrquesta/api/Orquestador", (Peticion peticion, HttpRequest request) =>
-{
-    lock (Estado)
-    {
-        UrlBase = $"{request.Scheme}://{request.Host}";
-        try
-        {
-            if (peticion.endpoint == null || !endpoints.TryGetValue(peticion.endpoint, out var operacion))
-                throw Falla(404, $"El endpoint '{peticion.endpoint}' no existe en el orquestador");
-            var parametros = JsonNode.Parse(string.IsNullOrEmpty(peticion.parametros) ? "{}" : peticion.parametros) as JsonObject ?? new JsonObject();
-            return Results.Json(new { mensaje = operacion(parametros), error = false });
-        }
-        catch (FallaOrquestador f)
-        {
-            var documento = new { ResponseEstatus = 400, OK = false, error = new { No = f.No.ToString(), Descripcion = f.Message, f.Message } };
-            return Results.Json(new { mensaje = System.Text.Json.JsonSerializer.Serialize(documento), error = true });
-        }
-    }
-});
-app.MapGet("/version", () => Results.Text(Estado["version"]!.ToJsonString(), "application/json"));
-// Imagen de tarjeta (frente y reverso): un PNG blanco de 1x1 (escala de grises).
-app.MapGet("/tarjetas/{nombre}", () => Results.File(Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAAAAAA6fptVAAAACklEQVR4nGP4DwABAQEAsTj2FAAAAABJRU5ErkJggg=="), "image/png"));
-
-app.Run(builder.Configuration["urls"] ?? "http://127.0.0.1:5180");
+var servidor = Program.Inicia(args);
+servidor.WaitForShutdown();
 
 record Peticion(string parametros, string api, string endpoint);
 
@@ -47,9 +13,53 @@ class FallaOrquestador(int no, string descripcion) : Exception(descripcion)
     public int No => no;
 }
 
-partial class Program
+public partial class Program
 {
-    static readonly JsonObject Estado = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")))!.AsObject();
+    /// <summary>Starts the server with the seed's state (fresh each start); tests host it in their own process.</summary>
+    public static WebApplication Inicia(params string[] args)
+    {
+        Estado = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")))!.AsObject();
+        var builder = WebApplication.CreateBuilder(args);
+        builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
+        var app = builder.Build();
+
+        app.MapPost("/ServicioOrquesta/api/Orquestador", (Peticion peticion, HttpRequest request) =>
+        {
+            lock (Estado)
+            {
+                UrlBase = $"{request.Scheme}://{request.Host}";
+                try
+                {
+                    if (peticion.endpoint == null || !Endpoints.TryGetValue(peticion.endpoint, out var operacion))
+                        throw Falla(404, $"El endpoint '{peticion.endpoint}' no existe en el orquestador");
+                    var parametros = JsonNode.Parse(string.IsNullOrEmpty(peticion.parametros) ? "{}" : peticion.parametros) as JsonObject ?? new JsonObject();
+                    return Results.Json(new { mensaje = operacion(parametros), error = false });
+                }
+                catch (FallaOrquestador f)
+                {
+                    var documento = new { ResponseEstatus = 400, OK = false, error = new { No = f.No.ToString(), Descripcion = f.Message, f.Message } };
+                    return Results.Json(new { mensaje = System.Text.Json.JsonSerializer.Serialize(documento), error = true });
+                }
+            }
+        });
+        app.MapGet("/version", () => Results.Text(Estado["version"]!.ToJsonString(), "application/json"));
+        // Imagen de tarjeta (frente y reverso): un PNG blanco de 1x1 (escala de grises).
+        app.MapGet("/tarjetas/{nombre}", () => Results.File(Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAAAAAA6fptVAAAACklEQVR4nGP4DwABAQEAsTj2FAAAAABJRU5ErkJggg=="), "image/png"));
+
+        app.Urls.Add(builder.Configuration["urls"] ?? "http://127.0.0.1:5180");
+        app.Start();
+        return app;
+    }
+
+    // Operaciones por nombre de endpoint; cada área vive en su propio archivo.
+    static readonly Dictionary<string, Func<JsonObject, string>> Endpoints = new()
+    {
+        // Cuentas.cs
+        ["Login"] = Login, ["Registro"] = Registro, ["ValidaCorreo"] = ValidaCorreo, ["Recupera"] = Recupera,
+        ["ActualizaMembresia"] = ActualizaMembresia, ["DesvinculaCuenta"] = DesvinculaCuenta, ["AgregaTokenFBTitular"] = AgregaTokenFBTitular,
+    };
+
+    static JsonObject Estado;
     static string UrlBase = "";
 
     static FallaOrquestador Falla(int no, string descripcion) => new(no, descripcion);
