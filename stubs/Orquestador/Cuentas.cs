@@ -36,6 +36,7 @@ public partial class Program
     }
 
     // Por correo y PIN; sin correo, por número de membresía (con el PIN si viene).
+    [Operacion]
     static string Login(JsonObject p)
     {
         var datos = p["loginData"] ?? new JsonObject();
@@ -50,6 +51,7 @@ public partial class Program
         return Documento(m).ToJsonString();
     }
 
+    [Operacion]
     static string Registro(JsonObject p)
     {
         string email = Texto(p["email"]).Trim(), pin = Texto(p["pin"]), celular = Texto(p["celular"]).Trim();
@@ -65,8 +67,10 @@ public partial class Program
     }
 
     // "1" cuando el correo está libre.
+    [Operacion]
     static string ValidaCorreo(JsonObject p) => PorCorreo(Texto(p["correo"])) == null ? "1" : "0";
 
+    [Operacion]
     static string Recupera(JsonObject p)
     {
         var m = PorCorreo(Texto(p["email"])) ?? throw Falla(106, "El correo no está registrado");
@@ -76,6 +80,7 @@ public partial class Program
     }
 
     // PIN (el actual debe coincidir) y datos de contacto; los vacíos no cambian.
+    [Operacion]
     static string ActualizaMembresia(JsonObject p)
     {
         var m = PorId(Entero(p["idMembresia"]));
@@ -92,6 +97,7 @@ public partial class Program
     }
 
     // Quita el correo y el PIN: la membresía puede volver a registrarse.
+    [Operacion]
     static string DesvinculaCuenta(JsonObject p)
     {
         var m = PorId(Entero(p["idMembresia"]));
@@ -101,6 +107,7 @@ public partial class Program
         return "Cuenta desvinculada";
     }
 
+    [Operacion]
     static string AgregaTokenFBTitular(JsonObject p)
     {
         var m = Membresias.FirstOrDefault(x => Entero(x["idSocio"]) == Entero(p["idSocio"])) ?? throw Falla(108, "El idSocio no existe");

@@ -8,6 +8,10 @@ servidor.WaitForShutdown();
 
 record Peticion(string parametros, string api, string endpoint);
 
+/// <summary>Marks a handler of the orchestrator: the endpoint is the method's name.</summary>
+[AttributeUsage(AttributeTargets.Method)]
+class OperacionAttribute : Attribute { }
+
 class FallaOrquestador(int no, string descripcion) : Exception(descripcion)
 {
     public int No => no;
@@ -18,7 +22,11 @@ public partial class Program
     /// <summary>Starts the server with the seed's state (fresh each start); tests host it in their own process.</summary>
     public static WebApplication Inicia(params string[] args)
     {
-        Estado = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")))!.AsObject();
+        // Cada área trae su parte de los datos semilla en seed/<área>.json.
+        Estado = new JsonObject();
+        foreach (var archivo in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "seed"), "*.json"))
+            foreach (var parte in JsonNode.Parse(File.ReadAllText(archivo))!.AsObject().ToList())
+                Estado[parte.Key] = parte.Value!.DeepClone();
         var builder = WebApplication.CreateBuilder(args);
         builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
         var app = builder.Build();
@@ -51,13 +59,11 @@ public partial class Program
         return app;
     }
 
-    // Operaciones por nombre de endpoint; cada área vive en su propio archivo.
-    static readonly Dictionary<string, Func<JsonObject, string>> Endpoints = new()
-    {
-        // Cuentas.cs
-        ["Login"] = Login, ["Registro"] = Registro, ["ValidaCorreo"] = ValidaCorreo, ["Recupera"] = Recupera,
-        ["ActualizaMembresia"] = ActualizaMembresia, ["DesvinculaCuenta"] = DesvinculaCuenta, ["AgregaTokenFBTitular"] = AgregaTokenFBTitular,
-    };
+    // Operaciones por nombre de endpoint: los métodos [Operacion] de cada área (un archivo por área).
+    static readonly Dictionary<string, Func<JsonObject, string>> Endpoints = typeof(Program)
+        .GetMethods(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
+        .Where(m => m.IsDefined(typeof(OperacionAttribute), false))
+        .ToDictionary(m => m.Name, m => m.CreateDelegate<Func<JsonObject, string>>());
 
     static JsonObject Estado;
     static string UrlBase = "";

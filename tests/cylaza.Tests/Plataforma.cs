@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using cylaza.Droid;
 using HeadlessForms;
 using Microsoft.AspNetCore.Builder;
@@ -17,6 +18,33 @@ namespace cylaza.Tests
     public static class Plataforma
     {
         static WebApplication servidor;
+
+        /// <summary>A free port of this machine for the server stand-in, so test runs don't collide.</summary>
+        public static readonly int Puerto = PuertoLibre();
+
+        static int PuertoLibre()
+        {
+            var escucha = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            escucha.Start();
+            var puerto = ((System.Net.IPEndPoint)escucha.LocalEndpoint).Port;
+            escucha.Stop();
+            return puerto;
+        }
+
+        static Plataforma()
+        {
+            // The app reads its server addresses once, from App.xaml's resources: here they point at this run's port.
+            Headless.Install(typeof(MainActivity).Assembly);
+            var url = $"http://127.0.0.1:{Puerto}";
+            Headless.Run(() =>
+            {
+                var app = new Xamarin.Forms.Application();
+                app.Resources["ServiceUrl"] = url;
+                app.Resources["ServiceUrlVersionApp"] = url + "/version";
+                app.Resources["ConsejosFeed"] = url + "/consejos.rss";
+                return cylaza.Constants.EndPoints.ORQUESTADOR_ENDPOINT + cylaza.Network.NetworkManager.network_url;
+            });
+        }
 
         /// <summary>A bare Forms application with the resources the framework reads.</summary>
         public static void Aplicacion()
@@ -36,7 +64,7 @@ namespace cylaza.Tests
         public static void Servidor()
         {
             servidor?.StopAsync().Wait();
-            servidor = Program.Inicia();
+            servidor = Program.Inicia("--urls", $"http://127.0.0.1:{Puerto}");
         }
 
         /// <summary>
@@ -53,10 +81,44 @@ namespace cylaza.Tests
             }
             lock (Headless.Shown) Headless.Shown.Clear();
             Acr.UserDialogs.UserDialogs.Shown.Clear();
+            lock (Headless.Answers) Headless.Answers.Clear();
+            Acr.UserDialogs.UserDialogs.ConfirmAnswers.Clear();
+            Acr.UserDialogs.UserDialogs.ActionSheetAnswers.Clear();
             return Lanzador.Inicia(title, txt);
         }
 
         public static Page Pagina => Headless.VisiblePage;
+
+        /// <summary>Answers of the next dialogs (confirm: bool, action sheet: button text), in order.</summary>
+        public static void Responde(params object[] respuestas)
+        {
+            foreach (var r in respuestas)
+            {
+                if (r is bool b) Acr.UserDialogs.UserDialogs.ConfirmAnswers.Enqueue(b);
+                else Acr.UserDialogs.UserDialogs.ActionSheetAnswers.Enqueue((string)r);
+            }
+        }
+
+        /// <summary>Every dialog shown since the app started (alerts, confirms, action sheets).</summary>
+        public static string Dialogos => string.Join("\n", Acr.UserDialogs.UserDialogs.Shown) + string.Join("\n", Headless.Shown);
+
+        /// <summary>Starts the app on a new phone and signs in with e-mail and PIN through the login page.</summary>
+        public static void IniciaSesion(string correo, string pin)
+        {
+            Inicia();
+            var login = Vm<cylaza.ViewModels.LoginViewModel>();
+            Headless.Run(() => { login.Email = correo; login.Pin = pin; return 0; });
+            Ejecuta(login.EntrarCommand);
+            Assert.True(Headless.Until(() => Xamarin.Forms.Application.Current.MainPage is cylaza.Views.MainPage), Dialogos);
+        }
+
+        /// <summary>Taps the side-menu item that opens the given action, as the user does.</summary>
+        public static void Menu(string accion)
+        {
+            Assert.True(Headless.Until(() => Xamarin.Forms.Application.Current.MainPage is cylaza.Views.MainPage));
+            var menu = Headless.Run(() => (cylaza.ViewModels.MenuViewModel)((NavigationPage)((MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Master).CurrentPage.BindingContext);
+            Ejecuta(menu.PresentaCommand, menu._allMenuItems.First(i => i.Action == accion));
+        }
 
         /// <summary>Waits until the page shown is of type T and returns it.</summary>
         public static T Espera<T>() where T : Page
