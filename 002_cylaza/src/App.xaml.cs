@@ -101,6 +101,23 @@ namespace cylaza
             navigationService.addActionHandler(Strings.ACTION_PRESENTA_POPUP_GENERICO, typeof(PopUpGenericoViewModel), typeof(PopUpGenericoPage));
             navigationService.addActionHandler(Strings.ACTION_PRESENTA_FORMULARIO_FACTURACION, typeof(FormularioFacturacionViewModel), typeof(FormularioFacturacion));
             navigationService.addActionHandler(Strings.ACTION_PRESENTA_DETALLE_NOTIFICACION, typeof(DetalleNotificacionViewModel), typeof(DetalleNotificacionPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_FARMALEAL, typeof(FarmaViewModel), typeof(FarmaPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_AGENDACITA, typeof(AgendaCitaViewModel), typeof(AgendaCitaPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_NOTIFICACIONES, typeof(NotificacionesViewModel), typeof(NotificacionesPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_RENOVACION, typeof(RenovacionViewModel), typeof(RenovacionPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_BUSCADOR, typeof(BuscadorViewModel), typeof(BuscadorPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_BUSCADOR_TDC, typeof(BuscadorTDCViewModel), typeof(BuscadorTDCPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_DETALLE_SUCURSAL, typeof(DetalleSucursalViewModel), typeof(DetalleSucursalPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_MEMBRESIAS_FACTURABLES, typeof(ListaMembresiasFacturablesViewModel), typeof(ListaMembresiasFacturablesPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_INVITADO, typeof(InvitadoViewModel), typeof(InvitadoPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_INVITADOB, typeof(InvitadoViewModel), typeof(InvitadoPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_EDITA_MEMBRESIA, typeof(EditaMembresiaViewModel), typeof(EditaMembresiaPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_BENEFICIOS, typeof(BeneficiosViewModel), typeof(BeneficiosPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_REGISTRO_BENEFICIARIO, typeof(RegistroBeneficiarioViewModel), typeof(RegistroBeneficiarioPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_MULTITARJETAS, typeof(BeneficiariosViewModel), typeof(BeneficiariosPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_LIMITADO, typeof(LimitadoViewModel), typeof(LimitadoPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_CUPONES, typeof(CuponesViewModel), typeof(CuponesPage));
+            navigationService.addActionHandler(Strings.ACTION_PRESENTA_CUPON_DETALLE, typeof(CuponDetalleViewModel), typeof(CuponDetallePage));
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Mono.Android members the Android head calls. The phone's side is printed:
-// activities and settings screens started, notifications posted, alarms set, permission requests.
+// activities and settings screens started (kept in Headless.Shown too), notifications posted, alarms set, permission requests.
 // Device state a host may set: PackageManager.InstalledPackages and GrantedPermissions.
 using System;
 using System.Collections.Generic;
@@ -157,7 +157,7 @@ namespace Android.Content
 
         public PackageManager PackageManager { get; } = new PackageManager();
 
-        public virtual void StartActivity(Intent intent) => Console.WriteLine("[START] " + intent);
+        public virtual void StartActivity(Intent intent) => HeadlessForms.Headless.Show("[START] " + intent);
 
         public Java.Lang.Object GetSystemService(string name) =>
             name == NotificationService ? new Android.App.NotificationManager()
@@ -297,7 +297,7 @@ namespace Android.App
 
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
 
-        public void StartActivityForResult(Intent intent, int requestCode) => Console.WriteLine($"[START] {intent} (result {requestCode})");
+        public void StartActivityForResult(Intent intent, int requestCode) => HeadlessForms.Headless.Show($"[START] {intent} (result {requestCode})");
     }
 
     public enum NotificationImportance { Default = 3 }

@@ -51,6 +51,7 @@ public partial class Program
             }
         });
         app.MapGet("/version", () => Results.Text(Estado["version"]!.ToJsonString(), "application/json"));
+        app.MapGet("/consejos.rss", () => Results.Text(ConsejosRss(), "application/rss+xml; charset=utf-8"));
         // Imagen de tarjeta (frente y reverso): un PNG blanco de 1x1 (escala de grises).
         app.MapGet("/tarjetas/{nombre}", () => Results.File(Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAAAAAA6fptVAAAACklEQVR4nGP4DwABAQEAsTj2FAAAAABJRU5ErkJggg=="), "image/png"));
 

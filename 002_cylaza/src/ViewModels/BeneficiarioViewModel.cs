@@ -39,7 +39,7 @@ namespace cylaza.ViewModels
             membresia = storageService.MembresiaActual();
 
             // Starts as true so the view does not show the "no beneficiary" state before
-            // InitializeAsync has loaded the data.
+            // CargaBeneficiarioSeguro has loaded the data.
             BeneficiarioExist = true;
         }
 
@@ -82,7 +82,12 @@ namespace cylaza.ViewModels
             }
         }
 
-        public override async Task InitializeAsync(object navigationData)
+        /// <summary>
+        /// Runs when the page appears (its Appearing behavior binds this command).
+        /// </summary>
+        public ICommand CargaBeneficiarioSeguroCommand => new Command(async () => await CargaBeneficiarioSeguro());
+
+        private async Task CargaBeneficiarioSeguro()
         {
             // The notice is the same on both platforms; on iOS it goes through an action sheet
             // with "Ok" as the cancel option instead of an alert.

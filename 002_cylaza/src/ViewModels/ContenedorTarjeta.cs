@@ -49,6 +49,10 @@ namespace cylaza.ViewModels
         private int _cantidad { get; set; }
         public RegistroMembresiaViewModel viewModel { get; set; }
         public RegistroRenovacionViewModel viewModelRenovacion { get; set; }
+        /// <summary>
+        /// Tarjeta de la pantalla de compra (muestra el botón para agregarla al carro)
+        /// </summary>
+        public bool isRegistroMembresia => viewModel != null;
         
         public GridLength BeneficiosRowHeight { get {
                 return _beneficiosRowHeight;

@@ -96,6 +96,8 @@ namespace cylaza.ViewModels
             {
                 IsBusy = true;
                 List<Cupon> listService = new List<Cupon>();
+                // CuponesGuardados keys the list by the membership that MembresiaActual loads.
+                storageService.MembresiaActual();
                 List<Cupon> listStorage = storageService.CuponesGuardados();
                 // Reverses the stored list in place; the later sort by idCuponUtilizado decides
                 // the displayed order anyway.

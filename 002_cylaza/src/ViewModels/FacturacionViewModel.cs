@@ -107,7 +107,7 @@ namespace cylaza.ViewModels
         private async Task IngresaDatos()
         {
          await   UserDialogs.Instance.AlertAsync("Verifica que los datos capturados  coincidan con tu constancia de situación fiscal actualizada.","Aviso","Aceptar");
-            await navigationService.ProcessAction("formulario_facturacion");
+            await navigationService.ProcessAction("formulario_facturacion", new[] { storageService.MembresiaActual().NO_TARJETA.Trim() });
         }
     }
 }

@@ -560,13 +560,12 @@ namespace cylaza.ViewModels
         {
             IsBusy = true;
 
-            _colonias.Clear();
-
             #region Servicios
 
             try
             {
                 RemoteResponseDTO response = await orquestadorService.ObtieneDireccion(codigoPostal);
+                _colonias.Clear();
 
                 if (response.Error == null || response.Error.No == ErrorCode.NO_ERROR)
                 {
@@ -699,9 +698,7 @@ namespace cylaza.ViewModels
                 IsBusy = true;
                 RemoteResponseDTO response = await orquestadorService.ConsultaDatosFiscales(RFC);
 
-                // Only a reply with no error object is read here, which differs from the checks in
-                // the other loads.
-                if (response.Error == null)
+                if (response.Error.No == 0)
                 {
                     OrquestadorResponse datos = (OrquestadorResponse)response.Datos;
                     ConsultaDireccionFiscalResponse responseResult = JsonConvert.DeserializeObject<ConsultaDireccionFiscalResponse>(datos.mensaje);

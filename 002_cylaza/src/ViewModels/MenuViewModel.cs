@@ -73,6 +73,9 @@ namespace cylaza.ViewModels
             Text = string.IsNullOrEmpty(text[0]) ? "Red médica y descuentos" : text[0];
             ActualizaMenu();
         }
+        public ICommand SearchCommand => new Command<string>(async (string text) => await Cambio(new[] { text }));
+        // The profile opens "Mi membresía" (the guest screen for a guest).
+        public ICommand SeleccionoPerfilCommand => new Command(async () => await PresentaOpcion(_allMenuItems.First(i => i.Action == "membresia")));
         public ICommand PresentaCommand { get { return new Command<MasterPageItem>(async (MasterPageItem item) => await PresentaOpcion(item)); } }
         async Task PresentaOpcion(MasterPageItem item)
         {

@@ -308,10 +308,9 @@ namespace cylaza.ViewModels
                     await dialogService.ShowAlertAsync(response.Error.Description, "Atención", "OK");
                     return;
                 }
-                CuponGuardado[] cupones = JsonConvert.DeserializeObject<CuponGuardado[]>(((OrquestadorResponse)response.Datos).mensaje);
-                // An empty result array means the server saved nothing, even without an error
-                // code.
-                if (cupones.Length > 0)
+                CuponGuardado cuponGuardado = JsonConvert.DeserializeObject<CuponGuardado>(((OrquestadorResponse)response.Datos).mensaje);
+                // An empty reply means the server saved nothing, even without an error code.
+                if (cuponGuardado != null)
                 {
                     await dialogService.ShowAlertAsync("Cupon guardado", "Atención", "OK");
                     // The saved list is read, extended and written back whole.

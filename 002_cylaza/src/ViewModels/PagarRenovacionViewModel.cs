@@ -483,6 +483,9 @@ namespace cylaza.ViewModels
         public ICommand PagarCommand =>
             new Command(async () => { await ValidaInfoTDC(); });
 
+        public ICommand MuestraDocumentosCommand =>
+            new Command(async () => { await navigationService.ProcessAction("web", "https://www.membresias.example/legales/legales.html"); });
+
         private async Task Comprar()
         {
             // The renewal data always comes from the first detail, whatever the number of

@@ -216,6 +216,21 @@ namespace cylaza.ViewModels
             }
         }
 
+        public ICommand MuestraRutaCommand => new Command(async () => await MuestraRuta());
+
+        // La misma elección de ruta (Google Maps, Waze, Apple Maps) que el detalle de la sucursal.
+        private async Task MuestraRuta()
+        {
+            try
+            {
+                await new DetalleSucursalViewModel { SucursalActual = SucursalActual }.MuestraRuta();
+            }
+            catch (Exception ex)
+            {
+                ac.RegistroAppCenter(ex);
+            }
+        }
+
         public ICommand CloseCommand
         {
             get

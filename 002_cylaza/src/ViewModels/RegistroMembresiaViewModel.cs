@@ -69,6 +69,11 @@ namespace cylaza.ViewModels
         }
 
         /// <summary>
+        /// Pantalla de compra: muestra el código promocional (la renovación no lo hace aquí)
+        /// </summary>
+        public bool isRegistroMembresia => true;
+
+        /// <summary>
         /// Tarjetas CYLAZA
         /// </summary>
         public List<ContenedorTarjeta> Tarjetas

@@ -33,6 +33,7 @@ namespace cylaza.ViewModels
         private ObservableCollection<ContenedorTarjeta> _carro;
         private bool _muestraCarro;
         private bool _muestraTarjetas;
+        private bool _paso1 = true;
         private string _items;
         private double _totalCarro;
         private Membresia _membresiaRenovar;
@@ -76,6 +77,18 @@ namespace cylaza.ViewModels
             {
                 _muestraTarjetas = value;
                 RaisePropertyChanged(() => MuestraTarjetas);
+            }
+        }
+        /// <summary>
+        /// Primer paso de la renovación: el catálogo (visible junto con MuestraTarjetas)
+        /// </summary>
+        public bool Paso1
+        {
+            get { return _paso1; }
+            set
+            {
+                _paso1 = value;
+                RaisePropertyChanged(() => Paso1);
             }
         }
         public ObservableCollection<ContenedorTarjeta> Carro

@@ -743,6 +743,7 @@ namespace cylaza.ViewModels
                         ReferenciaOpenPay = pagoResponse.payment_method.reference,
                         Pago = pagoResponse.amount
                     };
+                    RaisePropertyChanged(() => RenuevaMembresia);
                     await enviaPagoTienda();
                 }
                 else

@@ -49,9 +49,7 @@ namespace cylaza.Views
 
         private void Picker_SelectedIndexChanged_2(object sender, EventArgs e)
         {
-            // Broadcast with "usoCFDI" as the sender and message name; subscribers must register
-            // for the same string type and ".ok." name, or they never receive it.
-            MessagingCenter.Send<string>("usoCFDI", ".ok.");
+            MessagingCenter.Send(this, "usoCFDI", ".ok.");
         }
 
         private void LoginEntry_TextChanged_1(object sender, TextChangedEventArgs e)

@@ -14,6 +14,7 @@ namespace cylaza.Views
         public SinInternetPage()
         {
             InitializeComponent();
+            IsRoot = true;
             BindingContext = new SinInternetViewModel();
         }
     }

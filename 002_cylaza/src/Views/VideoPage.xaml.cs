@@ -13,6 +13,7 @@ namespace cylaza.Views
         public VideoPage()
         {
             InitializeComponent();
+            IsRoot = true;
             // The source is set in the constructor, so loading starts as soon as the page is
             // built.
             VideoClick();

@@ -35,6 +35,9 @@ namespace cylaza.Services.Orquestador
         Task<RemoteResponseDTO> DetalleCupones(int idMembresia, List<int> ListadoCupones);
         Task<RemoteResponseDTO> GuardaCupon(int idCupon, int idMembresia, int idSocio);
         Task<RemoteResponseDTO> ObtieneCuponGuardado(int idSocio);
+        Task<RemoteResponseDTO> CanjeaCupon(int id, string Codigo, int idCodigoCupon);
+        Task<RemoteResponseDTO> EliminaCupon(int idCuponUtilizado);
+        Task<RemoteResponseDTO> CalificaCupon(int idSucursal, int idProveedor, int idSocio, int idCuponUtilizado, int Calificacion, string Comentario);
         Task<RemoteResponseDTO> TiposMembresia();
         Task<RemoteResponseDTO> ValidaCodigo(string codigo);
         Task<RemoteResponseDTO> RenuevaMembresia(RenuevaMembresia renuevaMembresia);
@@ -46,6 +49,8 @@ namespace cylaza.Services.Orquestador
         Task<RemoteResponseDTO> ObtenRegimenFiscalCFDI(string tipoPersona);
         Task<RemoteResponseDTO> ObtieneDireccion(string codigoPostal);
         Task<RemoteResponseDTO> ConsultaDatosFiscales(string rfc);
+        Task<RemoteResponseDTO> ConsultaMembresiaFacturable(string membresia);
+        Task<RemoteResponseDTO> SolicitaFactura(DireccionFiscalActualiza direccionFiscal);
         Task<CDNConfig> GetDataVersion();
     }
 }

@@ -10,11 +10,11 @@ namespace cylaza.Services.Orquestador
         /// <summary>
         /// Wraps a fixed mensaje the way the other members do: error false and Error.No 0.
         /// </summary>
-        private static RemoteResponseDTO RespuestaExitosa(string mensaje, bool conError = true)
+        private static RemoteResponseDTO RespuestaExitosa(string mensaje)
         {
             return new RemoteResponseDTO
             {
-                Error = conError ? new Error { No = 0 } : null,
+                Error = new Error { No = 0 },
                 Datos = new OrquestadorResponse { error = false, mensaje = mensaje }
             };
         }
@@ -211,9 +211,6 @@ namespace cylaza.Services.Orquestador
     ""Colonias"": [ { ""idColonia"": 1, ""colonia"": ""Centro"" }, { ""idColonia"": 2, ""colonia"": ""Periodistas"" } ] } }");
         }
 
-        /// <summary>
-        /// Success here is a reply without an Error object.
-        /// </summary>
         public async Task<RemoteResponseDTO> ConsultaDatosFiscales(string rfc)
         {
             await Task.Delay(1000);
@@ -223,7 +220,22 @@ namespace cylaza.Services.Orquestador
     ""clvRegimenFiscal"": ""612"", ""descRegimenFiscal"": ""Personas Físicas con Actividades Empresariales y Profesionales"",
     ""clvUsoCFDI"": ""G03"", ""descUsoCFDI"": ""Gastos en general"", ""tipoPago"": ""Tarjeta"",
     ""calle"": ""Av. Juárez"", ""numeroExterior"": ""100"", ""numeroInterior"": """", ""colonia"": ""Centro"",
-    ""codigoPostal"": ""42000"", ""estado"": ""Hidalgo"", ""municipio"": ""Pachuca de Soto"" } } }", false);
+    ""codigoPostal"": ""42000"", ""estado"": ""Hidalgo"", ""municipio"": ""Pachuca de Soto"" } } }");
+        }
+
+        /// <summary>
+        /// Every membership may be invoiced.
+        /// </summary>
+        public async Task<RemoteResponseDTO> ConsultaMembresiaFacturable(string membresia)
+        {
+            await Task.Delay(1000);
+            return RespuestaExitosa(@"{ ""estatus"": true, ""timeSpan"": """", ""mensaje"": ""OK"", ""datos"": { ""banPermiteFactura"": true, ""idMembresia"": 12617443, ""titular"": ""Carlos Medina Ruiz"" } }");
+        }
+
+        public async Task<RemoteResponseDTO> SolicitaFactura(DireccionFiscalActualiza direccionFiscal)
+        {
+            await Task.Delay(1000);
+            return RespuestaExitosa("Factura solicitada para la membresía " + direccionFiscal.membresia);
         }
     }
 }

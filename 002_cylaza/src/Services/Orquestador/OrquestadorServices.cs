@@ -53,6 +53,9 @@ namespace cylaza.Services.Orquestador
         public Task<RemoteResponseDTO> DetalleCupones(int idMembresia, List<int> ListadoCupones) => Envia(new { idMembresia, ListadoCupones });
         public Task<RemoteResponseDTO> GuardaCupon(int idCupon, int idMembresia, int idSocio) => Envia(new { idCupon, idMembresia, idSocio });
         public Task<RemoteResponseDTO> ObtieneCuponGuardado(int idSocio) => Envia(new { idSocio });
+        public Task<RemoteResponseDTO> CanjeaCupon(int id, string Codigo, int idCodigoCupon) => Envia(new { id, Codigo, idCodigoCupon });
+        public Task<RemoteResponseDTO> EliminaCupon(int idCuponUtilizado) => Envia(new { idCuponUtilizado });
+        public Task<RemoteResponseDTO> CalificaCupon(int idSucursal, int idProveedor, int idSocio, int idCuponUtilizado, int Calificacion, string Comentario) => Envia(new { idSucursal, idProveedor, idSocio, idCuponUtilizado, Calificacion, Comentario });
         public Task<RemoteResponseDTO> TiposMembresia() => Envia(new { });
         public Task<RemoteResponseDTO> ValidaCodigo(string codigo) => Envia(new { codigo });
         public Task<RemoteResponseDTO> RenuevaMembresia(RenuevaMembresia renuevaMembresia) => Envia(new { renuevaMembresia });
@@ -64,7 +67,17 @@ namespace cylaza.Services.Orquestador
         public Task<RemoteResponseDTO> ObtenRegimenFiscalCFDI(string tipoPersona) => Envia(new { tipoPersona });
         public Task<RemoteResponseDTO> ObtieneDireccion(string codigoPostal) => Envia(new { codigoPostal });
         public Task<RemoteResponseDTO> ConsultaDatosFiscales(string rfc) => Envia(new { rfc });
+        public Task<RemoteResponseDTO> ConsultaMembresiaFacturable(string membresia) => Envia(new { membresia });
+        public Task<RemoteResponseDTO> SolicitaFactura(DireccionFiscalActualiza direccionFiscal) => Envia(new { direccionFiscal });
 
-        public async Task<CDNConfig> GetDataVersion() => JsonConvert.DeserializeObject<CDNConfig>((string)(await ExecuteRemoteGet(EndPoints.GET_VERSION)).Datos ?? "");
+        /// <summary>
+        /// El documento de versión queda también en SecureStorage "CdnConfig", de donde MembresiaViewModel lee si la actualización es forzosa.
+        /// </summary>
+        public async Task<CDNConfig> GetDataVersion()
+        {
+            var documento = (string)(await ExecuteRemoteGet(EndPoints.GET_VERSION)).Datos;
+            if (documento != null) await Xamarin.Essentials.SecureStorage.SetAsync("CdnConfig", documento);
+            return JsonConvert.DeserializeObject<CDNConfig>(documento ?? "");
+        }
     }
 }

@@ -1,0 +1,11 @@
+namespace cylaza.Views
+{
+    public partial class BuscadorPage : CustomNavBar
+    {
+        public BuscadorPage()
+        {
+            InitializeComponent();
+            IsRoot = true;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace cylaza.Views
+{
+    public partial class BuscadorTDCPage : CustomNavBar
+    {
+        public BuscadorTDCPage()
+        {
+            InitializeComponent();
+            IsRoot = true;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace cylaza.Views
+{
+    public partial class CuponesPage : CustomNavBar
+    {
+        public CuponesPage()
+        {
+            InitializeComponent();
+            IsRoot = true;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace cylaza.Views
+{
+    public partial class DetalleSucursalPage : CustomNavBar
+    {
+        public DetalleSucursalPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

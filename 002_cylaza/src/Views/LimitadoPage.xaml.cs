@@ -1,0 +1,11 @@
+namespace cylaza.Views
+{
+    public partial class LimitadoPage : CustomNavBar
+    {
+        public LimitadoPage()
+        {
+            InitializeComponent();
+            IsRoot = true;
+        }
+    }
+}

@@ -1,0 +1,123 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using Android.App;
+using Android.Content.PM;
+using cylaza.Droid;
+using cylaza.Services.Settings;
+using cylaza.Services.Storage;
+using cylaza.ViewModels;
+using cylaza.Views;
+using Firebase.Iid;
+using Firebase.Messaging;
+using HeadlessForms;
+using LorvoNo.Services.Container;
+using Plugin.CurrentActivity;
+using Xamarin.Forms;
+using Xunit;
+
+namespace cylaza.Tests.AndroidHead
+{
+    [Collection("app")]
+    public class AndroidTests
+    {
+        public AndroidTests() => Plataforma.Servidor();
+
+        static object Propiedad(string clave) => Headless.Run(() => Xamarin.Forms.Application.Current.Properties.TryGetValue(clave, out var v) ? v : null);
+
+        [Fact]
+        public void A_push_message_is_stored_and_posted_and_its_tap_opens_the_app_on_it()
+        {
+            Plataforma.IniciaSesion("ana.garcia@correo.example", "1234");
+            var mensaje = new RemoteMessage("GENERAL", new Dictionary<string, string> { ["title"] = "Aviso", ["txt"] = "Tu cita es mañana" }, new RemoteMessage.Notification("Aviso", "Tu cita es mañana"));
+            Headless.Run(() => { new MyFirebaseMessagingService().OnMessageReceived(mensaje); return 0; });
+
+            Assert.True(Headless.Until(() => ContainerService.Resolve<IStorageService>().ObtenNotificaciones().Any(n => n.title == "Aviso" && n.txt == "Tu cita es mañana")));
+            Plataforma.Menu("notificaciones");
+            Assert.Contains(Plataforma.Vm<NotificacionesViewModel>().Notificaciones, n => n.title == "Aviso" && n.txt == "Tu cita es mañana");
+            Assert.True(Headless.Until(() => { lock (NotificationManager.Shown) return NotificationManager.Shown.Any(n => n.ContentIntent.Intent.GetStringExtra("txt") == "Tu cita es mañana"); }));
+            Notification aviso;
+            lock (NotificationManager.Shown) aviso = NotificationManager.Shown.Last(n => n.ContentIntent.Intent.GetStringExtra("txt") == "Tu cita es mañana");
+            Assert.True(NotificationManager.Channels.ContainsKey(aviso.ChannelId));
+            Assert.Equal(("CYLAZA", "Aviso"), (aviso.ChannelId, aviso.ContentIntent.Intent.GetStringExtra("title")));
+
+            // The user taps it: Android starts the activity its intent names, with its extras.
+            var actividad = (MainActivity)System.Activator.CreateInstance(aviso.ContentIntent.Intent.Component);
+            actividad.Intent = aviso.ContentIntent.Intent;
+            Headless.Run(() => { actividad.PerformCreate(null); return 0; });
+            var detalle = Plataforma.Espera<DetalleNotificacionPage>();
+            var notificacion = Headless.Run(() => ((DetalleNotificacionViewModel)detalle.BindingContext).Notificacion);
+            Assert.Equal(("Aviso", "Tu cita es mañana"), (notificacion.title, notificacion.txt));
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task A_refreshed_token_is_kept_and_sent_at_the_next_holder_login_and_later_logins_still_sign_in()
+        {
+            Plataforma.Inicia();
+            FirebaseInstanceId.Instance.Token = "token-ana";
+            new MyFirebaseIIDService().OnTokenRefresh();
+            FirebaseInstanceId.Instance.Token = "";
+            new MyFirebaseIIDService().OnTokenRefresh();
+            Assert.Equal("token-ana", await Xamarin.Essentials.SecureStorage.GetAsync("tokenFB"));
+            Assert.Contains("GENERAL", FirebaseMessaging.Topics);
+            Assert.Contains("EJEMPLO", FirebaseMessaging.Topics);
+
+            Entra("ana.garcia@correo.example", "1234");
+            var estado = (JsonObject)typeof(Program).GetField("Estado", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.Equal("token-ana", estado["membresias"].AsArray().First(m => (int)m["idSocio"] == 5001)["TokenFB"]?.ToString());
+
+            // Signed out and in again, once the token is registered: the membership is still stored.
+            Plataforma.Responde(true);
+            Plataforma.Menu("salir");
+            Entra("ana.garcia@correo.example", "1234");
+            Plataforma.Espera<MembresiaPage>();
+            Assert.Equal("0738041600001001", Headless.Run(() => ContainerService.Resolve<IStorageService>().MembresiaActual()?.NO_TARJETA));
+        }
+
+        static void Entra(string correo, string pin)
+        {
+            var login = Plataforma.Vm<LoginViewModel>();
+            Headless.Run(() => { login.Email = correo; login.Pin = pin; return 0; });
+            Plataforma.Ejecuta(login.EntrarCommand);
+            Assert.True(Headless.Until(() => Xamarin.Forms.Application.Current.MainPage is MainPage), Plataforma.Dialogos);
+        }
+
+        [Fact]
+        public void The_location_answer_is_saved_as_LocationGranted_and_the_map_reads_it()
+        {
+            Plataforma.IniciaSesion("ana.garcia@correo.example", "1234");
+            Assert.Equal(true, Propiedad("LocationGranted"));
+
+            var actividad = (MainActivity)CrossCurrentActivity.Current.Activity;
+            var pedidos = actividad.RequestedPermissions;
+            lock (PackageManager.GrantedPermissions) PackageManager.GrantedPermissions.ExceptWith(new[] { global::Android.Manifest.Permission.AccessFineLocation, global::Android.Manifest.Permission.AccessCoarseLocation });
+            Headless.Run(() => { actividad.OnRequestPermissionsResult(0, pedidos, pedidos.Select(p => p.Contains("LOCATION") ? Permission.Denied : Permission.Granted).ToArray()); return 0; });
+            Assert.True(Headless.Until(() => Propiedad("LocationGranted") is false));
+
+            // Granted again on the next start; the map then loads the branches near the user.
+            Plataforma.Inicia(reinicio: true);
+            Assert.True(Headless.Until(() => Propiedad("LocationGranted") is true));
+            Plugin.Geolocator.CrossGeolocator.DevicePosition = new Plugin.Geolocator.Abstractions.Position(19.434, -99.137);
+            try
+            {
+                Plataforma.Menu("red");
+                var red = Plataforma.Espera<RedPage>();
+                Assert.True(Headless.Until(() => ((Xamarin.Forms.Maps.Map)((StackLayout)red.FindByName("ContentMap")).Children[0]).Pins.Count > 0), Plataforma.Dialogos);
+            }
+            finally { Plugin.Geolocator.CrossGeolocator.DevicePosition = null; }
+        }
+
+        [Fact]
+        public void The_settings_service_is_the_Android_one_and_opens_the_settings_screens()
+        {
+            Plataforma.Inicia();
+            var ajustes = Headless.Run(() => DependencyService.Get<ISettingsService>());
+            Assert.IsType<SettingsServiceAndroid>(ajustes);
+
+            Headless.Run(() => { ajustes.OpenGPSSettings(); ajustes.OpenSettings(); return 0; });
+            Assert.Contains("[START] android.settings.LOCATION_SOURCE_SETTINGS", Plataforma.Dialogos);
+            Assert.Contains("[START] android.settings.APPLICATION_DETAILS_SETTINGS package:com.cylaza (result 10001)", Plataforma.Dialogos);
+        }
+    }
+}

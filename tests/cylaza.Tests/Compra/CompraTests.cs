@@ -1,0 +1,218 @@
+using System;
+using cylaza.Services.Storage;
+using cylaza.ViewModels;
+using cylaza.Views;
+using HeadlessForms;
+using LorvoNo.Services.Container;
+using LorvoNo.Services.Navigation;
+using Xunit;
+
+namespace cylaza.Tests.Compra
+{
+    [Collection("app")]
+    public class CompraTests
+    {
+        public CompraTests() => Plataforma.Servidor();
+
+        static readonly string Anio = (DateTime.Today.Year + 2 - 2000).ToString();
+
+        /// <summary>Login page → "Regístrate" → the given sign-up option.</summary>
+        static T Opcion<T>(string opcion) where T : class
+        {
+            Plataforma.Inicia();
+            Plataforma.Ejecuta(Plataforma.Vm<LoginViewModel>().RegistroCommand);
+            Plataforma.Ejecuta(Plataforma.Vm<MenuRegistroViewModel>().MuestraOpcionCommand, opcion);
+            return Plataforma.Vm<T>();
+        }
+
+        /// <summary>The promotion code BIENVENIDA20 in registro_membresia, then the buyer's data in compra.</summary>
+        static CompraViewModel Compra()
+        {
+            var registro = Opcion<RegistroMembresiaViewModel>("1");
+            Headless.Run(() => registro.Codigo = "BIENVENIDA20");
+            Plataforma.Ejecuta(registro.ValidarCommand);
+            var compra = Plataforma.Vm<CompraViewModel>();
+            Headless.Run(() =>
+            {
+                var d = compra.Datos;
+                (d.NOMBRE, d.PATERNO, d.CORREO, d.PIN, d.TELEFONO) = ("Marta", "Soto", "marta.soto@correo.example", "1357", "5587654321");
+                return compra.AceptaTyC = true;
+            });
+            return compra;
+        }
+
+        /// <summary>The card form, the same on compra, renovacion and PagarRenovacion.</summary>
+        static void Tarjeta(object vm, string numero) => Headless.Run(() =>
+        {
+            foreach (var (campo, valor) in new[] { ("HolderName", "Marta Soto"), ("Number", numero), ("ExpirationMonth", "12"), ("ExpirationYear", Anio), ("Cvv2", "123") })
+                vm.GetType().GetProperty(campo).SetValue(vm, valor);
+            return 0;
+        });
+
+        static void Ve(string texto) => Assert.True(Headless.Until(() => Plataforma.Dialogos.Contains(texto)), Plataforma.Dialogos);
+
+        [Fact]
+        public void Registro_membresia_takes_a_plan_to_the_cart_and_a_promotion_code_opens_compra()
+        {
+            var registro = Opcion<RegistroMembresiaViewModel>("1");
+            Assert.True(Headless.Until(() => registro.Tarjetas != null));
+            Plataforma.Ejecuta(registro.Tarjetas[0].ComprarCommand);
+            Assert.True(Headless.Until(() => registro.Items == "1" && registro.TotalCarro == 1499));
+
+            Headless.Run(() => registro.Codigo = "NOEXISTE");
+            Plataforma.Ejecuta(registro.ValidarCommand);
+            Ve("solo puede ser usado");
+            Headless.Run(() => registro.Codigo = "BIENVENIDA20");
+            Plataforma.Ejecuta(registro.ValidarCommand);
+
+            var compra = Plataforma.Vm<CompraViewModel>();
+            Assert.Equal(("CYLAZA Black", 1199.2), Headless.Run(() => (compra.Detalles[0].NOMBRE, Math.Round(compra.Saldo, 2))));
+        }
+
+        [Fact]
+        public void Compra_by_card_is_declined_and_at_a_store_gives_a_reference()
+        {
+            var compra = Compra();
+            Headless.Run(() => compra.AceptaTyC = false);
+            Plataforma.Ejecuta(compra.ComprarCommand);
+            Ve("Acepte términos");
+            Headless.Run(() => compra.AceptaTyC = true);
+            Plataforma.Ejecuta(compra.ComprarCommand);
+            Assert.True(Headless.Until(() => compra.Paso2));
+
+            Tarjeta(compra, "4111111111111112");
+            Plataforma.Ejecuta(compra.PagarCommand);
+            Ve("Datos de la tarjeta inválidos");
+            Tarjeta(compra, "4111111111111111");
+            Plataforma.Ejecuta(compra.PagarCommand);
+            Ve("La tarjeta fue declinada");
+
+            Headless.Run(() => compra.PagoEfectivo = true);
+            Plataforma.Ejecuta(compra.ComprarCommand);
+            Assert.True(Headless.Until(() => compra.Recibo != null), Plataforma.Dialogos);
+            Assert.Matches("^1010[0-9]{10}$", compra.Recibo.ReferenciaOpenPay);
+            Assert.Equal((1199.2, false), (compra.Recibo.Pago, compra.Paso3));
+        }
+
+        [Fact]
+        public void An_approved_card_purchase_creates_the_membership_and_the_quick_access_logs_the_buyer_in()
+        {
+            var compra = Compra();
+            Plataforma.Ejecuta(compra.ComprarCommand);
+            Tarjeta(compra, "4111111111111111");
+            Program.ApruebaCargos = true;
+            try
+            {
+                Plataforma.Ejecuta(compra.PagarCommand);
+                Assert.True(Headless.Until(() => compra.Paso3), Plataforma.Dialogos);
+            }
+            finally { Program.ApruebaCargos = false; }
+            Assert.Equal("0738041600001007", compra.Detalles[0].Datos.MEMBRESIA);
+
+            Plataforma.Ejecuta(compra.ContinuarCommand);
+            Plataforma.Espera<MembresiaPage>();
+            Assert.Equal("0738041600001007", Headless.Run(() => ContainerService.Resolve<IStorageService>().MembresiaActual().NO_TARJETA));
+            // Login pages of earlier phones in this process answer the message too: their sign-ins end here.
+            Headless.Until(() => false, 1000);
+        }
+
+        /// <summary>registro_renovacion with Luis's membership and the renewal code: renovacion.</summary>
+        static RenovacionViewModel Renovacion()
+        {
+            var registro = Opcion<RegistroRenovacionViewModel>("4");
+            Assert.True(Headless.Until(() => registro.Tarjetas != null));
+            Headless.Run(() => (registro.Membresia, registro.Codigo) = ("0738041600001002", "RENUEVA1002"));
+            Plataforma.Ejecuta(registro.ValidarCommand);
+            return Plataforma.Vm<RenovacionViewModel>();
+        }
+
+        [Fact]
+        public void Renovacion_needs_the_terms_opens_the_documents_declines_the_card_and_gives_a_store_reference()
+        {
+            var renovacion = Renovacion();
+            Assert.Equal(539.1, Headless.Run(() => Math.Round(renovacion.Detalle.Saldo, 2)));
+            Plataforma.Ejecuta(renovacion.ComprarCommand);
+            Ve("Acepte términos");
+            Plataforma.Ejecuta(renovacion.MuestraDocumentosCommand);
+            Plataforma.Espera<WebPage>();
+            Headless.Run(() => ContainerService.Resolve<INavigationService>().PopPage());
+
+            Headless.Run(() => renovacion.Acepta = true);
+            Plataforma.Ejecuta(renovacion.ComprarCommand);
+            Assert.True(Headless.Until(() => renovacion.Paso2 && renovacion.PagoTarjeta));
+            Tarjeta(renovacion, "4111111111111111");
+            Plataforma.Ejecuta(renovacion.PagarCommand);
+            Ve("No se pudo procesar el pago");
+
+            Headless.Run(() => renovacion.PagoEfectivo = true);
+            Plataforma.Ejecuta(renovacion.ComprarCommand);
+            Assert.True(Headless.Until(() => renovacion.RenuevaMembresia.RECIBO_TIENDA != null && renovacion.Paso2), Plataforma.Dialogos);
+            Assert.Matches("^1010[0-9]{10}$", renovacion.RenuevaMembresia.RECIBO_TIENDA.ReferenciaOpenPay);
+            Assert.Equal(539.1, renovacion.RenuevaMembresia.RECIBO_TIENDA.Pago);
+        }
+
+        [Fact]
+        public void An_approved_renewal_extends_the_validity_and_the_next_login_shows_it()
+        {
+            var renovacion = Renovacion();
+            Headless.Run(() => renovacion.Acepta = true);
+            Plataforma.Ejecuta(renovacion.ComprarCommand);
+            Tarjeta(renovacion, "4111111111111111");
+            Program.ApruebaCargos = true;
+            try
+            {
+                Plataforma.Ejecuta(renovacion.PagarCommand);
+                Assert.True(Headless.Until(() => renovacion.Paso3), Plataforma.Dialogos);
+            }
+            finally { Program.ApruebaCargos = false; }
+            Assert.Equal("30/06/2031", renovacion.CompraResponse.FecVigencia);
+
+            Plataforma.IniciaSesion("luis.hernandez@correo.example", "5678");
+            Assert.Equal("30/06/2031", Headless.Run(() => ContainerService.Resolve<IStorageService>().MembresiaActual().FECHA_VIGENCIA));
+        }
+
+        [Fact]
+        public void PagarRenovacion_without_a_code_declines_the_card_and_at_a_store_opens_the_receipt()
+        {
+            var registro = Opcion<RegistroRenovacionViewModel>("4");
+            Assert.True(Headless.Until(() => registro.Tarjetas != null));
+            Headless.Run(() => registro.Membresia = "0738041600001002");
+            Plataforma.Ejecuta(registro.ValidarCommand);
+            Assert.True(Headless.Until(() => registro.Items == "1"));
+            Plataforma.Ejecuta(registro.ComprarCommand);
+            var pagar = Plataforma.Vm<PagarRenovacionViewModel>();
+            Plataforma.Ejecuta(pagar.MuestraDocumentosCommand);
+            Plataforma.Espera<WebPage>();
+            Headless.Run(() => ContainerService.Resolve<INavigationService>().PopPage());
+
+            Headless.Run(() => pagar.PagoTarjeta = pagar.AceptaTyC = true);
+            Plataforma.Ejecuta(pagar.ComprarCommand);
+            Assert.True(Headless.Until(() => pagar.Paso2));
+            Tarjeta(pagar, "4111111111111111");
+            Plataforma.Ejecuta(pagar.PagarCommand);
+            Ve("La tarjeta fue declinada");
+
+            Headless.Run(() => pagar.PagoEfectivo = true);
+            Plataforma.Ejecuta(pagar.ComprarCommand);
+            Assert.True(Headless.Until(() => pagar.Detalles[0].Datos.RECIBO_TIENDA != null), Plataforma.Dialogos);
+            Assert.Equal(599, pagar.Detalles[0].Datos.RECIBO_TIENDA.Pago);
+            Plataforma.Ejecuta(pagar.ReciboCommand);
+            Assert.True(Headless.Until(() => Plataforma.Vm<WebViewModel>() != null));
+        }
+
+        [Fact]
+        public void A_fourth_card_charge_of_the_day_is_refused_with_3005()
+        {
+            var compra = Compra();
+            Plataforma.Ejecuta(compra.ComprarCommand);
+            Tarjeta(compra, "4111111111111111");
+            for (var i = 1; i <= 3; i++)
+            {
+                Plataforma.Ejecuta(compra.PagarCommand);
+                Assert.True(Headless.Until(() => Plataforma.Dialogos.Split("declinada").Length == i + 1), Plataforma.Dialogos);
+            }
+            Plataforma.Ejecuta(compra.PagarCommand);
+            Ve("3005: Su tarjeta rebasa");
+        }
+    }
+}
