@@ -87,8 +87,6 @@ namespace Android.OS
 
         public string GetString(string key) => valores.TryGetValue(key, out var v) ? v as string : null;
 
-        public void PutString(string key, string value) => valores[key] = value;
-
         public override string ToString() => "{" + string.Join(", ", valores.Select(v => v.Key + "=" + v.Value)) + "}";
     }
 
@@ -187,15 +185,9 @@ namespace Android.Content
 
         public Android.Net.Uri Data { get; private set; }
 
-        public ActivityFlags Flags { get; private set; }
-
         public Bundle Extras { get; private set; }
 
-        public Intent AddFlags(ActivityFlags flags)
-        {
-            Flags |= flags;
-            return this;
-        }
+        public Intent AddFlags(ActivityFlags flags) => this;
 
         public Intent SetData(Android.Net.Uri data)
         {
@@ -252,9 +244,7 @@ namespace Android.App
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class IntentFilterAttribute : Attribute
     {
-        public IntentFilterAttribute(string[] actions) => Actions = actions;
-
-        public string[] Actions { get; }
+        public IntentFilterAttribute(string[] actions) { }
     }
 
     public class Application : ContextWrapper
@@ -304,16 +294,9 @@ namespace Android.App
 
     public class NotificationChannel : Java.Lang.Object
     {
-        public NotificationChannel(string id, string name, NotificationImportance importance)
-        {
-            Id = id;
-            Name = name;
-            Importance = importance;
-        }
+        public NotificationChannel(string id, string name, NotificationImportance importance) => Id = id;
 
         public string Id { get; }
-        public string Name { get; }
-        public NotificationImportance Importance { get; }
         public string Description { get; set; }
     }
 
@@ -321,10 +304,8 @@ namespace Android.App
     {
         public int Id { get; internal set; }
         public string ChannelId { get; internal set; }
-        public int SmallIcon { get; internal set; }
         public string Title { get; internal set; }
         public string Text { get; internal set; }
-        public bool AutoCancel { get; internal set; }
         public PendingIntent ContentIntent { get; internal set; }
 
         public override string ToString() => $"#{Id} [{ChannelId}] {Title}: {Text}" + (ContentIntent != null ? " -> " + ContentIntent.Intent : "");

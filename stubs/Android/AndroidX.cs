@@ -48,13 +48,13 @@ namespace AndroidX.Core.App
 
             public Builder(Context context, string channelId) => notificacion.ChannelId = channelId;
 
-            public Builder SetSmallIcon(int icon) { notificacion.SmallIcon = icon; return this; }
+            public Builder SetSmallIcon(int icon) => this;
 
             public Builder SetContentTitle(string title) { notificacion.Title = title; return this; }
 
             public Builder SetContentText(string text) { notificacion.Text = text; return this; }
 
-            public Builder SetAutoCancel(bool autoCancel) { notificacion.AutoCancel = autoCancel; return this; }
+            public Builder SetAutoCancel(bool autoCancel) => this;
 
             public Builder SetStyle(BigTextStyle style) { notificacion.Text = style.Texto; return this; }
 

@@ -17,14 +17,7 @@ namespace Xamarin.Forms
     [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
     public sealed class ExportRendererAttribute : Attribute
     {
-        public ExportRendererAttribute(Type handler, Type target)
-        {
-            Handler = handler;
-            Target = target;
-        }
-
-        public Type Handler { get; }
-        public Type Target { get; }
+        public ExportRendererAttribute(Type handler, Type target) { }
     }
 }
 
@@ -35,22 +28,10 @@ namespace Xamarin.Forms.Platform.Android
         public static int TabLayoutResource { get; set; }
         public static int ToolbarResource { get; set; }
 
-        protected override void OnCreate(Bundle savedInstanceState) => base.OnCreate(savedInstanceState);
-
         protected void LoadApplication(Application application) => Headless.LoadApplication(application);
     }
 
-    public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element
-    {
-        public ElementChangedEventArgs(TElement oldElement, TElement newElement)
-        {
-            OldElement = oldElement;
-            NewElement = newElement;
-        }
-
-        public TElement OldElement { get; }
-        public TElement NewElement { get; }
-    }
+    public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element { }
 
     public abstract class VisualElementRenderer<TElement> : global::Android.Views.ViewGroup where TElement : VisualElement
     {
@@ -66,9 +47,7 @@ namespace Xamarin.Forms.Platform.Android
 
     public class ViewRenderer : ViewRenderer<View, global::Android.Views.View> { }
 
-    public abstract class DatePickerRendererBase<TControl> : ViewRenderer<DatePicker, TControl> where TControl : global::Android.Widget.EditText { }
-
-    public class DatePickerRenderer : DatePickerRendererBase<global::Android.Widget.EditText> { }
+    public class DatePickerRenderer : ViewRenderer<DatePicker, global::Android.Widget.EditText> { }
 
     public static class ColorExtensions
     {

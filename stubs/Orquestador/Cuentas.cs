@@ -12,7 +12,9 @@ public partial class Program
         ?? throw Falla(101, "La membresía no existe");
     static JsonNode Plan(JsonObject m) => Estado["planes"]!.AsArray().First(p => Entero(p!["Producto"]) == Entero(m["Producto"]))!;
     static string Imagen(JsonObject m, string lado) => $"{UrlBase}/tarjetas/{m["Producto"]}-{lado}.png";
-    static bool Vencida(JsonObject m) => DateTime.ParseExact(Texto(m["FECHA_VIGENCIA"]), "dd/MM/yyyy", CultureInfo.InvariantCulture) < DateTime.Today;
+    static DateTime Vigencia(JsonObject m) => DateTime.ParseExact(Texto(m["FECHA_VIGENCIA"]), "dd/MM/yyyy", CultureInfo.InvariantCulture);
+    static bool Vencida(JsonObject m) => Vigencia(m) < DateTime.Today;
+    static JsonObject PorSocio(int idSocio) => Membresias.FirstOrDefault(m => Entero(m["idSocio"]) == idSocio) ?? throw Falla(108, "El idSocio no existe");
 
     // La membresía como la lee el modelo Membresia de la app.
     static JsonObject Documento(JsonObject m)
@@ -91,7 +93,7 @@ public partial class Program
             throw Falla(105, "El correo electrónico ya se encuentra registrado");
         if (email != "") m["EMAIL"] = email;
         if (telefono != "") m["telTelefono"] = telefono;
-        if (fecha != "") m["FECHA_NACIMIENTO"] = DateTime.ParseExact(fecha, "yyyy/MM/dd", CultureInfo.InvariantCulture).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
+        if (fecha != "") m["FECHA_NACIMIENTO"] = Fecha(DateTime.ParseExact(fecha, "yyyy/MM/dd", CultureInfo.InvariantCulture));
         if (Texto(p["pinNuevo"]) != "") m["pin"] = Texto(p["pinNuevo"]);
         return "Membresía actualizada";
     }
@@ -110,7 +112,7 @@ public partial class Program
     [Operacion]
     static string AgregaTokenFBTitular(JsonObject p)
     {
-        var m = Membresias.FirstOrDefault(x => Entero(x["idSocio"]) == Entero(p["idSocio"])) ?? throw Falla(108, "El idSocio no existe");
+        var m = PorSocio(Entero(p["idSocio"]));
         if (Texto(m["id_tiposocio"]) != "TITULAR")
             throw Falla(109, "El idSocio no es de un titular ");
         if (Texto(p["tokenFB"]).Trim() == "")

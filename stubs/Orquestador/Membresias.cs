@@ -10,7 +10,7 @@ public partial class Program
     static string TiposMembresia(JsonObject p) => new JsonArray(Estado["tiposMembresia"]!.AsArray().Select(t =>
     {
         var d = t!.DeepClone().AsObject();
-        var plan = Estado["planes"]!.AsArray().First(x => Entero(x!["Producto"]) == Entero(t["Producto"]))!;
+        var plan = Plan(d);
         d["NOMBRE"] = Texto(plan["NOMBRE"]); d["BENEFICIOS"] = plan["BENEFICIOS"]!.DeepClone();
         d["IMAGEN"] = Imagen(d, "frente");
         return (JsonNode)d;
@@ -20,8 +20,7 @@ public partial class Program
     static string ObtieneBeneficiarioSeguro(JsonObject p)
     {
         var idSocio = Entero(p["idSocio"]);
-        if (!Membresias.Any(m => Entero(m["idSocio"]) == idSocio))
-            throw Falla(108, "El idSocio no existe");
+        PorSocio(idSocio);
         return new JsonArray(Estado["beneficiariosSeguro"]!.AsArray().Where(b => Entero(b!["idSocio"]) == idSocio).Select(b => b!.DeepClone()).ToArray()).ToJsonString();
     }
 
@@ -48,7 +47,7 @@ public partial class Program
         {
             ["idBeneficiarioSeguro"] = lista.Select(b => Entero(b!["idBeneficiarioSeguro"])).DefaultIfEmpty().Max() + 1, ["idSocio"] = idSocio,
             ["nombre"] = Texto(p["nombre"]).Trim(), ["apellidoPaterno"] = Texto(p["apellidoPaterno"]).Trim(), ["apellidoMaterno"] = Texto(p["apellidoMaterno"]).Trim(),
-            ["fechaNacimiento"] = fecha.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), ["genero"] = genero,
+            ["fechaNacimiento"] = Fecha(fecha), ["genero"] = genero,
             ["parentesco"] = parentesco, ["descparentesco"] = Texto(parentescos[parentesco]),
         });
         return "Beneficiario registrado";

@@ -14,7 +14,6 @@ public partial class Program
     static IEnumerable<JsonObject> CodigosPromocion => Estado["codigos"]!.AsArray().OfType<JsonObject>();
     static JsonArray Cargos => Estado["cargos"]!.AsArray();
     static string Fecha(DateTime d) => d.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
-    static double Importe(JsonNode n) => double.TryParse(Texto(n), NumberStyles.Float, CultureInfo.InvariantCulture, out var d) ? d : 0;
     static string Monto(double d) => d.ToString("0.00", CultureInfo.InvariantCulture);
 
     // El plan a la venta por su programa de venta (ID), como lo da TiposMembresia.
@@ -23,7 +22,7 @@ public partial class Program
 
     // El precio con el descuento del código (Tipo "%" es porcentaje; otro, un importe fijo).
     static double ConDescuento(double precio, JsonObject c) => c == null ? precio
-        : Math.Max(0, Texto(c["Tipo"]) == "%" ? precio * (1 - Importe(c["Descuento"]) / 100) : precio - Importe(c["Descuento"]));
+        : Math.Max(0, Texto(c["Tipo"]) == "%" ? precio * (1 - Numero(c["Descuento"]) / 100) : precio - Numero(c["Descuento"]));
 
     static string Decodifica(string texto)
     {
@@ -44,9 +43,9 @@ public partial class Program
         var t = TipoVenta(m == null ? Entero(c["ID"]) : Entero(m["idProgramaVenta"]));
         var d = new JsonObject
         {
-            ["NOMBRE"] = Texto(t["NOMBRE"]), ["ID"] = Entero(t["ID"]), ["IMAGEN"] = Texto(t["IMAGEN"]), ["PRECIO"] = Importe(t["PRECIO"]),
+            ["NOMBRE"] = Texto(t["NOMBRE"]), ["ID"] = Entero(t["ID"]), ["IMAGEN"] = Texto(t["IMAGEN"]), ["PRECIO"] = Numero(t["PRECIO"]),
             ["Producto"] = Entero(t["Producto"]), ["TV"] = Entero(t["TV"]), ["NV"] = Entero(t["NV"]), ["fecVigencia"] = Texto(t["FecVigenciaPV"]),
-            ["Tipo"] = Texto(c["Tipo"]), ["Descuento"] = Importe(c["Descuento"]),
+            ["Tipo"] = Texto(c["Tipo"]), ["Descuento"] = Numero(c["Descuento"]),
         };
         if (m != null) d["MEMBRESIA"] = Documento(m);
         return new JsonArray(d).ToJsonString();
@@ -90,15 +89,15 @@ public partial class Program
     }
 
     [Operacion]
-    static string Cobra(JsonObject p) => Pago(Cobro(true, Importe(p["pago"]?["amount"]), Texto(p["pago"]?["email"]), Texto(p["pago"]?["TokenId"]))).ToJsonString();
+    static string Cobra(JsonObject p) => Pago(Cobro(true, Numero(p["pago"]?["amount"]), Texto(p["pago"]?["email"]), Texto(p["pago"]?["TokenId"]))).ToJsonString();
 
     [Operacion]
-    static string CobraTienda(JsonObject p) => Pago(Cobro(false, Importe(p["pago"]?["amount"]), Texto(p["pago"]?["email"]), "")).ToJsonString();
+    static string CobraTienda(JsonObject p) => Pago(Cobro(false, Numero(p["pago"]?["amount"]), Texto(p["pago"]?["email"]), "")).ToJsonString();
 
     // Un año más de vigencia, desde hoy si ya venció; sus códigos de renovación quedan usados.
     static string Renueva(JsonObject m)
     {
-        var desde = Vencida(m) ? DateTime.Today : DateTime.ParseExact(Texto(m["FECHA_VIGENCIA"]), "dd/MM/yyyy", CultureInfo.InvariantCulture);
+        var desde = Vencida(m) ? DateTime.Today : Vigencia(m);
         m["FECHA_VIGENCIA"] = Fecha(desde.AddYears(1));
         foreach (var c in CodigosPromocion.Where(c => Entero(c["idMembresia"]) == Entero(m["idMembresia"])))
             c["usado"] = true;
@@ -113,7 +112,7 @@ public partial class Program
         var m = PorId(Entero(r["ID_MEMBRESIA"]));
         var recibo = r["RECIBO"] ?? throw Falla(100, "Falta el recibo del pago");
         var gratis = Texto(recibo["IdTrans"]) == "Gratis" && CodigosPromocion.Any(c => Entero(c["idMembresia"]) == Entero(m["idMembresia"]) && c["usado"] == null
-            && ConDescuento(Importe(TipoVenta(Entero(m["idProgramaVenta"]))["PRECIO"]), c) < 0.1);
+            && ConDescuento(Numero(TipoVenta(Entero(m["idProgramaVenta"]))["PRECIO"]), c) < 0.1);
         var cargo = Cargos.OfType<JsonObject>().FirstOrDefault(c => Texto(c["id"]) == Texto(recibo["IdTrans"]) && Texto(c["status"]) == "completed" && c["aplicado"] == null);
         if (cargo == null && !gratis)
             throw Falla(113, "El pago no está registrado");
@@ -179,7 +178,7 @@ public partial class Program
             var t = TipoVenta(Entero(x["IdProgramaVenta"]));
             var c = renovacion ? null : CodigosPromocion.FirstOrDefault(k => k["idMembresia"] == null && k["usado"] == null
                 && Igual(Texto(k["Codigo"]), Texto(x["CODIGO_PROMOCION"])) && Entero(k["ID"]) == Entero(t["ID"]));
-            return (x, m, t, c, monto: Math.Round(ConDescuento(Importe(t["PRECIO"]), c), 2));
+            return (x, m, t, c, monto: Math.Round(ConDescuento(Numero(t["PRECIO"]), c), 2));
         }).ToList();
         var cargo = Cobro(tarjeta, lineas.Sum(l => l.monto), correo, Texto(pago["TokenId"]));
         if (tarjeta && Texto(cargo["status"]) != "completed")

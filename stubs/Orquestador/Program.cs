@@ -1,6 +1,6 @@
 // Stands in for the orchestration server (ServicioOrquesta) the app talks to: one POST endpoint
-// that runs the named operation on in-memory state loaded from seed.json, plus the version document
-// and the membership card images. Listens on http://127.0.0.1:5180 unless --urls says otherwise.
+// that runs the named operation on in-memory state loaded from seed/*.json, plus the version document,
+// the tips feed and the membership card images. Listens on http://127.0.0.1:5180 unless --urls says otherwise.
 using System.Text.Json.Nodes;
 
 var servidor = Program.Inicia(args);

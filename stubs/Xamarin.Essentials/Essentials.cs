@@ -76,8 +76,8 @@ namespace Xamarin.Essentials
 
     public static class DeviceDisplay
     {
-        /// <summary>This machine has no screen: a 1080 px, 360 dp wide phone display unless a host sets one.</summary>
-        public static DisplayInfo MainDisplayInfo { get; set; } = new DisplayInfo(1080, 3);
+        /// <summary>This machine has no screen: a 1080 px, 360 dp wide phone display.</summary>
+        public static DisplayInfo MainDisplayInfo { get; } = new DisplayInfo(1080, 3);
     }
 
     public static class Launcher

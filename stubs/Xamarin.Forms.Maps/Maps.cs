@@ -6,9 +6,9 @@ using System.Collections.ObjectModel;
 
 namespace Xamarin.Forms.Maps
 {
-    public enum MapType { Street, Satellite, Hybrid }
+    public enum MapType { Street }
 
-    public enum PinType { Generic, Place, SavedPin, SearchResult }
+    public enum PinType { Place }
 
     public struct Position
     {
@@ -31,8 +31,6 @@ namespace Xamarin.Forms.Maps
 
         public double Kilometers => Meters / 1000;
 
-        public static Distance FromMeters(double meters) => new Distance(meters);
-
         public static Distance FromKilometers(double kilometers) => new Distance(kilometers * 1000);
     }
 
@@ -53,8 +51,6 @@ namespace Xamarin.Forms.Maps
         public double LatitudeDegrees { get; }
 
         public double LongitudeDegrees { get; }
-
-        public Distance Radius => Distance.FromKilometers(LatitudeDegrees / 2 * KmPorGrado);
 
         public static MapSpan FromCenterAndRadius(Position center, Distance radius)
         {

@@ -71,7 +71,7 @@ namespace LorvoNo.Behaviors
             BindingContext = element.BindingContext;
         }
 
-        private void OnEvent(object sender, EventArgs e)
+        public void OnEvent(object sender, EventArgs e)
         {
             if (Command == null)
                 return;

@@ -11,18 +11,7 @@ namespace cylaza.Handlers
     {
         public static EventHandler ExecuteNavigateBehavior(EventToCommandBehavior navigateBehavior)
         {
-            return (sender, e) =>
-            {
-                if (navigateBehavior.Command == null)
-                    return;
-
-                object parameter = navigateBehavior.EventArgsConverter != null
-                    ? navigateBehavior.EventArgsConverter.Convert(e, typeof(object), null, null)
-                    : navigateBehavior.CommandParameter;
-
-                if (navigateBehavior.Command.CanExecute(parameter))
-                    navigateBehavior.Command.Execute(parameter);
-            };
+            return navigateBehavior.OnEvent;
         }
     }
 }

@@ -32,7 +32,6 @@ namespace cylaza.ViewModels
         private Recupera recupera;
         private bool _capturaPin;
         private string _pin2;
-        private bool _recuperando;
 
         //Para el registro de eventos de errores no controlados
         private Services.AppCenter.RegistroError ac = new Services.AppCenter.RegistroError();
@@ -52,7 +51,6 @@ namespace cylaza.ViewModels
             Email = "";
             Captura = false;
             CapturaPin = false;
-            Recuperando = true;
         }
 
         public string Pin
@@ -96,18 +94,7 @@ namespace cylaza.ViewModels
         }
 
         //Muestra la captura de la recuperación
-        public bool Recuperando
-        {
-            set
-            {
-                _recuperando = value;
-                RaisePropertyChanged(() => Recuperando);
-            }
-            get
-            {
-                return _recuperando;
-            }
-        }
+        public bool Recuperando => true;
 
         public bool CapturaPin
         {

@@ -33,7 +33,6 @@ namespace cylaza.ViewModels
         private ObservableCollection<ContenedorTarjeta> _carro;
         private bool _muestraCarro;
         private bool _muestraTarjetas;
-        private bool _paso1 = true;
         private string _items;
         private double _totalCarro;
         private Membresia _membresiaRenovar;
@@ -82,15 +81,7 @@ namespace cylaza.ViewModels
         /// <summary>
         /// Primer paso de la renovación: el catálogo (visible junto con MuestraTarjetas)
         /// </summary>
-        public bool Paso1
-        {
-            get { return _paso1; }
-            set
-            {
-                _paso1 = value;
-                RaisePropertyChanged(() => Paso1);
-            }
-        }
+        public bool Paso1 => true;
         public ObservableCollection<ContenedorTarjeta> Carro
         {
             get { return _carro; }

@@ -20,7 +20,6 @@ namespace cylaza.Views
         private RegistroError ac;
         public ResultadosBusquedaPage()
         {
-            // Builds the XAML layout; all page behavior comes from its bindings.
             InitializeComponent();
             BindingContext = new ResultadosBusquedaViewModel();
             ac = new RegistroError();

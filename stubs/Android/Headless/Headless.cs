@@ -112,8 +112,6 @@ namespace HeadlessForms
             });
         }
 
-        public static Task RunAsync(Func<Task> trabajo) => Loop.InvokeAsync(trabajo);
-
         public static T Run<T>(Func<T> trabajo) => Loop.Invoke(trabajo);
 
         /// <summary>Waits (up to the time given) until the condition, read on the UI thread, holds.</summary>

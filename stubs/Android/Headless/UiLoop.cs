@@ -1,8 +1,7 @@
 // Stand-in for the Android main (UI) thread: one thread that runs posted work in order,
-// as the device's Looper does. Exceptions thrown on it are printed and kept in Errors.
+// as the device's Looper does. Exceptions thrown on it are printed.
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -12,8 +11,6 @@ namespace HeadlessForms
     {
         readonly BlockingCollection<Action> cola = new BlockingCollection<Action>();
         readonly Thread hilo;
-
-        public static readonly List<Exception> Errors = new List<Exception>();
 
         /// <summary>Runs after each work item (the platform uses it to send Appearing/Disappearing).</summary>
         public Action AfterEach;
@@ -38,7 +35,6 @@ namespace HeadlessForms
                 }
                 catch (Exception e)
                 {
-                    lock (Errors) Errors.Add(e);
                     Console.Error.WriteLine("[UI EXCEPTION] " + e);
                 }
             }

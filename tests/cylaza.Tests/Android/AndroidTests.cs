@@ -33,13 +33,11 @@ namespace cylaza.Tests.AndroidHead
             var mensaje = new RemoteMessage("GENERAL", new Dictionary<string, string> { ["title"] = "Aviso", ["txt"] = "Tu cita es mañana" }, new RemoteMessage.Notification("Aviso", "Tu cita es mañana"));
             Headless.Run(() => { new MyFirebaseMessagingService().OnMessageReceived(mensaje); return 0; });
 
-            Assert.True(Headless.Until(() => ContainerService.Resolve<IStorageService>().ObtenNotificaciones().Any(n => n.title == "Aviso" && n.txt == "Tu cita es mañana")));
             Plataforma.Menu("notificaciones");
             Assert.Contains(Plataforma.Vm<NotificacionesViewModel>().Notificaciones, n => n.title == "Aviso" && n.txt == "Tu cita es mañana");
-            Assert.True(Headless.Until(() => { lock (NotificationManager.Shown) return NotificationManager.Shown.Any(n => n.ContentIntent.Intent.GetStringExtra("txt") == "Tu cita es mañana"); }));
-            Notification aviso;
-            lock (NotificationManager.Shown) aviso = NotificationManager.Shown.Last(n => n.ContentIntent.Intent.GetStringExtra("txt") == "Tu cita es mañana");
-            Assert.True(NotificationManager.Channels.ContainsKey(aviso.ChannelId));
+            // Posted only on a channel MainActivity created (the stand-in drops it otherwise).
+            Notification aviso = null;
+            Assert.True(Headless.Until(() => { lock (NotificationManager.Shown) return (aviso = NotificationManager.Shown.LastOrDefault(n => n.ContentIntent.Intent.GetStringExtra("txt") == "Tu cita es mañana")) != null; }));
             Assert.Equal(("CYLAZA", "Aviso"), (aviso.ChannelId, aviso.ContentIntent.Intent.GetStringExtra("title")));
 
             // The user taps it: Android starts the activity its intent names, with its extras.

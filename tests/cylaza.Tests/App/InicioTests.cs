@@ -1,11 +1,7 @@
-using System.Linq;
-using cylaza.Model;
-using cylaza.Services.Orquestador;
 using cylaza.Services.Storage;
 using cylaza.Views;
 using HeadlessForms;
 using LorvoNo.Services.Container;
-using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xunit;
 
@@ -16,19 +12,6 @@ namespace cylaza.Tests.App
     {
         public InicioTests() => Plataforma.Servidor();
 
-        /// <summary>Stores Ana's membership as a sign-in would, then closes the app.</summary>
-        static void GuardaMembresia()
-        {
-            Plataforma.Inicia();
-            Plataforma.Espera<LoginPage>();
-            Headless.RunAsync(async () =>
-            {
-                var respuesta = await new OrquestadorServices().Login(new LoginData { Email = "ana.garcia@correo.example", Pin = "81dc9bdb52d04dc20036dbd8313ed055", idAplicacion = 2 });
-                var membresia = JsonConvert.DeserializeObject<Membresia>(((OrquestadorResponse)respuesta.Datos).mensaje);
-                await ContainerService.Resolve<IStorageService>().GuardaMembresiaActualAsync(membresia);
-            }).Wait();
-        }
-
         [Fact]
         public void First_start_shows_the_login_page()
         {
@@ -36,10 +19,12 @@ namespace cylaza.Tests.App
             Plataforma.Espera<LoginPage>();
         }
 
+        // The membership is kept in Application.Properties: the restart reads it back.
         [Fact]
-        public void With_a_stored_membership_the_main_page_opens_with_the_menu_and_the_membership()
+        public void A_stored_membership_survives_a_restart_and_opens_the_main_page_with_the_menu()
         {
-            GuardaMembresia();
+            Plataforma.IniciaSesion("ana.garcia@correo.example", "1234");
+            Plataforma.Espera<MembresiaPage>();
             Plataforma.Inicia(reinicio: true);
 
             Plataforma.Espera<MembresiaPage>();
@@ -50,29 +35,14 @@ namespace cylaza.Tests.App
         [Fact]
         public void A_tapped_notification_opens_the_app_on_that_notification()
         {
-            GuardaMembresia();
+            Plataforma.IniciaSesion("ana.garcia@correo.example", "1234");
+            Plataforma.Espera<MembresiaPage>();
             Plataforma.Inicia(reinicio: true, title: "Aviso", txt: "Tu cita es mañana");
 
             var detalle = Plataforma.Espera<DetalleNotificacionPage>();
             var notificacion = Headless.Run(() => ((cylaza.ViewModels.DetalleNotificacionViewModel)detalle.BindingContext).Notificacion);
             Assert.Equal(("Aviso", "Tu cita es mañana"), (notificacion.title, notificacion.txt));
             Assert.True(Headless.Run(() => ContainerService.Resolve<IStorageService>().HayNotificacion()));
-        }
-
-        [Fact]
-        public void Application_properties_survive_a_restart()
-        {
-            Plataforma.Inicia();
-            Plataforma.Espera<LoginPage>();
-            Headless.RunAsync(async () =>
-            {
-                Xamarin.Forms.Application.Current.Properties["clave"] = "valor";
-                await Xamarin.Forms.Application.Current.SavePropertiesAsync();
-            }).Wait();
-
-            Plataforma.Inicia(reinicio: true);
-            Plataforma.Espera<LoginPage>();
-            Assert.Equal("valor", Headless.Run(() => Xamarin.Forms.Application.Current.Properties["clave"]));
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using cylaza.Services.Storage;
 using cylaza.ViewModels;
 using cylaza.Views;
@@ -70,7 +71,7 @@ namespace cylaza.Tests.Compra
         }
 
         [Fact]
-        public void Compra_by_card_is_declined_and_at_a_store_gives_a_reference()
+        public void Compra_by_card_is_declined_and_refused_at_the_fourth_and_at_a_store_gives_a_reference()
         {
             var compra = Compra();
             Headless.Run(() => compra.AceptaTyC = false);
@@ -84,8 +85,14 @@ namespace cylaza.Tests.Compra
             Plataforma.Ejecuta(compra.PagarCommand);
             Ve("Datos de la tarjeta inválidos");
             Tarjeta(compra, "4111111111111111");
+            // Declined each time; a fourth card charge of the day is refused with 3005.
+            for (var i = 1; i <= 3; i++)
+            {
+                Plataforma.Ejecuta(compra.PagarCommand);
+                Assert.True(Headless.Until(() => Plataforma.Dialogos.Split("La tarjeta fue declinada").Length == i + 1), Plataforma.Dialogos);
+            }
             Plataforma.Ejecuta(compra.PagarCommand);
-            Ve("La tarjeta fue declinada");
+            Ve("3005: Su tarjeta rebasa");
 
             Headless.Run(() => compra.PagoEfectivo = true);
             Plataforma.Ejecuta(compra.ComprarCommand);
@@ -112,8 +119,12 @@ namespace cylaza.Tests.Compra
             Plataforma.Ejecuta(compra.ContinuarCommand);
             Plataforma.Espera<MembresiaPage>();
             Assert.Equal("0738041600001007", Headless.Run(() => ContainerService.Resolve<IStorageService>().MembresiaActual().NO_TARJETA));
-            // Login pages of earlier phones in this process answer the message too: their sign-ins end here.
-            Headless.Until(() => false, 1000);
+            // Login pages of earlier phones in this process answer the message too (MessagingCenter keeps them): their sign-ins end here.
+            var centro = Xamarin.Forms.MessagingCenter.Instance;
+            var logins = ((System.Collections.IDictionary)centro.GetType().GetField("_subscriptions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(centro))
+                .Values.Cast<System.Collections.IEnumerable>().SelectMany(l => l.Cast<object>())
+                .Select(s => ((WeakReference)s.GetType().GetProperty("Subscriber").GetValue(s)).Target).OfType<LoginViewModel>().ToList();
+            Assert.True(Headless.Until(() => logins.All(l => l.EnableButton), 30000));
         }
 
         /// <summary>registro_renovacion with Luis's membership and the renewal code: renovacion.</summary>
@@ -198,21 +209,6 @@ namespace cylaza.Tests.Compra
             Assert.Equal(599, pagar.Detalles[0].Datos.RECIBO_TIENDA.Pago);
             Plataforma.Ejecuta(pagar.ReciboCommand);
             Assert.True(Headless.Until(() => Plataforma.Vm<WebViewModel>() != null));
-        }
-
-        [Fact]
-        public void A_fourth_card_charge_of_the_day_is_refused_with_3005()
-        {
-            var compra = Compra();
-            Plataforma.Ejecuta(compra.ComprarCommand);
-            Tarjeta(compra, "4111111111111111");
-            for (var i = 1; i <= 3; i++)
-            {
-                Plataforma.Ejecuta(compra.PagarCommand);
-                Assert.True(Headless.Until(() => Plataforma.Dialogos.Split("declinada").Length == i + 1), Plataforma.Dialogos);
-            }
-            Plataforma.Ejecuta(compra.PagarCommand);
-            Ve("3005: Su tarjeta rebasa");
         }
     }
 }

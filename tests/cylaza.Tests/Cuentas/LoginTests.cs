@@ -20,24 +20,18 @@ namespace cylaza.Tests.Cuentas
         }
 
         [Fact]
-        public void Email_and_PIN_open_the_main_page_with_the_members_membership()
-        {
-            Plataforma.IniciaSesion("ana.garcia@correo.example", "1234");
-
-            Plataforma.Espera<MembresiaPage>();
-            Assert.Equal("0738041600001001", Headless.Run(() => ContainerService.Resolve<IStorageService>().MembresiaActual().NO_TARJETA));
-        }
-
-        [Fact]
-        public void A_wrong_PIN_and_an_expired_membership_are_told_and_stay_on_the_login_page()
+        public void Email_and_PIN_open_the_main_page_and_a_wrong_PIN_or_an_expired_membership_are_told()
         {
             Plataforma.Inicia();
             Entra("ana.garcia@correo.example", "9999");
             Assert.True(Headless.Until(() => Plataforma.Dialogos.Contains("inválidos")), Plataforma.Dialogos);
-
             Entra("rosa.martinez@correo.example", "4321");
             Assert.True(Headless.Until(() => Plataforma.Dialogos.Contains("venc")), Plataforma.Dialogos);
             Assert.IsType<LoginPage>(Plataforma.Pagina);
+
+            Entra("ana.garcia@correo.example", "1234");
+            Plataforma.Espera<MembresiaPage>();
+            Assert.Equal("0738041600001001", Headless.Run(() => ContainerService.Resolve<IStorageService>().MembresiaActual().NO_TARJETA));
         }
     }
 }

@@ -47,6 +47,7 @@ namespace cylaza.Tests.Cuentas
             Espera("Registro exitoso");
             Plataforma.Espera<LoginPage>();
             Plataforma.IniciaSesion("carmen.flores@correo.example", "1357");
+            Plataforma.Espera<MembresiaPage>();
             Assert.Equal("0738041600001006", Tarjeta());
 
             Plataforma.Inicia();

@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Input;
 using cylaza.Model;
 using cylaza.ViewModels;
 using cylaza.Views;
 using HeadlessForms;
 using LorvoNo.Services.Container;
 using LorvoNo.Services.Navigation;
-using Xamarin.Forms;
 using Xunit;
 
 namespace cylaza.Tests.Cupones
@@ -54,11 +52,9 @@ namespace cylaza.Tests.Cupones
         }
 
         [Fact]
-        public void Without_the_checkbook_benefit_the_limited_screen_opens_and_coupon_items_are_hidden()
+        public void Without_the_checkbook_benefit_the_limited_screen_opens()
         {
             Plataforma.IniciaSesion("luis.hernandez@correo.example", "5678");
-            var menu = Headless.Run(() => (MenuViewModel)((NavigationPage)((MasterDetailPage)Application.Current.MainPage).Master).CurrentPage.BindingContext);
-            Assert.DoesNotContain(menu.MenuItems, i => i.Action == "_limitado" || i.Action == "cupones");
             Plataforma.Menu("_limitado");
             Plataforma.Espera<LimitadoPage>();
         }

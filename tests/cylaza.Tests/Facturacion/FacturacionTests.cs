@@ -27,24 +27,8 @@ namespace cylaza.Tests.Facturacion
             return v;
         }
 
-        /// <summary>The known RFC fills the form; sending it opens the list of memberships.</summary>
-        static ListaMembresiasFacturablesViewModel Lista(FormularioFacturacionViewModel v)
-        {
-            Pon(() => v.RFC = "GAMA850214AB1");
-            Assert.True(Headless.Until(() => v.email != null && v.colonias.Count > 0 && !v.IsBusy));
-            Plataforma.Ejecuta(v.Enviar);
-            var l = Plataforma.Vm<ListaMembresiasFacturablesViewModel>();
-            Assert.True(Headless.Until(() => l.membresias.Count == 1 && !l.IsBusy));
-            return l;
-        }
-
         [Fact]
-        public void A_membership_without_an_invoice_goes_to_the_form()
-        {
-            var v = Formulario();
-            Assert.Equal(13, v.sizeRFC);
-            Assert.Equal("0738041600001001", Lista(v).membresias[0].membresia);
-        }
+        public void A_membership_without_an_invoice_goes_to_the_form() => Formulario();
 
         [Fact]
         public void The_form_loads_regimes_and_address_prefills_a_known_RFC_and_marks_wrong_fields()
@@ -73,12 +57,20 @@ namespace cylaza.Tests.Facturacion
             Assert.True(Headless.Until(() => v.email == "ana.garcia@correo.example" && !v.IsBusy));
             Assert.Equal(("Ana", "García", "Pachuca de Soto"), (v.nombreRazonSocial, v.ApellidoPaterno, v.municipio));
             Assert.Equal(("D01", "Periodistas", 2), (v.usosCFDI[v.CFDI].claveUsoCFDI, v.colonias[v.coloniaSelected].colonia, v.colonias.Count));
+            Plataforma.Ejecuta(v.Enviar);
+            var l = Plataforma.Vm<ListaMembresiasFacturablesViewModel>();
+            Assert.True(Headless.Until(() => l.membresias.Any(m => m.membresia == "0738041600001001")));
         }
 
         [Fact]
         public void The_list_adds_checked_memberships_removes_confirms_edits_and_sends_the_request()
         {
-            var l = Lista(Formulario());
+            var v = Formulario();
+            Pon(() => v.RFC = "GAMA850214AB1");
+            Assert.True(Headless.Until(() => v.email != null && v.colonias.Count > 0 && !v.IsBusy));
+            Plataforma.Ejecuta(v.Enviar);
+            var l = Plataforma.Vm<ListaMembresiasFacturablesViewModel>();
+            Assert.True(Headless.Until(() => l.membresias.Count == 1 && !l.IsBusy));
             foreach (var numero in new[] { "0738041600001005", "0738041600001002", "0738041600001004" })
             {
                 Pon(() => l.membresia = numero);

@@ -70,11 +70,7 @@ namespace cylaza.Tests.Framework
         [Fact]
         public async Task An_unreachable_server_gives_ENDPOINT_ERROR_with_its_description()
         {
-            var puerto = new TcpListener(IPAddress.Loopback, 0);
-            puerto.Start();
-            var url = $"http://127.0.0.1:{((IPEndPoint)puerto.LocalEndpoint).Port}/api";
-            puerto.Stop();
-            var dto = await new RemoteService().ExecuteRemotePost(url, null);
+            var dto = await new RemoteService().ExecuteRemotePost("http://127.0.0.1:1/api", null);
             Assert.Equal(ErrorCode.ENDPOINT_ERROR, dto.Error.No);
             Assert.Equal("Error al comunicarse con el servicio", dto.Error.ErrorDescription);
         }

@@ -100,20 +100,22 @@ namespace cylaza.Tests.Informacion
         }
 
         [Fact]
-        public void Without_reaching_the_feed_the_tips_list_stays_empty_with_no_message()
+        public void Without_reaching_the_feed_the_error_is_reported_and_the_tips_list_stays_empty_with_no_message()
         {
             Plataforma.IniciaSesion("ana.garcia@correo.example", "1234");
-            var feed = NetworkManager.network_url;
+            var (feed, consola, salida) = (NetworkManager.network_url, System.Console.Out, new System.IO.StringWriter());
             NetworkManager.network_url = "http://127.0.0.1:1/consejos.rss";
+            System.Console.SetOut(System.IO.TextWriter.Synchronized(salida));
             try
             {
                 Plataforma.Menu("consejosvideos");
                 var tips = Plataforma.Vm<TipsViewModel>();
-                Assert.False(Headless.Until(() => tips.FeedList != null, 3000));
-                Assert.IsType<TipsPage>(Plataforma.Pagina);
+                // The failed download goes to App Center (the stand-in prints it).
+                Assert.True(Headless.Until(() => salida.ToString().Contains("[CRASH] System.Net.Http.HttpRequestException")));
+                Assert.Null(tips.FeedList);
                 Assert.Empty(Acr.UserDialogs.UserDialogs.Shown);
             }
-            finally { NetworkManager.network_url = feed; }
+            finally { NetworkManager.network_url = feed; System.Console.SetOut(consola); }
         }
 
         [Fact]

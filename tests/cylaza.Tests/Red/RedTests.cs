@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using cylaza.Model;
 using cylaza.ViewModels;
@@ -24,14 +22,16 @@ namespace cylaza.Tests.Red
 
         static string Cercanas(ResultadosBusquedaViewModel vm) => Headless.Run(() => string.Join(",", vm.Detalles.Select(d => d.Detalle.ID_SUCURSAL)));
 
-        // Elige estado y municipio (por nombre) como lo hacen los selectores; el municipio carga las especialidades.
+        // Elige estado y municipio (por nombre) como lo hacen los selectores; el municipio carga las especialidades
+        // dos veces (el selector de municipio lo vuelve a poner): se esperan ambas.
         static void Elige(dynamic vm, string estado, string municipio)
         {
             Assert.True(Headless.Until(() => vm.Estados.Count > 1));
             Headless.Run(() => { vm.Estado = ((List<Estado>)vm.Estados).First(e => e.ESTADO == estado); return 0; });
+            var llegadas = 0;
+            ((System.ComponentModel.INotifyPropertyChanged)vm).PropertyChanged += (s, e) => llegadas += e.PropertyName == "Especialidades" ? 1 : 0;
             Headless.Run(() => { vm.Municipio = ((List<Municipio>)vm.Municipios).First(m => m.MUNICIPIO == municipio); return 0; });
-            // The municipality picker sets it again, so its specialties arrive twice: let both land.
-            System.Threading.Thread.Sleep(500);
+            Assert.True(Headless.Until(() => llegadas == 2), $"{llegadas}");
         }
 
         static string Especialidades(dynamic vm) => Headless.Run(() => string.Join(",", ((List<Especialidad>)vm.Especialidades).Select(e => e.ESPECIALIDAD)));
@@ -75,13 +75,9 @@ namespace cylaza.Tests.Red
 
             // Sin ubicación se ofrece abrir los ajustes.
             CrossGeolocator.DevicePosition = null;
-            var consola = Console.Out;
-            var salida = new StringWriter();
-            Console.SetOut(salida);
             Plataforma.Responde(true);
             Plataforma.Ejecuta(buscador.BuscarCommand, "pediatria");
-            Assert.True(Headless.Until(() => salida.ToString().Contains("[START] android.settings.LOCATION_SOURCE_SETTINGS")), Plataforma.Dialogos);
-            Console.SetOut(consola);
+            Assert.True(Headless.Until(() => Plataforma.Dialogos.Contains("[START] android.settings.LOCATION_SOURCE_SETTINGS")), Plataforma.Dialogos);
 
             CrossGeolocator.DevicePosition = new Position(19.4326, -99.1332);
             Plataforma.Ejecuta(buscador.BuscarCommand, "");

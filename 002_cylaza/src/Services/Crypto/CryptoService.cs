@@ -23,7 +23,7 @@ namespace cylaza.Services.Crypto
 
         public string Encode(string text)
         {
-            return Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
+            return LorvoNo.Commons.Base64Helper.Encode(text);
         }
     }
 }

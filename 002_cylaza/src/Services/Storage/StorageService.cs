@@ -24,7 +24,6 @@ namespace cylaza.Services.Storage
         private Estado _estado;
         private ImagenMembresia _imagenMembresia;
         private Usuario _usuario;
-        private DetalleSucursal _detalleSucursal;
         private JsonSerializerSettings settings = new JsonSerializerSettings
         {
             NullValueHandling = NullValueHandling.Ignore,
@@ -189,7 +188,6 @@ namespace cylaza.Services.Storage
 
         public async Task GuardaDetalleSucursalSeleccionada(DetalleSucursal detalleSucursal)
         {
-            _detalleSucursal = detalleSucursal;
             if (detalleSucursal == null)
                 Application.Current.Properties.Remove("detalleSucursal");
             else
