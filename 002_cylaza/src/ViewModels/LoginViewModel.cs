@@ -332,16 +332,16 @@ namespace cylaza.ViewModels
                         return;
                     }
 
-                    var orquestadorResponse = (OrquestadorResponse)dto.Datos;
-                    var membresia = JsonConvert.DeserializeObject<Membresia>(orquestadorResponse.mensaje);
-                    membresia.pin = Pin;
-                    await storageService.GuardaMembresiaActualAsync(membresia);
-                    await storageService.GuardaMembresiaPrincipalAsync(membresia);
                     // Guarda Token en BD
-                    if (!Boolean.Parse(await SecureStorage.GetAsync("Firebaseregistered") ?? "false"))
+                    if (!Boolean.Parse(await SecureStorage.GetAsync("FirebaseRegistered") ?? "false"))
                     {
                         try
                         {
+                            var orquestadorResponse = (OrquestadorResponse)dto.Datos;
+                            var membresia = JsonConvert.DeserializeObject<Membresia>(orquestadorResponse.mensaje);
+                            membresia.pin = Pin;
+                            await storageService.GuardaMembresiaActualAsync(membresia);
+                            await storageService.GuardaMembresiaPrincipalAsync(membresia);
 
                             // Obtener último token
                             var tokenFB = await SecureStorage.GetAsync("tokenFB");

@@ -49,27 +49,35 @@ namespace cylaza.Tests.AndroidHead
             Assert.Equal(("Aviso", "Tu cita es mañana"), (notificacion.title, notificacion.txt));
         }
 
+        static string TokenEnServidor(int idSocio)
+        {
+            var estado = (JsonObject)typeof(Program).GetField("Estado", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            lock (estado) return estado["membresias"].AsArray().First(m => (int)m["idSocio"] == idSocio)["TokenFB"]?.ToString();
+        }
+
         [Fact]
-        public async System.Threading.Tasks.Task A_refreshed_token_is_kept_and_sent_at_the_next_holder_login_and_later_logins_still_sign_in()
+        public async System.Threading.Tasks.Task A_refreshed_token_reaches_the_server_at_the_next_sign_in()
         {
             Plataforma.Inicia();
-            FirebaseInstanceId.Instance.Token = "token-ana";
+            FirebaseInstanceId.Instance.Token = "token-a";
             new MyFirebaseIIDService().OnTokenRefresh();
             FirebaseInstanceId.Instance.Token = "";
             new MyFirebaseIIDService().OnTokenRefresh();
-            Assert.Equal("token-ana", await Xamarin.Essentials.SecureStorage.GetAsync("tokenFB"));
+            Assert.Equal("token-a", await Xamarin.Essentials.SecureStorage.GetAsync("tokenFB"));
             Assert.Contains("GENERAL", FirebaseMessaging.Topics);
             Assert.Contains("EJEMPLO", FirebaseMessaging.Topics);
 
             Entra("ana.garcia@correo.example", "1234");
-            var estado = (JsonObject)typeof(Program).GetField("Estado", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            Assert.Equal("token-ana", estado["membresias"].AsArray().First(m => (int)m["idSocio"] == 5001)["TokenFB"]?.ToString());
+            Assert.True(Headless.Until(() => TokenEnServidor(5001) == "token-a"));
 
-            // Signed out and in again, once the token is registered: the membership is still stored.
+            // Refreshed to B; signed out and in again: the server gets B and the membership is stored.
+            FirebaseInstanceId.Instance.Token = "token-b";
+            new MyFirebaseIIDService().OnTokenRefresh();
             Plataforma.Responde(true);
             Plataforma.Menu("salir");
             Entra("ana.garcia@correo.example", "1234");
             Plataforma.Espera<MembresiaPage>();
+            Assert.True(Headless.Until(() => TokenEnServidor(5001) == "token-b"), TokenEnServidor(5001));
             Assert.Equal("0738041600001001", Headless.Run(() => ContainerService.Resolve<IStorageService>().MembresiaActual()?.NO_TARJETA));
         }
 

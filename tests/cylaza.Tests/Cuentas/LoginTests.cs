@@ -20,7 +20,7 @@ namespace cylaza.Tests.Cuentas
         }
 
         [Fact]
-        public void Email_and_PIN_open_the_main_page_and_a_wrong_PIN_or_an_expired_membership_are_told()
+        public void Email_and_PIN_open_the_main_page_for_a_beneficiary_and_a_wrong_PIN_or_an_expired_membership_are_told()
         {
             Plataforma.Inicia();
             Entra("ana.garcia@correo.example", "9999");
@@ -29,9 +29,10 @@ namespace cylaza.Tests.Cuentas
             Assert.True(Headless.Until(() => Plataforma.Dialogos.Contains("venc")), Plataforma.Dialogos);
             Assert.IsType<LoginPage>(Plataforma.Pagina);
 
-            Entra("ana.garcia@correo.example", "1234");
+            // A beneficiary signs in too (holders sign in in every other test).
+            Entra("diego.garcia@correo.example", "2468");
             Plataforma.Espera<MembresiaPage>();
-            Assert.Equal("0738041600001001", Headless.Run(() => ContainerService.Resolve<IStorageService>().MembresiaActual().NO_TARJETA));
+            Assert.Equal("0738041600001004", Headless.Run(() => ContainerService.Resolve<IStorageService>().MembresiaActual().NO_TARJETA));
         }
     }
 }
