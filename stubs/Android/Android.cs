@@ -262,8 +262,8 @@ namespace Android.App
 
         public Android.Views.IWindowManager WindowManager { get; } = new Android.Views.WindowManager();
 
-        /// <summary>The permissions of the last request, and its code, for the host to answer.</summary>
-        public string[] RequestedPermissions { get; private set; }
+        /// <summary>The permissions of the request waiting for the user, and its code; the host answering it sets null.</summary>
+        public string[] RequestedPermissions { get; set; }
 
         public int PermissionsRequestCode { get; private set; }
 

@@ -1,5 +1,5 @@
 // Stand-in for the Android side of the plugins the head initialises: Plugin.CurrentActivity,
-// Plugin.Permissions, FFImageLoading.Forms.Platform, CarouselView.FormsPlugin.Android, Openpay's
+// FFImageLoading.Forms.Platform, CarouselView.FormsPlugin.Android, Openpay's
 // Android init and Xamarin.Essentials.Platform. Nothing draws here, so the Init calls have nothing to set up.
 using Android.App;
 using Android.OS;
@@ -12,17 +12,6 @@ namespace Plugin.CurrentActivity
 
         /// <summary>The activity the app set as current.</summary>
         public Activity Activity { get; set; }
-    }
-}
-
-namespace Plugin.Permissions
-{
-    public class PermissionsImplementation
-    {
-        public static PermissionsImplementation Current { get; } = new PermissionsImplementation();
-
-        /// <summary>The app asks nothing through the plugin, so no request waits on this result.</summary>
-        public void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults) { }
     }
 }
 

@@ -19,8 +19,11 @@ foreach (var dialogo in Headless.Shown.Concat(Acr.UserDialogs.UserDialogs.Shown)
 
 public static class Lanzador
 {
-    /// <summary>Starts MainActivity as the launcher icon does, or as a tapped notification with its title and text.</summary>
-    public static MainActivity Inicia(string title = null, string txt = null)
+    /// <summary>
+    /// Starts MainActivity as the launcher icon does, or as a tapped notification with its title and text;
+    /// the user answers its permission request (grants it unless <paramref name="concede"/> is false).
+    /// </summary>
+    public static MainActivity Inicia(string title = null, string txt = null, bool concede = true)
     {
         var intent = new Intent(Android.App.Application.Context, typeof(MainActivity));
         if (txt != null)
@@ -28,19 +31,27 @@ public static class Lanzador
 
         var actividad = new MainActivity { Intent = intent };
         Headless.Run(() => { actividad.PerformCreate(null); return 0; });
-
-        // The user grants every permission asked for.
-        if (actividad.RequestedPermissions is string[] pedidos)
-        {
-            lock (PackageManager.GrantedPermissions)
-                PackageManager.GrantedPermissions.UnionWith(pedidos);
-            Headless.Run(() =>
-            {
-                actividad.OnRequestPermissionsResult(actividad.PermissionsRequestCode, pedidos, pedidos.Select(_ => Permission.Granted).ToArray());
-                return 0;
-            });
-        }
+        Responde(actividad, concede);
         return actividad;
+    }
+
+    /// <summary>The user's answer to the activity's waiting permission request: all granted, or all refused.</summary>
+    public static void Responde(Android.App.Activity actividad, bool concede)
+    {
+        var pedidos = Headless.Run(() => actividad.RequestedPermissions);
+        if (pedidos == null)
+            return;
+        lock (PackageManager.GrantedPermissions)
+        {
+            if (concede) PackageManager.GrantedPermissions.UnionWith(pedidos);
+            else PackageManager.GrantedPermissions.ExceptWith(pedidos);
+        }
+        Headless.Run(() =>
+        {
+            actividad.RequestedPermissions = null;
+            actividad.OnRequestPermissionsResult(actividad.PermissionsRequestCode, pedidos, pedidos.Select(_ => concede ? Permission.Granted : Permission.Denied).ToArray());
+            return 0;
+        });
     }
 
     /// <summary>Waits until the same page and dialogs stay for two seconds (at most thirty).</summary>

@@ -69,9 +69,10 @@ namespace cylaza.Tests
 
         /// <summary>
         /// Taps the app icon (or a notification) on a phone with nothing stored, or, when
-        /// <paramref name="reinicio"/> is set, on the same phone with what the last run stored.
+        /// <paramref name="reinicio"/> is set, on the same phone with what the last run stored;
+        /// the user grants the permissions asked for unless <paramref name="concede"/> is false.
         /// </summary>
-        public static MainActivity Inicia(bool reinicio = false, string title = null, string txt = null)
+        public static MainActivity Inicia(bool reinicio = false, string title = null, string txt = null, bool concede = true)
         {
             if (!reinicio)
             {
@@ -84,7 +85,7 @@ namespace cylaza.Tests
             lock (Headless.Answers) Headless.Answers.Clear();
             Acr.UserDialogs.UserDialogs.ConfirmAnswers.Clear();
             Acr.UserDialogs.UserDialogs.ActionSheetAnswers.Clear();
-            return Lanzador.Inicia(title, txt);
+            return Lanzador.Inicia(title, txt, concede);
         }
 
         public static Page Pagina => Headless.VisiblePage;
@@ -103,9 +104,9 @@ namespace cylaza.Tests
         public static string Dialogos => string.Join("\n", Acr.UserDialogs.UserDialogs.Shown) + string.Join("\n", Headless.Shown);
 
         /// <summary>Starts the app on a new phone and signs in with e-mail and PIN through the login page.</summary>
-        public static void IniciaSesion(string correo, string pin)
+        public static void IniciaSesion(string correo, string pin, bool concede = true)
         {
-            Inicia();
+            Inicia(concede: concede);
             var login = Vm<cylaza.ViewModels.LoginViewModel>();
             Headless.Run(() => { login.Email = correo; login.Pin = pin; return 0; });
             Ejecuta(login.EntrarCommand);

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Reflection;
 using System.Text.Json.Nodes;
 using Android.App;
-using Android.Content.PM;
 using cylaza.Droid;
 using cylaza.Services.Settings;
 using cylaza.Services.Storage;
@@ -89,27 +88,44 @@ namespace cylaza.Tests.AndroidHead
             Assert.True(Headless.Until(() => Xamarin.Forms.Application.Current.MainPage is MainPage), Plataforma.Dialogos);
         }
 
-        [Fact]
-        public void The_location_answer_is_saved_as_LocationGranted_and_the_map_reads_it()
+        /// <summary>The user answers the permission request of the map's prompt.</summary>
+        static void RespondeUbicacion(bool concede)
         {
-            Plataforma.IniciaSesion("ana.garcia@correo.example", "1234");
-            Assert.Equal(true, Propiedad("LocationGranted"));
+            var actividad = CrossCurrentActivity.Current.Activity;
+            Assert.True(Headless.Until(() => actividad.RequestedPermissions != null), Plataforma.Dialogos);
+            Lanzador.Responde(actividad, concede);
+        }
 
-            var actividad = (MainActivity)CrossCurrentActivity.Current.Activity;
-            var pedidos = actividad.RequestedPermissions;
-            lock (PackageManager.GrantedPermissions) PackageManager.GrantedPermissions.ExceptWith(new[] { global::Android.Manifest.Permission.AccessFineLocation, global::Android.Manifest.Permission.AccessCoarseLocation });
-            Headless.Run(() => { actividad.OnRequestPermissionsResult(0, pedidos, pedidos.Select(p => p.Contains("LOCATION") ? Permission.Denied : Permission.Granted).ToArray()); return 0; });
+        [Fact]
+        public void Location_refused_at_start_and_at_the_maps_prompt_sends_a_member_to_the_membership_and_a_guest_to_the_guest_page()
+        {
+            Plataforma.IniciaSesion("ana.garcia@correo.example", "1234", concede: false);
             Assert.True(Headless.Until(() => Propiedad("LocationGranted") is false));
+            Plataforma.Menu("red");
+            Plataforma.Espera<RedPage>();
+            RespondeUbicacion(false);
+            Plataforma.Espera<MembresiaPage>();
 
-            // Granted again on the next start; the map then loads the branches near the user.
-            Plataforma.Inicia(reinicio: true);
-            Assert.True(Headless.Until(() => Propiedad("LocationGranted") is true));
+            Plataforma.Inicia(concede: false);
+            Plataforma.Ejecuta(Plataforma.Vm<LoginViewModel>().RegistroCommand);
+            Plataforma.Ejecuta(Plataforma.Vm<MenuRegistroViewModel>().MuestraOpcionCommand, "5");
+            Plataforma.Espera<RedPage>();
+            RespondeUbicacion(false);
+            Plataforma.Espera<InvitadoPage>();
+        }
+
+        [Fact]
+        public void Location_refused_at_start_and_granted_at_the_maps_prompt_shows_the_map_with_its_pins()
+        {
+            Plataforma.IniciaSesion("ana.garcia@correo.example", "1234", concede: false);
             Plugin.Geolocator.CrossGeolocator.DevicePosition = new Plugin.Geolocator.Abstractions.Position(19.434, -99.137);
             try
             {
                 Plataforma.Menu("red");
+                RespondeUbicacion(true);
                 var red = Plataforma.Espera<RedPage>();
                 Assert.True(Headless.Until(() => ((Xamarin.Forms.Maps.Map)((StackLayout)red.FindByName("ContentMap")).Children[0]).Pins.Count > 0), Plataforma.Dialogos);
+                Assert.Equal(true, Propiedad("LocationGranted"));
             }
             finally { Plugin.Geolocator.CrossGeolocator.DevicePosition = null; }
         }

@@ -2,6 +2,8 @@ using System;
 using System.Threading.Tasks;
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
+using Plugin.Permissions;
+using Plugin.Permissions.Abstractions;
 
 namespace cylaza.Services.GeoLocator
 {
@@ -24,12 +26,12 @@ namespace cylaza.Services.GeoLocator
         }
 
         /// <summary>
-        /// No permission plugin is referenced here; the answer is whether the device offers
-        /// location at all.
+        /// Asks the user for the location permission; true only when it is granted.
         /// </summary>
-        public Task<bool> PromptForLocationRequest()
+        public async Task<bool> PromptForLocationRequest()
         {
-            return Task.FromResult(CrossGeolocator.Current.IsGeolocationAvailable);
+            var estados = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Location);
+            return estados.TryGetValue(Permission.Location, out var estado) && estado == PermissionStatus.Granted;
         }
     }
 }
