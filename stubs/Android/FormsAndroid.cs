@@ -1,6 +1,8 @@
 // Stand-in for Xamarin.Forms.Platform.Android: Forms.Init installs the headless platform
 // (HeadlessForms), the activity loads the application on it, and renderers never draw.
 using System;
+using System.Linq;
+using System.Reflection;
 using Android.Content;
 using Android.OS;
 using AndroidX.AppCompat.App;
@@ -17,7 +19,15 @@ namespace Xamarin.Forms
     [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
     public sealed class ExportRendererAttribute : Attribute
     {
-        public ExportRendererAttribute(Type handler, Type target) { }
+        public ExportRendererAttribute(Type handler, Type target)
+        {
+            HandlerType = target;
+            TargetType = handler;
+        }
+
+        /// <summary>The renderer's type (the attribute's second argument) and the element type it renders.</summary>
+        public Type HandlerType { get; }
+        public Type TargetType { get; }
     }
 }
 
@@ -31,18 +41,69 @@ namespace Xamarin.Forms.Platform.Android
         protected void LoadApplication(Application application) => Headless.LoadApplication(application);
     }
 
-    public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element { }
-
-    public abstract class VisualElementRenderer<TElement> : global::Android.Views.ViewGroup where TElement : VisualElement
+    public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element
     {
+        public ElementChangedEventArgs(TElement oldElement, TElement newElement)
+        {
+            OldElement = oldElement;
+            NewElement = newElement;
+        }
+
+        public TElement OldElement { get; }
+        public TElement NewElement { get; }
+    }
+
+    public interface IVisualElementRenderer
+    {
+        void SetElement(VisualElement element);
+    }
+
+    public abstract class VisualElementRenderer<TElement> : global::Android.Views.ViewGroup, IVisualElementRenderer where TElement : VisualElement
+    {
+        protected VisualElementRenderer() { }
+
+        protected VisualElementRenderer(Context context) { }
+
         public TElement Element { get; private set; }
+
+        public void SetElement(VisualElement element)
+        {
+            var anterior = Element;
+            Element = (TElement)element;
+            OnElementChanged(new ElementChangedEventArgs<TElement>(anterior, Element));
+        }
 
         protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e) { }
     }
 
     public abstract class ViewRenderer<TView, TNativeView> : VisualElementRenderer<TView> where TView : View where TNativeView : global::Android.Views.View
     {
+        protected ViewRenderer() { }
+
+        protected ViewRenderer(Context context) : base(context) { }
+
         public TNativeView Control { get; private set; }
+    }
+
+    public static class Platform
+    {
+        /// <summary>What Forms does for an element on a page: the renderer exported for its type (or the nearest base type), given the element.</summary>
+        public static IVisualElementRenderer CreateRendererWithContext(VisualElement element, Context context)
+        {
+            var exportados = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetCustomAttributes<ExportRendererAttribute>()).ToList();
+            for (var tipo = element.GetType(); tipo != null; tipo = tipo.BaseType)
+            {
+                var exportado = exportados.FirstOrDefault(e => e.TargetType == tipo);
+                if (exportado == null)
+                    continue;
+                var renderer = (IVisualElementRenderer)(exportado.HandlerType.GetConstructor(new[] { typeof(Context) }) != null
+                    ? Activator.CreateInstance(exportado.HandlerType, context)
+                    : Activator.CreateInstance(exportado.HandlerType));
+                renderer.SetElement(element);
+                return renderer;
+            }
+            return null;
+        }
     }
 
     public class ViewRenderer : ViewRenderer<View, global::Android.Views.View> { }

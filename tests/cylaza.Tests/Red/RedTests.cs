@@ -34,10 +34,24 @@ namespace cylaza.Tests.Red
             Assert.True(Headless.Until(() => llegadas == 2), $"{llegadas}");
         }
 
+        /// <summary>
+        /// The host's part on a phone: Forms creates the renderer of the page's map, Google Maps hands it
+        /// the map once ready, and the user taps the info window of the marker of pin <paramref name="indice"/>.
+        /// </summary>
+        static void TocaInfoDelPin(RedViewModel red, int indice) => Headless.Run(() =>
+        {
+            var renderer = Xamarin.Forms.Platform.Android.Platform.CreateRendererWithContext(red.Mapa, Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity);
+            var mapa = new Android.Gms.Maps.GoogleMap();
+            ((Android.Gms.Maps.IOnMapReadyCallback)renderer).OnMapReady(mapa);
+            Assert.Equal("pin" + red.Mapa.CustomPins[indice].Icon + ".png", mapa.Markers[indice].Icon.Asset);
+            mapa.ClickInfoWindow(mapa.Markers[indice]);
+            return 0;
+        });
+
         static string Especialidades(dynamic vm) => Headless.Run(() => string.Join(",", ((List<Especialidad>)vm.Especialidades).Select(e => e.ESPECIALIDAD)));
 
         [Fact]
-        public void The_map_shows_the_nearest_branches_by_kind_and_a_pins_route_opens_its_detail()
+        public void The_map_shows_the_nearest_branches_by_kind_and_a_tapped_info_window_opens_its_branch()
         {
             Plataforma.IniciaSesion("ana.garcia@correo.example", "1234");
             Plataforma.Menu("red");
@@ -49,7 +63,7 @@ namespace cylaza.Tests.Red
             Plataforma.Ejecuta(red.MuestraTipoBusquedaCommand, "2");
             Assert.True(Headless.Until(() => Pines() == "601,701,901"), Headless.Run(Pines));
 
-            Headless.Run(() => { red.Mapa.OnRuta(red.Mapa.CustomPins[1], "mapa"); return 0; });
+            TocaInfoDelPin(red, 1);
             var detalle = Plataforma.Vm<DetalleSucursalViewModel>();
             Assert.Equal("Gimnasio Energía Doctores", detalle.SucursalActual.NOMBRE_SUCURSAL);
             Assert.Equal(4, detalle.SucursalActual.Afiliacion);
@@ -138,7 +152,7 @@ namespace cylaza.Tests.Red
             Plataforma.Menu("red");
             var red = Plataforma.Vm<RedViewModel>();
             Assert.True(Headless.Until(() => red.Mapa?.CustomPins?.Count > 0), Plataforma.Dialogos);
-            Headless.Run(() => { red.Mapa.OnRuta(red.Mapa.CustomPins[0], "mapa"); return 0; });
+            TocaInfoDelPin(red, 0);
             var detalle = Plataforma.Vm<DetalleSucursalViewModel>();
             Assert.Equal("Clínica del Centro Zócalo", detalle.SucursalActual.NOMBRE_SUCURSAL);
             Assert.Equal("MEDICINA GENERAL, PEDIATRÍA", detalle.SucursalActual.Servicios);
@@ -162,14 +176,14 @@ namespace cylaza.Tests.Red
         }
 
         [Fact]
-        public void A_guest_and_location_off_are_kept_off_the_map_detail()
+        public void A_guest_tapping_an_info_window_and_location_off_are_kept_off_the_map_detail()
         {
             Plataforma.Inicia();
             Plataforma.Ejecuta(Plataforma.Vm<LoginViewModel>().RegistroCommand);
             Plataforma.Ejecuta(Plataforma.Vm<MenuRegistroViewModel>().MuestraOpcionCommand, "5");
             var red = Plataforma.Vm<RedViewModel>();
             Assert.True(Headless.Until(() => red.Mapa?.CustomPins?.Count > 0), Plataforma.Dialogos);
-            Headless.Run(() => { red.Mapa.OnRuta(red.Mapa.CustomPins[0], "mapa"); return 0; });
+            TocaInfoDelPin(red, 0);
             Plataforma.Vm<InvitadoViewModel>();
 
             CrossGeolocator.DevicePosition = null;
