@@ -215,7 +215,7 @@ namespace cylaza.ViewModels
                 var estatus = JsonConvert.DeserializeObject<ResponseCylazaMembresia>(((OrquestadorResponse)response.Datos).mensaje).EstatusCompras;
                 if (estatus[0].estatusCompra == "Membresia Incompleta")
                 {
-                    Recibo = new ReciboTienda { status = estatus[0].status, order_id = estatus[0].order_id, ReferenciaOpenPay = estatus[0].ReferenciaOpenPay, Pago = Convert.ToDouble(estatus[0].Pago), Fecha_Vigencia = DateTime.Now.AddDays(5) };
+                    Recibo = new ReciboTienda { status = estatus[0].status, order_id = estatus[0].order_id, ReferenciaOpenPay = estatus[0].ReferenciaOpenPay, Pago = estatus.Sum(e => Convert.ToDouble(e.Pago)), Fecha_Vigencia = DateTime.Now.AddDays(5) };
                     Paso = 2;
                     return;
                 }

@@ -32,7 +32,11 @@ namespace cylaza.Tests.Compra
             var registro = Opcion<RegistroMembresiaViewModel>("1");
             Headless.Run(() => registro.Codigo = "BIENVENIDA20");
             Plataforma.Ejecuta(registro.ValidarCommand);
-            var compra = Plataforma.Vm<CompraViewModel>();
+            return Comprador(Plataforma.Vm<CompraViewModel>());
+        }
+
+        static CompraViewModel Comprador(CompraViewModel compra)
+        {
             Headless.Run(() =>
             {
                 var d = compra.Datos;
@@ -71,7 +75,7 @@ namespace cylaza.Tests.Compra
         }
 
         [Fact]
-        public void Compra_by_card_is_declined_and_refused_at_the_fourth_and_at_a_store_gives_a_reference()
+        public void Compra_by_card_is_declined_and_refused_at_the_fourth()
         {
             var compra = Compra();
             Headless.Run(() => compra.AceptaTyC = false);
@@ -93,12 +97,29 @@ namespace cylaza.Tests.Compra
             }
             Plataforma.Ejecuta(compra.PagarCommand);
             Ve("3005: Su tarjeta rebasa");
+        }
 
+        [Fact]
+        public void A_cart_of_two_plans_paid_at_a_store_gives_a_reference_for_the_whole_amount()
+        {
+            var registro = Opcion<RegistroMembresiaViewModel>("1");
+            Assert.True(Headless.Until(() => registro.Tarjetas != null));
+            var basica = registro.Tarjetas.First(t => t.Tarjeta.NOMBRE == "CYLAZA Básica");
+            Plataforma.Ejecuta(registro.Tarjetas.First(t => t.Tarjeta.NOMBRE == "CYLAZA Black").ComprarCommand);
+            Plataforma.Ejecuta(basica.ComprarCommand);
+            Plataforma.Ejecuta(basica.ComprarCommand);
+            Assert.True(Headless.Until(() => registro.Items == "3" && registro.TotalCarro == 2697));
+            Plataforma.Ejecuta(registro.ComprarCommand);
+
+            var compra = Comprador(Plataforma.Vm<CompraViewModel>());
             Headless.Run(() => compra.PagoEfectivo = true);
             Plataforma.Ejecuta(compra.ComprarCommand);
             Assert.True(Headless.Until(() => compra.Recibo != null), Plataforma.Dialogos);
             Assert.Matches("^1010[0-9]{10}$", compra.Recibo.ReferenciaOpenPay);
-            Assert.Equal((1199.2, false), (compra.Recibo.Pago, compra.Paso3));
+            Assert.Equal((2697.0, false), (compra.Recibo.Pago, compra.Paso3));
+            var estado = (System.Text.Json.Nodes.JsonObject)typeof(Program).GetField("Estado", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            lock (estado)
+                Assert.Equal(2697.0, (double)estado["cargos"].AsArray().Single(c => c["payment_method"]?["reference"]?.ToString() == compra.Recibo.ReferenciaOpenPay)["amount"]);
         }
 
         [Fact]
