@@ -51,20 +51,22 @@ namespace cylaza
 
         /// <summary>
         /// Opened from a tapped notification: it is marked as pending and, for a signed-in member,
-        /// shown over the main page.
+        /// shown over the main page's first screen.
         /// </summary>
         public App(Notificacion notificacion) : this()
         {
             ContainerService.Resolve<IStorageService>().NotificacionAsync(true);
-            if (MainPage is MainPage)
+            if (MainPage is MainPage main)
             {
-                // The main page picks its first screen when it appears; the notification goes over it, once.
-                void Muestra(object sender, System.EventArgs e)
+                // The main page sets its first screen as its Detail when it appears; the notification is pushed over it, once.
+                void Muestra(object sender, System.ComponentModel.PropertyChangedEventArgs e)
                 {
-                    MainPage.Appearing -= Muestra;
+                    if (e.PropertyName != nameof(MasterDetailPage.Detail))
+                        return;
+                    main.PropertyChanged -= Muestra;
                     ContainerService.Resolve<INavigationService>().ProcessAction(Strings.ACTION_PRESENTA_DETALLE_NOTIFICACION, notificacion);
                 }
-                MainPage.Appearing += Muestra;
+                main.PropertyChanged += Muestra;
             }
         }
 

@@ -135,6 +135,9 @@ namespace cylaza.Tests
             return (TVm)Headless.VisiblePage.BindingContext;
         }
 
+        /// <summary>The phone's back button.</summary>
+        public static void Atras() => Headless.Run(() => Xamarin.Forms.Application.Current.MainPage.SendBackButtonPressed());
+
         /// <summary>Runs a command of the view model on the UI thread, as a tap does.</summary>
         public static void Ejecuta(System.Windows.Input.ICommand comando, object parametro = null) =>
             Headless.Run(() => { comando.Execute(parametro); return 0; });

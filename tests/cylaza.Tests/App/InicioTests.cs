@@ -43,6 +43,10 @@ namespace cylaza.Tests.App
             var notificacion = Headless.Run(() => ((cylaza.ViewModels.DetalleNotificacionViewModel)detalle.BindingContext).Notificacion);
             Assert.Equal(("Aviso", "Tu cita es mañana"), (notificacion.title, notificacion.txt));
             Assert.True(Headless.Run(() => ContainerService.Resolve<IStorageService>().HayNotificacion()));
+
+            // Back: the member's first screen, under it.
+            Plataforma.Atras();
+            Assert.Equal("Mi membresía", Plataforma.Espera<MembresiaPage>().Title);
         }
     }
 }

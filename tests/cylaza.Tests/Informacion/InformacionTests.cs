@@ -119,7 +119,7 @@ namespace cylaza.Tests.Informacion
         }
 
         [Fact]
-        public void Received_notifications_are_listed_as_stored_and_one_opens_in_detail()
+        public void Received_notifications_are_listed_as_stored_and_one_opens_in_detail_and_back_to_the_list()
         {
             Plataforma.IniciaSesion("ana.garcia@correo.example", "1234");
             foreach (var (titulo, texto) in new[] { ("Cita", "Tu cita es mañana"), ("Promoción", "20% en laboratorios") })
@@ -132,6 +132,11 @@ namespace cylaza.Tests.Informacion
             Plataforma.Ejecuta(lista.DetalleNotificacionCommand, lista.Notificaciones[1]);
             var detalle = Plataforma.Espera<DetalleNotificacionPage>();
             Assert.Equal("20% en laboratorios", Headless.Run(() => ((DetalleNotificacionViewModel)detalle.BindingContext).Notificacion?.txt));
+
+            // Back: the list again, with both.
+            Plataforma.Atras();
+            Plataforma.Espera<NotificacionesPage>();
+            Assert.Equal(new[] { "Cita", "Promoción" }, Headless.Run(() => ((ListView)((ContentPage)Plataforma.Pagina).Content).ItemsSource.Cast<cylaza.Model.Notificacion>().Select(n => n.title).ToArray()));
         }
     }
 }
