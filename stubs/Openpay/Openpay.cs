@@ -67,15 +67,15 @@ namespace Openpay.Xamarin
 
 namespace Openpay.XamarinCVV.Interfaces
 {
+    /// <summary>Only the namespace is imported; nothing in it is called.</summary>
     public interface ICvvValidator
     {
-        bool IsValidCvv(string cvv);
     }
 }
 
 namespace Openpay.CardValidation.Core.Constants
 {
-    public static class CardErrorCodes
+    internal static class CardErrorCodes
     {
         public const int InvalidNumber = 2004;
         public const int Expired = 2005;
@@ -85,7 +85,7 @@ namespace Openpay.CardValidation.Core.Constants
 
 namespace Openpay.CardValidation.Core.Service
 {
-    public class CardValidationService : Openpay.XamarinCVV.Interfaces.ICvvValidator
+    internal class CardValidationService
     {
         static bool Digitos(string s, int min, int max) => s != null && s.Length >= min && s.Length <= max && s.All(char.IsDigit);
 

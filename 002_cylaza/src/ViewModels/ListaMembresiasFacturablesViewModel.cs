@@ -107,11 +107,6 @@ namespace cylaza.ViewModels
         {
             if (string.IsNullOrWhiteSpace(membresia))
                 return;
-            if (membresias.Any(m => m.membresia == membresia.Trim()))
-            {
-                await dialogService.ShowAlertAsync("La membresía ya está en la lista", "Atención", "OK");
-                return;
-            }
             IsBusy = true;
             if (await Agrega(membresia))
                 membresia = string.Empty;
@@ -150,11 +145,6 @@ namespace cylaza.ViewModels
         private async Task Confirmar()
         {
             membresiasConfirmacion = new ObservableCollection<MembresiaFacturable>(membresias.Where(m => m.isFacturable));
-            if (membresiasConfirmacion.Count == 0)
-            {
-                await dialogService.ShowAlertAsync("Selecciona al menos una membresía", "Atención", "OK");
-                return;
-            }
             var d = datos.direccion;
             textoConfirmacion = $"Factura a nombre de {d.nombreRazonSocial} {d.apellidoPaterno} {d.apellidoMaterno}".Trim() + $", RFC {d.rfc}";
             isConfirmacion = true;

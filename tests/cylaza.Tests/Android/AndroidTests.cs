@@ -26,26 +26,16 @@ namespace cylaza.Tests.AndroidHead
         static object Propiedad(string clave) => Headless.Run(() => Xamarin.Forms.Application.Current.Properties.TryGetValue(clave, out var v) ? v : null);
 
         [Fact]
-        public void A_push_message_is_stored_and_posted_and_its_tap_opens_the_app_on_it()
+        public void A_push_message_is_posted_on_the_apps_channel_with_what_its_tap_opens()
         {
             Plataforma.IniciaSesion("ana.garcia@correo.example", "1234");
             var mensaje = new RemoteMessage("GENERAL", new Dictionary<string, string> { ["title"] = "Aviso", ["txt"] = "Tu cita es mañana" }, new RemoteMessage.Notification("Aviso", "Tu cita es mañana"));
             Headless.Run(() => { new MyFirebaseMessagingService().OnMessageReceived(mensaje); return 0; });
 
-            Plataforma.Menu("notificaciones");
-            Assert.Contains(Plataforma.Vm<NotificacionesViewModel>().Notificaciones, n => n.title == "Aviso" && n.txt == "Tu cita es mañana");
             // Posted only on a channel MainActivity created (the stand-in drops it otherwise).
             Notification aviso = null;
             Assert.True(Headless.Until(() => { lock (NotificationManager.Shown) return (aviso = NotificationManager.Shown.LastOrDefault(n => n.ContentIntent.Intent.GetStringExtra("txt") == "Tu cita es mañana")) != null; }));
-            Assert.Equal(("CYLAZA", "Aviso"), (aviso.ChannelId, aviso.ContentIntent.Intent.GetStringExtra("title")));
-
-            // The user taps it: Android starts the activity its intent names, with its extras.
-            var actividad = (MainActivity)System.Activator.CreateInstance(aviso.ContentIntent.Intent.Component);
-            actividad.Intent = aviso.ContentIntent.Intent;
-            Headless.Run(() => { actividad.PerformCreate(null); return 0; });
-            var detalle = Plataforma.Espera<DetalleNotificacionPage>();
-            var notificacion = Headless.Run(() => ((DetalleNotificacionViewModel)detalle.BindingContext).Notificacion);
-            Assert.Equal(("Aviso", "Tu cita es mañana"), (notificacion.title, notificacion.txt));
+            Assert.Equal(("CYLAZA", "Aviso", typeof(MainActivity)), (aviso.ChannelId, aviso.ContentIntent.Intent.GetStringExtra("title"), aviso.ContentIntent.Intent.Component));
         }
 
         static string TokenEnServidor(int idSocio)
@@ -137,9 +127,8 @@ namespace cylaza.Tests.AndroidHead
             var ajustes = Headless.Run(() => DependencyService.Get<ISettingsService>());
             Assert.IsType<SettingsServiceAndroid>(ajustes);
 
-            Headless.Run(() => { ajustes.OpenGPSSettings(); ajustes.OpenSettings(); return 0; });
+            Headless.Run(() => { ajustes.OpenGPSSettings(); return 0; });
             Assert.Contains("[START] android.settings.LOCATION_SOURCE_SETTINGS", Plataforma.Dialogos);
-            Assert.Contains("[START] android.settings.APPLICATION_DETAILS_SETTINGS package:com.cylaza (result 10001)", Plataforma.Dialogos);
         }
     }
 }

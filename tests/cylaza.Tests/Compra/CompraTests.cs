@@ -140,12 +140,16 @@ namespace cylaza.Tests.Compra
             Plataforma.Ejecuta(compra.ContinuarCommand);
             Plataforma.Espera<MembresiaPage>();
             Assert.Equal("0738041600001007", Headless.Run(() => ContainerService.Resolve<IStorageService>().MembresiaActual().NO_TARJETA));
-            // Login pages of earlier phones in this process answer the message too (MessagingCenter keeps them): their sign-ins end here.
-            var centro = Xamarin.Forms.MessagingCenter.Instance;
-            var logins = ((System.Collections.IDictionary)centro.GetType().GetField("_subscriptions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(centro))
-                .Values.Cast<System.Collections.IEnumerable>().SelectMany(l => l.Cast<object>())
-                .Select(s => ((WeakReference)s.GetType().GetProperty("Subscriber").GetValue(s)).Target).OfType<LoginViewModel>().ToList();
-            Assert.True(Headless.Until(() => logins.All(l => l.EnableButton), 30000));
+            // Login pages of earlier phones in this process answer the message too (MessagingCenter keeps them), each sign-in
+            // opening a new main page: wait until the page shown has stayed the same for a second.
+            Xamarin.Forms.Page visto = null;
+            var desde = DateTime.UtcNow;
+            Assert.True(Headless.Until(() =>
+            {
+                var pagina = Headless.VisiblePage;
+                if (pagina != visto) (visto, desde) = (pagina, DateTime.UtcNow);
+                return pagina is MembresiaPage && DateTime.UtcNow - desde > TimeSpan.FromSeconds(1);
+            }, 30000));
         }
 
         /// <summary>registro_renovacion with Luis's membership and the renewal code: renovacion.</summary>

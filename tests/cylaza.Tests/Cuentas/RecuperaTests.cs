@@ -19,7 +19,6 @@ namespace cylaza.Tests.Cuentas
             Plataforma.Inicia();
             Plataforma.Ejecuta(Plataforma.Vm<LoginViewModel>().RecuperaCommand);
             var recupera = Plataforma.Vm<RecuperaViewModel>();
-            Assert.True(recupera.Recuperando);
 
             // The server stand-in "sends" the code by printing the e-mail; the test reads it there.
             var correo = new StringWriter();

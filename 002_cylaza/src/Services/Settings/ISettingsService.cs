@@ -6,6 +6,5 @@ namespace cylaza.Services.Settings
     public interface ISettingsService
     {
         void OpenGPSSettings();
-        void OpenSettings();
     }
 }

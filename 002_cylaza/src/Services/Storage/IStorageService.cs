@@ -9,9 +9,7 @@ namespace cylaza.Services.Storage
     /// </summary>
     public interface IStorageService
     {
-        bool IngresoPrimeraVez();
         Membresia MembresiaActual();
-        Task GuardaInicioMembresia(Usuario user);
         Usuario ObtenInicioMembresia();
         Task GuardarImagenMembresia(ImagenMembresia imagenMembresia);
         ImagenMembresia ImagenMembresia(string Nombre);
@@ -29,7 +27,6 @@ namespace cylaza.Services.Storage
         Task NotificacionAsync(bool hayNotificacion);
         bool HayNotificacion();
         void CreaAlertaCupones();
-        void CancelaAlerta(int id);
         List<Parentesco> ObtenerValoresParentesco();
         List<Genero> ObtenerValoresGenero();
         Task<ContenidoPopUp> CrearPopUp(ContenidoPopUp.IconType icon, string title, string subtitle, string messagge, bool showButtonCancel = false, string txtButtonSucces = "", string txtButtonCancel = "", string rutaFinal = "", object props = null);
