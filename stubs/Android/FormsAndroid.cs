@@ -41,17 +41,7 @@ namespace Xamarin.Forms.Platform.Android
         protected void LoadApplication(Application application) => Headless.LoadApplication(application);
     }
 
-    public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element
-    {
-        public ElementChangedEventArgs(TElement oldElement, TElement newElement)
-        {
-            OldElement = oldElement;
-            NewElement = newElement;
-        }
-
-        public TElement OldElement { get; }
-        public TElement NewElement { get; }
-    }
+    public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element { }
 
     public interface IVisualElementRenderer
     {
@@ -68,9 +58,8 @@ namespace Xamarin.Forms.Platform.Android
 
         public void SetElement(VisualElement element)
         {
-            var anterior = Element;
             Element = (TElement)element;
-            OnElementChanged(new ElementChangedEventArgs<TElement>(anterior, Element));
+            OnElementChanged(new ElementChangedEventArgs<TElement>());
         }
 
         protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e) { }
@@ -87,22 +76,13 @@ namespace Xamarin.Forms.Platform.Android
 
     public static class Platform
     {
-        /// <summary>What Forms does for an element on a page: the renderer exported for its type (or the nearest base type), given the element.</summary>
+        /// <summary>What Forms does for an element on a page: the renderer exported for its type, created with the context and given the element.</summary>
         public static IVisualElementRenderer CreateRendererWithContext(VisualElement element, Context context)
         {
-            var exportados = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetCustomAttributes<ExportRendererAttribute>()).ToList();
-            for (var tipo = element.GetType(); tipo != null; tipo = tipo.BaseType)
-            {
-                var exportado = exportados.FirstOrDefault(e => e.TargetType == tipo);
-                if (exportado == null)
-                    continue;
-                var renderer = (IVisualElementRenderer)(exportado.HandlerType.GetConstructor(new[] { typeof(Context) }) != null
-                    ? Activator.CreateInstance(exportado.HandlerType, context)
-                    : Activator.CreateInstance(exportado.HandlerType));
-                renderer.SetElement(element);
-                return renderer;
-            }
-            return null;
+            var exportado = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetCustomAttributes<ExportRendererAttribute>()).First(e => e.TargetType == element.GetType());
+            var renderer = (IVisualElementRenderer)Activator.CreateInstance(exportado.HandlerType, context);
+            renderer.SetElement(element);
+            return renderer;
         }
     }
 

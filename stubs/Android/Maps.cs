@@ -73,13 +73,9 @@ namespace Android.Gms.Maps.Model
     public class MarkerOptions : Java.Lang.Object
     {
         public LatLng Position { get; private set; }
-        public string Title { get; private set; }
-        public string Snippet { get; private set; }
         public BitmapDescriptor Icon { get; private set; }
 
         public MarkerOptions SetPosition(LatLng position) { Position = position; return this; }
-        public MarkerOptions SetTitle(string title) { Title = title; return this; }
-        public MarkerOptions SetSnippet(string snippet) { Snippet = snippet; return this; }
         public MarkerOptions SetIcon(BitmapDescriptor icon) { Icon = icon; return this; }
     }
 
@@ -117,7 +113,7 @@ namespace Xamarin.Forms.Maps.Android
         protected virtual void OnMapReady(GoogleMap map) { }
 
         protected virtual MarkerOptions CreateMarker(Pin pin) =>
-            new MarkerOptions().SetPosition(new LatLng(pin.Position.Latitude, pin.Position.Longitude)).SetTitle(pin.Label).SetSnippet(pin.Address);
+            new MarkerOptions().SetPosition(new LatLng(pin.Position.Latitude, pin.Position.Longitude));
 
         void AgregaMarcadores()
         {

@@ -60,6 +60,10 @@ namespace cylaza.Tests
 
         public static void SinConexion(bool sinConexion) => Plugin.Connectivity.CrossConnectivity.IsConnectedOverride = sinConexion ? false : (bool?)null;
 
+        /// <summary>The server stand-in's state in memory (lock it to read or change it).</summary>
+        public static System.Text.Json.Nodes.JsonObject Estado =>
+            (System.Text.Json.Nodes.JsonObject)typeof(Program).GetField("Estado", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+
         /// <summary>The server stand-in on 127.0.0.1:5180, started again with the seed's state.</summary>
         public static void Servidor()
         {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using System.Text.Json.Nodes;
 using Android.App;
 using cylaza.Droid;
 using cylaza.Services.Settings;
@@ -40,7 +38,7 @@ namespace cylaza.Tests.AndroidHead
 
         static string TokenEnServidor(int idSocio)
         {
-            var estado = (JsonObject)typeof(Program).GetField("Estado", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var estado = Plataforma.Estado;
             lock (estado) return estado["membresias"].AsArray().First(m => (int)m["idSocio"] == idSocio)["TokenFB"]?.ToString();
         }
 

@@ -117,7 +117,7 @@ namespace cylaza.Tests.Compra
             Assert.True(Headless.Until(() => compra.Recibo != null), Plataforma.Dialogos);
             Assert.Matches("^1010[0-9]{10}$", compra.Recibo.ReferenciaOpenPay);
             Assert.Equal((2697.0, false), (compra.Recibo.Pago, compra.Paso3));
-            var estado = (System.Text.Json.Nodes.JsonObject)typeof(Program).GetField("Estado", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            var estado = Plataforma.Estado;
             lock (estado)
                 Assert.Equal(2697.0, (double)estado["cargos"].AsArray().Single(c => c["payment_method"]?["reference"]?.ToString() == compra.Recibo.ReferenciaOpenPay)["amount"]);
         }

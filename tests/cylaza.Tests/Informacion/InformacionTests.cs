@@ -128,7 +128,8 @@ namespace cylaza.Tests.Informacion
 
             Plataforma.Menu("notificaciones");
             var lista = Plataforma.Vm<NotificacionesViewModel>();
-            Assert.Equal(new[] { "Cita", "Promoción" }, Headless.Run(() => ((ListView)((ContentPage)Plataforma.Pagina).Content).ItemsSource.Cast<cylaza.Model.Notificacion>().Select(n => n.title).ToArray()));
+            string[] Titulos() => Headless.Run(() => ((ListView)((ContentPage)Plataforma.Pagina).Content).ItemsSource.Cast<cylaza.Model.Notificacion>().Select(n => n.title).ToArray());
+            Assert.Equal(new[] { "Cita", "Promoción" }, Titulos());
             Plataforma.Ejecuta(lista.DetalleNotificacionCommand, lista.Notificaciones[1]);
             var detalle = Plataforma.Espera<DetalleNotificacionPage>();
             Assert.Equal("20% en laboratorios", Headless.Run(() => ((DetalleNotificacionViewModel)detalle.BindingContext).Notificacion?.txt));
@@ -136,7 +137,7 @@ namespace cylaza.Tests.Informacion
             // Back: the list again, with both.
             Plataforma.Atras();
             Plataforma.Espera<NotificacionesPage>();
-            Assert.Equal(new[] { "Cita", "Promoción" }, Headless.Run(() => ((ListView)((ContentPage)Plataforma.Pagina).Content).ItemsSource.Cast<cylaza.Model.Notificacion>().Select(n => n.title).ToArray()));
+            Assert.Equal(new[] { "Cita", "Promoción" }, Titulos());
         }
     }
 }

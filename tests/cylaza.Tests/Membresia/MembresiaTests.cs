@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using System.Text.Json.Nodes;
 using cylaza.Services.Storage;
 using cylaza.ViewModels;
@@ -22,7 +21,7 @@ namespace cylaza.Tests.Membresias
         /// <summary>Replaces the server's version document, as publishing a new app version does.</summary>
         static void VersionServidor(string version, bool forzosa)
         {
-            var estado = (JsonObject)typeof(Program).GetField("Estado", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var estado = Plataforma.Estado;
             lock (estado) estado["version"] = new JsonObject { ["App"] = new JsonObject { ["AppVersion"] = version, ["ForcedUpdate"] = forzosa } };
         }
 
