@@ -27,7 +27,7 @@ namespace cylaza.Droid
             var storage = new StorageService();
             await storage.AgregaNotificacionAsync(notificacionNueva);
             Log.Debug(TAG, "From: " + message.From);
-            Log.Debug(TAG, "Notification Message Body: " + message.GetNotification().Body);
+            Log.Debug(TAG, "Notification Message Body: " + message.GetNotification()?.Body);
             SendNotification(message.GetNotification(), message.Data);
         }
 
@@ -66,13 +66,14 @@ namespace cylaza.Droid
             }
 
             var bigTextStyle = new NotificationCompat.BigTextStyle ();
-            bigTextStyle.BigText (notification.Body);
+            // A data-only message has no notification part: its data's title and txt are shown.
+            bigTextStyle.BigText (notification?.Body ?? (data.ContainsKey("txt") ? data["txt"] : ""));
 
             // On API 26 and later the channel must already exist; MainActivity creates it at
             // startup.
             var notificationBuilder = new NotificationCompat.Builder (this, MainActivity.CHANNEL_ID)
                                                       .SetSmallIcon (Resource.Drawable.ic_stat_ic_notification)
-                                                      .SetContentTitle (notification.Title)
+                                                      .SetContentTitle (notification?.Title ?? (data.ContainsKey("title") ? data["title"] : ""))
                                                       .SetAutoCancel (true)
                                                       .SetStyle (bigTextStyle)
                                                       .SetContentIntent(pendingIntent);

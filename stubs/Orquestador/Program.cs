@@ -24,6 +24,7 @@ public partial class Program
     {
         // Cada área trae su parte de los datos semilla en seed/<área>.json.
         Estado = new JsonObject();
+        Caidos.Clear();
         foreach (var archivo in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "seed"), "*.json"))
             foreach (var parte in JsonNode.Parse(File.ReadAllText(archivo))!.AsObject().ToList())
                 Estado[parte.Key] = parte.Value!.DeepClone();
@@ -36,6 +37,8 @@ public partial class Program
             lock (Estado)
             {
                 UrlBase = $"{request.Scheme}://{request.Host}";
+                if (peticion.endpoint != null && Caidos.Contains(peticion.endpoint))
+                    return Results.Content("<html><body>Servicio en mantenimiento</body></html>", "text/html");
                 try
                 {
                     if (peticion.endpoint == null || !Endpoints.TryGetValue(peticion.endpoint, out var operacion))
@@ -67,6 +70,12 @@ public partial class Program
         .ToDictionary(m => m.Name, m => m.CreateDelegate<Func<JsonObject, string>>());
 
     static JsonObject Estado;
+
+    /// <summary>
+    /// Endpoints a test has taken down (lock Estado to change it): a gateway answers them with its own
+    /// HTML page, which is no orchestrator reply. Only a test's own call fills it; each start empties it.
+    /// </summary>
+    public static readonly HashSet<string> Caidos = new();
     static string UrlBase = "";
 
     static FallaOrquestador Falla(int no, string descripcion) => new(no, descripcion);

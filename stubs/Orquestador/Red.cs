@@ -91,13 +91,15 @@ public partial class Program
     }
 
     // Cada palabra debe estar en el nombre de la sucursal o del proveedor o en sus especialidades (sin acentos ni mayúsculas).
+    // Sin resultados, mensaje va vacío (null), como en la búsqueda manual.
     [Operacion]
     static string BuscaProveedoresPalabra(JsonObject p)
     {
         static string Llano(string t) => new string(t.Normalize(NormalizationForm.FormD).Where(c => CharUnicodeInfo.GetUnicodeCategory(c) != UnicodeCategory.NonSpacingMark).ToArray()).ToLowerInvariant();
         var palabras = Llano(Texto(p["palabra"])).Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        return Fichas(Filtra(0, 0, 0, 0, Entero(p["idAfiliacion"])).Where(x => palabras.All(Llano(Texto(x.s["NOMBRE_SUCURSAL"]) + " " + Texto(x.p["NOMBRE_RAZONSOCIAL"]) + " "
-            + string.Join(" ", Especialidades(x.s).Select(e => Texto(e["ESPECIALIDAD"])))).Contains)), Numero(p["Latitud"]), Numero(p["Longitud"])).ToJsonString();
+        var halladas = Filtra(0, 0, 0, 0, Entero(p["idAfiliacion"])).Where(x => palabras.All(Llano(Texto(x.s["NOMBRE_SUCURSAL"]) + " " + Texto(x.p["NOMBRE_RAZONSOCIAL"]) + " "
+            + string.Join(" ", Especialidades(x.s).Select(e => Texto(e["ESPECIALIDAD"])))).Contains)).ToList();
+        return halladas.Count == 0 ? null : Fichas(halladas, Numero(p["Latitud"]), Numero(p["Longitud"])).ToJsonString();
     }
 
     // Las sucursales pedidas, en su orden. Todos los llamadores mandan la latitud del teléfono en

@@ -64,6 +64,18 @@ namespace cylaza.Tests
         public static System.Text.Json.Nodes.JsonObject Estado =>
             (System.Text.Json.Nodes.JsonObject)typeof(Program).GetField("Estado", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
 
+        /// <summary>
+        /// From now on a gateway answers these endpoints of the server with its own HTML page, which
+        /// the app can't read (as on a network whose portal or proxy answers instead of the server).
+        /// </summary>
+        public static void Cae(params string[] endpoints)
+        {
+            lock (Estado) Program.Caidos.UnionWith(endpoints);
+        }
+
+        /// <summary>Waits until the busy indicator of the view model is off.</summary>
+        public static void Libre(LorvoNo.ViewModels.Base.ViewModelBase vm) => Assert.True(Headless.Until(() => !vm.IsBusy), "ocupado: " + Dialogos);
+
         /// <summary>The server stand-in on 127.0.0.1:5180, started again with the seed's state.</summary>
         public static void Servidor()
         {

@@ -13,7 +13,7 @@ namespace LorvoNo.Constants
         /// </summary>
         public static long NO_INTERNET = 10001;
         public static long ENDPOINT_ERROR = 10002;
-        public static long SERIALIZATION_ERROR = 10002;
+        public static long SERIALIZATION_ERROR = 10003;
         public static long VERSION_ERROR = 2;
 
 

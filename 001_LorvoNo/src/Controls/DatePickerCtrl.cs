@@ -6,16 +6,15 @@ namespace LorvoNo.Controls
     {
         #region BindableProperties
         /// <summary>
-        /// Registered under the name Placeholder, but the CLR property below keeps its own value
-        /// and never calls GetValue or SetValue.
+        /// Backs the Placeholder property, so a view can bind it.
         /// </summary>
-        public static readonly BindableProperty EnterTextProperty = BindableProperty.Create(
+        public static readonly BindableProperty PlaceholderProperty = BindableProperty.Create(
         nameof(Placeholder), typeof(string), typeof(DatePickerCtrl), null, BindingMode.TwoWay);
         #endregion
         public string Placeholder
         {
-            get;
-            set;
+            get => (string)GetValue(PlaceholderProperty);
+            set => SetValue(PlaceholderProperty, value);
         }
         public DatePickerCtrl()
         {

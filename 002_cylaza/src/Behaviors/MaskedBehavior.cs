@@ -71,9 +71,9 @@ namespace cylaza.Behaviors
             var entry = sender as Entry;
 
             int refPos = entry.CursorPosition;
-            var text = entry.Text.ToString();
+            var text = entry.Text;
 
-            var newLenght = args.NewTextValue.Length;
+            var newLenght = args.NewTextValue?.Length;
             var oldLen = args.OldTextValue?.Length;
 
             // Deletions are left alone so the user can erase a separator.
@@ -83,11 +83,11 @@ namespace cylaza.Behaviors
             if (string.IsNullOrWhiteSpace(text) || _positions == null)
                 return;
 
-            // Input longer than the mask has its last character dropped. Setting Text raises
+            // Input longer than the mask is cut to the mask's length. Setting Text raises
             // TextChanged again.
             if (text.Length > _mask.Length)
             {
-                entry.Text = text.Remove(text.Length - 1);
+                entry.Text = text.Remove(_mask.Length);
                 return;
             }
 

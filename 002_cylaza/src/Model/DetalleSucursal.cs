@@ -114,15 +114,14 @@ namespace cylaza.Model
         {
             get
             {
-                // The separator depends on text already built, so entries before the first
-                // non-empty discount add nothing.
+                // Only non-empty discounts are listed, with a separator between them.
                 if (ESPECIALIDADES == null || ESPECIALIDADES.Length == 0) return "";
                 string texto = "";
                 foreach (Especialidad e in ESPECIALIDADES)
                 {
-                    if (texto != "") texto += ", ";
                     if (!String.IsNullOrEmpty(e.DESCUENTO))
                     {
+                        if (texto != "") texto += ", ";
                         texto += e.DESCUENTO;
                     }
                 }

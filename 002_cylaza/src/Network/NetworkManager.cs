@@ -40,8 +40,8 @@ namespace cylaza.Network
 			HttpClient client = new HttpClient();
 			var resp = await client.GetAsync(uri);
 
-			// The status code is never checked, so an error page body goes to the parser as if it
-			// were feed text.
+			// An error status throws here, so an error page body never reaches the parser.
+			resp.EnsureSuccessStatusCode();
 			string network_result = await resp.Content.ReadAsStringAsync();
 
 			String response_string = network_result;

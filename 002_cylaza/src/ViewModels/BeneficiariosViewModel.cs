@@ -146,9 +146,8 @@ namespace cylaza.ViewModels
                             membresiaActual.NOMBRE_TARJETA = membresia.Nombre;
                             membresiaActual.EMAIL = membresia.correo;
                             membresiaActual.pin = membresia.pin;
-                            // The Trim calls throw if these phone fields are null in the stored
-                            // copy.
-                            membresiaActual.telTelefono = membresia.telTelefono.Trim();
+                            // Phone fields missing from the stored copy stay null.
+                            membresiaActual.telTelefono = membresia.telTelefono?.Trim();
                             membresiaActual.idSocio = membresia.idSocio;
                             membresiaActual.FECHA_NACIMIENTO = membresia.FECHA_NACIMIENTO;
                             membresiaActual.FECHA_VIGENCIA = membresia.FECHA_VIGENCIA;
@@ -157,9 +156,9 @@ namespace cylaza.ViewModels
                             membresiaActual.IMG = membresia.IMG;
                             membresiaActual.IMG2 = membresia.IMG2;
                             membresiaActual.TelEmergencia = membresia.TelEmergencia;
-                            membresiaActual.TelContactos = membresia.TelContactos.Trim();
-                            membresiaActual.TelSinInternet = membresia.TelSinInternet.Trim();
-                            membresiaActual.TelMedico = membresia.TelMedico.Trim();
+                            membresiaActual.TelContactos = membresia.TelContactos?.Trim();
+                            membresiaActual.TelSinInternet = membresia.TelSinInternet?.Trim();
+                            membresiaActual.TelMedico = membresia.TelMedico?.Trim();
                             await storageService.GuardaMembresiaActualAsync(membresiaActual);
                             await navigationService.ProcessAction("main");
                             // Returning here skips the error alert below, which would otherwise

@@ -278,6 +278,7 @@ namespace cylaza.ViewModels
             catch (Exception ex)
             {
                 ac.RegistroAppCenter(ex);
+                IsBusy = false;
                 await dialogService.ShowAlertAsync("Ocurrió un error al cargar los resultados. Intenta de nuevo más tarde.", "Atención", "OK");
             }
         }
@@ -311,7 +312,7 @@ namespace cylaza.ViewModels
                     varEstados.Add(estadoTodos);
 
                     // Only the states of the first catalog entry are used; an empty array throws
-                    // and is logged without a message to the user.
+                    // and is logged and told to the user.
                     varEstados.AddRange(catalogos[0].Estados);
 
                     Estados = varEstados;
@@ -325,6 +326,8 @@ namespace cylaza.ViewModels
             catch (Exception ex)
             {
                 ac.RegistroAppCenter(ex);
+                IsBusy = false;
+                await dialogService.ShowAlertAsync("Ocurrió un error al cargar los resultados. Intenta de nuevo más tarde.", "Atención", "OK");
             }
         }
 
@@ -459,6 +462,15 @@ namespace cylaza.ViewModels
                 if(result.Datos != null)
                 {
                     var data = (OrquestadorResponse)result.Datos;
+
+                    // A null mensaje means no matches and is reported to the user instead of being
+                    // deserialized.
+                    if (data.mensaje == null)
+                    {
+                        await dialogService.ShowAlertAsync("No se encontraron resultados", "Atención", "OK");
+                        return;
+                    }
+
                     var busquedas = JsonConvert.DeserializeObject<DetalleSucursal[]>(data.mensaje);
 
                     foreach (DetalleSucursal d in busquedas)
@@ -474,8 +486,8 @@ namespace cylaza.ViewModels
             }
             catch (Exception ex)
             {
-                // Errors are only logged; the user gets no message, unlike the manual search.
                 ac.RegistroAppCenter(ex);
+                await dialogService.ShowAlertAsync("Ocurrió un error al realizar la búsqueda.", "Atención", "OK");
             }
             finally
             {

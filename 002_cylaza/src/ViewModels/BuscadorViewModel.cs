@@ -221,6 +221,7 @@ namespace cylaza.ViewModels
             catch(Exception ex)
             {
                 ac.RegistroAppCenter(ex);
+                IsBusy = false;
             }
         }
 
@@ -283,6 +284,7 @@ namespace cylaza.ViewModels
             catch (System.Exception ex)
             {
                 ac.RegistroAppCenter(ex);
+                IsBusy = false;
             }
         }
 
@@ -389,6 +391,14 @@ namespace cylaza.ViewModels
                 }
 
                 OrquestadorResponse lista = (OrquestadorResponse)_dto.Datos;
+
+                // A null message is treated as "no results" before deserializing.
+                if (lista.mensaje == null)
+                {
+                    await dialogService.ShowAlertAsync("No se encontraron resultados", "Atención", "OK");
+                    return;
+                }
+
                 DetalleSucursal[] _sucursales = JsonConvert.DeserializeObject<DetalleSucursal[]>(lista.mensaje);
                 BusquedaDTO _busqueda = new BusquedaDTO();
                 _busqueda.Afiliacion = 7;
@@ -400,6 +410,7 @@ namespace cylaza.ViewModels
             catch(Exception ex)
             {
                 ac.RegistroAppCenter(ex);
+                await dialogService.ShowAlertAsync("Ocurrió un error al realizar la búsqueda.", "Atención", "OK");
                 return;
             }
             finally

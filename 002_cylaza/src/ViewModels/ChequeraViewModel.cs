@@ -31,6 +31,7 @@ namespace cylaza.ViewModels
         List<CuponContainerCH> _cupones;
         bool _tipoSalud, _tipoTDC, _muestraTipo;
         string _descriptionListCoupons;
+        int _cargas;
 
         private RegistroError ac = new RegistroError();
 
@@ -232,6 +233,7 @@ namespace cylaza.ViewModels
             catch(Exception ex)
             {
                 ac.RegistroAppCenter(ex);
+                IsBusy = false;
                 await dialogService.ShowAlertAsync("Servicio no disponible en este momento, inténtalo más tarde.", "Atención", "OK");
             }
         }
@@ -243,6 +245,7 @@ namespace cylaza.ViewModels
         async Task CargaCupones()
         {
             var lista = new List<CuponContainerCH>();
+            var carga = ++_cargas;
 
             if (TipoSalud)
                 await CargaCuponesAfiliacion(7, lista);
@@ -251,8 +254,9 @@ namespace cylaza.ViewModels
                 await CargaCuponesAfiliacion(4, lista);
 
             // A new list instance is assigned rather than mutating the old one, so bindings see a
-            // changed reference.
-            Cupones = lista; //Nos aseguramos de que el dataTemplate se redibuje.
+            // changed reference. A load overtaken by a later one (another state or type) is dropped.
+            if (carga == _cargas)
+                Cupones = lista; //Nos aseguramos de que el dataTemplate se redibuje.
         }
 
         /// <returns>The cupones afiliacion.</returns>

@@ -9,7 +9,7 @@ namespace cylaza.ViewModels
 {
     /// <summary>
     /// Insured beneficiary record; NombreCompleto joins the name parts, e.g. "Ana", "Ruiz", null
-    /// gives "Ana  Ruiz".
+    /// gives "Ana Ruiz".
     /// </summary>
     public class BeneficiarioSeguro
     {
@@ -28,8 +28,8 @@ namespace cylaza.ViewModels
             get
             {
                 string materno = String.IsNullOrEmpty(this.apellidoMaterno) ? string.Empty : this.apellidoMaterno;
-                // Trim only strips the ends, so the double space after nombre stays in the result.
-                return (this.nombre + "  " + this.apellidoPaterno + " " + materno).Trim();
+                // Trim strips the space left at the end when there is no second surname.
+                return (this.nombre + " " + this.apellidoPaterno + " " + materno).Trim();
             }
         }
 
@@ -76,8 +76,8 @@ namespace cylaza.ViewModels
             this.Tarjeta = Tarjeta;
             this.viewModelRenovacion = viewModel;
             this.Cantidad = 0;
-            // The renewal card never sets MuestraMas or MuestraMenos here, since their setters
-            // call viewModel.recarga and viewModel is null for renewal.
+            // The renewal card starts with neither MuestraMas nor MuestraMenos set; their setters
+            // reload only the purchase screen, as viewModel is null for renewal.
             this.BeneficiosRowHeight = new GridLength(1, GridUnitType.Auto);
         }
 
@@ -152,8 +152,8 @@ namespace cylaza.ViewModels
                     _muestraMenos = true;
                 RaisePropertyChanged(() => MuestraMas);
                 RaisePropertyChanged(() => MuestraMenos);
-                // Called on every change, so these setters throw on a renewal card.
-                viewModel.recarga();
+                // Reloads the purchase screen; a renewal card has none.
+                viewModel?.recarga();
             }
         }
         public bool MuestraMenos
@@ -171,7 +171,7 @@ namespace cylaza.ViewModels
                     _muestraMas = true;
                 RaisePropertyChanged(() => MuestraMas);
                 RaisePropertyChanged(() => MuestraMenos);
-                viewModel.recarga();
+                viewModel?.recarga();
             }
         }
         public ICommand MuestraMasCommand => new Command(async () => await MuestraMasM());

@@ -48,8 +48,6 @@ namespace cylaza.ViewModels
             }
         }
 
-        public double Width => Xamarin.Essentials.DeviceDisplay.MainDisplayInfo.Width / Xamarin.Essentials.DeviceDisplay.MainDisplayInfo.Density;
-
         public bool MuestraMas
         {
             get => _muestraMas;

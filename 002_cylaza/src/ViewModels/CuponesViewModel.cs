@@ -118,9 +118,8 @@ namespace cylaza.ViewModels
                     else if (respuesta.Error.No != ErrorCode.NO_ERROR)
                     {
                         await dialogService.ShowAlertAsync(respuesta.Error.Description, "Atención", "OK");
-                        // If nothing is stored, listStorage is null, OrderByDescending throws and
-                        // the exception is only logged.
-                        Cupones = new ObservableCollection<Cupon>(listStorage?.OrderByDescending(m => m.idCuponUtilizado).ToList());
+                        // If nothing is stored, listStorage is null and the list shows empty.
+                        Cupones = new ObservableCollection<Cupon>(listStorage?.OrderByDescending(m => m.idCuponUtilizado).ToList() ?? new List<Cupon>());
                         return;
                     }
                     else if (respuesta.Error.No == ErrorCode.NO_ERROR)
@@ -141,7 +140,7 @@ namespace cylaza.ViewModels
                 // exists solely to log the unexpected response.
                 DescriptionListSavedCoupons = Constants.Strings.NO_SAVED_COUPONS;
                 listStorage = listStorage?.OrderByDescending(m => m.idCuponUtilizado).ToList();
-                Cupones = new ObservableCollection<Cupon>(listStorage);
+                Cupones = new ObservableCollection<Cupon>(listStorage ?? new List<Cupon>());
                 throw new Exception("Problemas con el servicio de ObtieneCuponGuardado");
 
             }

@@ -100,8 +100,8 @@ namespace cylaza.ViewModels
                 // Affiliation 4 is sent as flag 1 and every other value as 0; the same value
                 // chooses the icon below.
                 RemoteResponseDTO respuesta = await orquestadorService.CuponesSucursal(SucursalActual.ID_PROVEEDOR, SucursalActual.ID_SUCURSAL, storageService.MembresiaActual().idMembresia, 2, SucursalActual.Afiliacion == 4?1:0);
-                // Cleared before the dialogs so the busy indicator does not stay up; a thrown call
-                // skips this line and leaves IsBusy set.
+                // Cleared before the dialogs so the busy indicator does not stay up; the catch
+                // clears it for a thrown call.
                 IsBusy = false;
 
                 if (respuesta.Error != null && respuesta.Error.No != ErrorCode.NO_ERROR)
@@ -143,13 +143,15 @@ namespace cylaza.ViewModels
                     Cupones = tempCupones;
                     return;
                 }
-                // Reached only when Error is null; it is logged and Cupones keeps its previous
-                // value.
+                // Reached only when Error is null; it is logged and told, and Cupones keeps its
+                // previous value.
                 throw new Exception("Problemas con el servicio de Cupones");
             }
             catch (Exception e)
             {
                 ac.RegistroAppCenter(e);
+                IsBusy = false;
+                await dialogService.ShowAlertAsync("Servicio no disponible en este momento, inténtalo más tarde.", "Atención", "OK");
             }
         }
 
@@ -174,17 +176,17 @@ namespace cylaza.ViewModels
             {
                 // EJEY goes before EJEX in every link, so EJEY is used as the latitude in lat,lng
                 // order.
-                await Xamarin.Essentials.Launcher.OpenAsync(new Uri("https://www.google.com/maps/dir/?api=1&destination="+(SucursalActual.DIRECCION[0].EJEY.ToString()+"%2C"+SucursalActual.DIRECCION[0].EJEX.ToString())));
+                await Xamarin.Essentials.Launcher.OpenAsync(new Uri("https://www.google.com/maps/dir/?api=1&destination="+(SucursalActual.DIRECCION[0].EJEY.ToString(CultureInfo.InvariantCulture)+"%2C"+SucursalActual.DIRECCION[0].EJEX.ToString(CultureInfo.InvariantCulture))));
             }
             else if (opcion == "Waze")
             {
-                // Invariant culture keeps the decimal point fixed; the other two links use the
-                // current culture, which can put a comma in the coordinates.
+                // Invariant culture keeps the decimal point fixed in every link, whatever the
+                // device's culture.
                 await Xamarin.Essentials.Launcher.OpenAsync(new Uri("https://www.waze.com/ul?ll=" + (_sucursalActual.DIRECCION[0].EJEY.ToString(CultureInfo.InvariantCulture) + "%2C" + _sucursalActual.DIRECCION[0].EJEX.ToString(CultureInfo.InvariantCulture) + "&navigate=yes&zoom=17")));
             }
             else if (opcion == "Apple Maps")
             {
-                await Xamarin.Essentials.Launcher.OpenAsync(new Uri("http://maps.apple.com/?&daddr=" + (SucursalActual.DIRECCION[0].EJEY.ToString() + "%2C" + SucursalActual.DIRECCION[0].EJEX.ToString())));
+                await Xamarin.Essentials.Launcher.OpenAsync(new Uri("http://maps.apple.com/?&daddr=" + (SucursalActual.DIRECCION[0].EJEY.ToString(CultureInfo.InvariantCulture) + "%2C" + SucursalActual.DIRECCION[0].EJEX.ToString(CultureInfo.InvariantCulture))));
             }
 
         }

@@ -241,7 +241,7 @@ namespace cylaza.ViewModels
 			bool IsValid = Regex.Match(email, @"^[A-Z0-9a-z\._%+-]+@[A-Za-z0-9\.-]+\.[A-Za-z]{2,4}").Success;
 			if (IsValid)
 			{
-				if (email.IndexOf('ñ') >= 0 || email.IndexOf('ñ') >= 0)
+				if (email.IndexOf('ñ') >= 0 || email.IndexOf('Ñ') >= 0)
 				{
 					return false;
 				}

@@ -65,6 +65,7 @@ namespace cylaza.ViewModels
             catch (Exception ee)
             {
                 Console.WriteLine(ee.ToString());
+                ac.RegistroAppCenter(ee);
             }
             IsBusy = false;
 

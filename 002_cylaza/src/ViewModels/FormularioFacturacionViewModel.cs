@@ -612,10 +612,9 @@ namespace cylaza.ViewModels
             RFC = !string.IsNullOrEmpty(RFC) ? RFC.ToUpper() : string.Empty;
 
             RFCValid = _validator.RFCValidator(RFC, rfcFlag);
-            // regimen and CFDI are ints, so their text is never empty; these two checks only catch
-            // what VoidValidator rejects in a number's text.
-            RegimenFiscalValid = _validator.VoidValidator(regimen.ToString(), "El Regimen Fiscal");
-            UsoCFDIValid = _validator.VoidValidator(CFDI.ToString(), "El Uso de CFDI");
+            // regimen and CFDI are positions: one outside its loaded list counts as empty.
+            RegimenFiscalValid = _validator.VoidValidator(regimen >= 0 && regimen < regimenFiscal.Count ? regimen.ToString() : "", "El Regimen Fiscal");
+            UsoCFDIValid = _validator.VoidValidator(CFDI >= 0 && CFDI < usosCFDI.Count ? CFDI.ToString() : "", "El Uso de CFDI");
             CodigoPostalValid = _validator.CodigoPostalValidator(codigoPostal);
             EmailValid = _validator.EmailValidator(email);
             TelefonoValid = _validator.PhoneValidator(telefono);
@@ -636,7 +635,7 @@ namespace cylaza.ViewModels
             }
 
             if (aux2 || RFCValid.HasError || RegimenFiscalValid.HasError || UsoCFDIValid.HasError || CodigoPostalValid.HasError || EmailValid.HasError ||
-                TelefonoValid.HasError || NombreValid.HasError)
+                TelefonoValid.HasError || NombreValid.HasError || coloniaSelected < 0 || coloniaSelected >= colonias.Count)
             {
                 // IsBusy is cleared before the alert so the form can be used while the alert is
                 // open.
@@ -645,8 +644,8 @@ namespace cylaza.ViewModels
             }
             else
             {
-                // The three positions index their current lists, and an out of range position
-                // throws here. Example: coloniaSelected 2 with two neighbourhoods loaded.
+                // The three positions index their current lists; each was checked above to be in
+                // range.
                 DireccionFiscalActualiza direccionFiscal = new DireccionFiscalActualiza()
                 {
                     codigoPostal = codigoPostal,

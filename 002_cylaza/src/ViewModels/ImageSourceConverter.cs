@@ -22,9 +22,17 @@ namespace cylaza.ViewModels
             {
                 return null;
             }
-            // Downloads synchronously on the binding call; a download error goes straight to the
-            // caller.
-            var byteArray = Client.DownloadData(value.ToString());
+            // Downloads synchronously on the binding call; an address that can't be reached
+            // shows no image.
+            byte[] byteArray;
+            try
+            {
+                byteArray = Client.DownloadData(value.ToString());
+            }
+            catch (WebException)
+            {
+                return null;
+            }
 
 
             // The factory builds a new stream on each call, so the image can be read more than

@@ -53,7 +53,7 @@ namespace cylaza.ViewModels
             }
             catch (Exception ex)
             {
-                Acepta = await dialogService.ShowConfirmAsync("Dispositivo no apto para comunicaciones", "Atención");
+                await dialogService.ShowConfirmAsync("Dispositivo no apto para comunicaciones", "Atención");
                 ac.RegistroAppCenter(ex);
             }
         }

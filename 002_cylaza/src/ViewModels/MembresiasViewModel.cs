@@ -184,9 +184,11 @@ namespace cylaza.ViewModels
                 Tarjetas = lista;
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                ac.RegistroAppCenter(ex);
+                IsBusy = false;
+                await dialogService.ShowAlertAsync("Servicio no disponible en este momento, inténtalo más tarde.", "Atención", "OK");
             }
 
 

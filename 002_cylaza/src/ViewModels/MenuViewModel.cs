@@ -175,10 +175,10 @@ namespace cylaza.ViewModels
                         }
                     }
                 }
-                // 0, 7, 14 and 27 are the indices of the header items in CargaOpciones. If the
-                // last match is a header, every header is shown, and only the children of toggled
-                // headers are listed with them; otherwise a plain title search is done.
-                if (posicion == 0 || posicion == 7 || posicion == 14 || posicion == 27)
+                // When the text is a header's title (a tapped header), every header is shown, and
+                // only the children of toggled headers are listed with them; otherwise a plain
+                // title search is done.
+                if (_allMenuItems.Any(i => i.Header && i.Title.ToUpper() == Text.ToUpper()))
                 {
                     foreach (var item in _allMenuItems)
                     {
@@ -228,8 +228,7 @@ namespace cylaza.ViewModels
             }
         }
         /// <summary>
-        /// The order of this list sets the header indices tested in ActualizaMenu, so adding or
-        /// removing an entry means updating those numbers.
+        /// The headers group the items that follow them, up to the next header.
         /// </summary>
         void CargaOpciones()
         {

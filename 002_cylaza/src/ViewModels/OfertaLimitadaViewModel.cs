@@ -32,6 +32,7 @@ namespace cylaza.ViewModels
         private Estado _estado;
 
         private List<CuponContainerOF> _cupones;
+        private int _cargas;
 
         private RegistroError ac = new RegistroError();
 
@@ -194,19 +195,23 @@ namespace cylaza.ViewModels
             catch (Exception e)
             {
                 ac.RegistroAppCenter(e);
+                IsBusy = false;
+                await dialogService.ShowAlertAsync("Servicio no disponible en este momento, inténtalo más tarde.", "Atención", "OK");
             }
         }
 
         /// <summary>
         /// A fresh list is filled and then assigned, so the view gets one change notice with the
-        /// full result.
+        /// full result; a load overtaken by a later one (another state) is dropped.
         /// </summary>
         private async Task CargaCupones()
         {
             List<CuponContainerOF> lista = new List<CuponContainerOF>();
+            var carga = ++_cargas;
             // Only affiliation 7 is loaded; the helper appends into the list it is given.
             await CargaCuponesAfiliacion(7, lista);
-            Cupones = lista;
+            if (carga == _cargas)
+                Cupones = lista;
         }
 
         /// <summary>
@@ -283,6 +288,8 @@ namespace cylaza.ViewModels
             }
             catch (Exception e) {
                 ac.RegistroAppCenter(e);
+                IsBusy = false;
+                await dialogService.ShowAlertAsync("Ocurrió un error al recuperar los cupones. Intenta de nuevo más tarde.", "Atención", "OK");
             }
         }
 
@@ -326,6 +333,8 @@ namespace cylaza.ViewModels
             }
             catch (Exception e) {
                 ac.RegistroAppCenter(e);
+                IsBusy = false;
+                await dialogService.ShowAlertAsync("No se pudo guardar el cupon", "Atención", "OK");
             }
         }
     }

@@ -657,7 +657,7 @@ namespace cylaza.ViewModels
                         // Responses are matched to details by comparing the returned membership
                         // text with NO_TARJETA, ignoring case and surrounding spaces. A null
                         // NO_TARJETA compares as empty. If nothing matches, detalle is null and
-                        // the following lines throw.
+                        // the following lines throw into the catch, which tells the user.
                         var detalle = Detalles.FirstOrDefault(x => responseMembresia.EstatusCompras[i].membresia.ToUpper().Trim().Equals( (x.MEMBRESIA.NO_TARJETA??"").ToUpper().Trim() ));
                         // The item is removed and added again so the ObservableCollection raises
                         // change events with the updated Datos. This moves the item to the end of
@@ -699,6 +699,12 @@ namespace cylaza.ViewModels
                 }
                 
                 RaisePropertyChanged(() => Detalles);
+            }
+            catch (Exception e)
+            {
+                appCenter.RegistroAppCenter(e);
+                await dialogService.ShowAlertAsync(
+                    "Ocurrió un error al renovar la membresía. Intenta de nuevo más tarde.", "Error", "OK");
             }
             finally
             {

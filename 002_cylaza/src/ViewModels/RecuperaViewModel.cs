@@ -212,6 +212,8 @@ namespace cylaza.ViewModels
             catch (Exception ex)
             {
                 ac.RegistroAppCenter(ex);
+                IsBusy = false;
+                await dialogService.ShowAlertAsync("Servicio no disponible en este momento, inténtalo más tarde.", "Atención", "OK");
             }
         }
 
@@ -230,7 +232,7 @@ namespace cylaza.ViewModels
         private async Task Verificar()
         {
                 //Datos del usuario los compara con la respuesta del servicio
-                if (String.IsNullOrEmpty(Codigo) || (!String.IsNullOrEmpty(recupera.Codigo) && Codigo != recupera.Codigo))
+                if (String.IsNullOrEmpty(Codigo) || Codigo != recupera.Codigo)
                 {
                     await dialogService.ShowAlertAsync("Código incorrecto", "Atención", "OK");
                     return;

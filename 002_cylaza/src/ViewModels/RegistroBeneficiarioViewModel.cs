@@ -69,9 +69,8 @@ namespace cylaza.ViewModels
             get { return _sexo; }
             set
             {
-                // A null selection falls back to the "Seleccione" placeholder (ID 0), so _sexo is
-                // never null after a set and the null check in RegistroBeneficiario no longer
-                // catches it.
+                // A null selection falls back to the "Seleccione" placeholder (ID 0), which
+                // RegistroBeneficiario refuses as no choice.
                 if (value != null)
                 {
                     _sexo = value;
@@ -117,8 +116,8 @@ namespace cylaza.ViewModels
                 }
                 else
                 {
-                    // Null falls back to the placeholder with ID_PARENTESCO 0, which then passes
-                    // the null check on submit.
+                    // Null falls back to the placeholder with ID_PARENTESCO 0, which is refused on
+                    // submit as no choice.
                     _parentesco = parentescoDefault;
                 }
 
@@ -273,8 +272,8 @@ namespace cylaza.ViewModels
         private async Task RegistroBeneficiario()
         {
             // The second surname is the only optional text field; the sex and relationship checks
-            // see only null, not the placeholder.
-            if (String.IsNullOrEmpty(Nombre) || string.IsNullOrEmpty(PrimerApellido) || _sexo == null || _parentesco == null)
+            // refuse null and the placeholder (ID 0).
+            if (String.IsNullOrEmpty(Nombre) || string.IsNullOrEmpty(PrimerApellido) || (_sexo?.ID_GENERO ?? 0) == 0 || (_parentesco?.ID_PARENTESCO ?? 0) == 0)
             {
                 await dialogService.ShowAlertAsync("Sólo el apellido materno es opcional.", "Atención", "OK");
                 return;
@@ -294,10 +293,8 @@ namespace cylaza.ViewModels
                 await dialogService.ShowAlertAsync("El formato de fecha de nacimiento no es válido", "Atención", "OK");
                 return;
             }
-            // 110 years counted as 365-day years ignore leap days, so the cutoff falls about 27
-            // days after the true 110-year mark.
-            TimeSpan timeSpan = new TimeSpan(365 * 110, 0, 0, 0);
-            DateTime caduque = DateTime.Now.Subtract(timeSpan);
+            // 110 calendar years back, the same bound as FechaMinima.
+            DateTime caduque = DateTime.Now.AddYears(-110);
 
             // A birth date of today passes, because d is midnight and Now is later in the day.
             if (DateTime.Now < d)
@@ -306,9 +303,8 @@ namespace cylaza.ViewModels
                 return;
             }
 
-            // Only years are compared: if the cutoff lands in 1915, any date in 1915 passes,
-            // including days more than 110 years back.
-            if (caduque.Year > d.Year)
+            // Whole dates are compared, so a day more than 110 years back is refused.
+            if (caduque > d)
             {
                 await dialogService.ShowAlertAsync("Ingresa una fecha menor a 110 años", "atención", "ok");
                 return;

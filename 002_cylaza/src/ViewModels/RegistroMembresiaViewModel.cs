@@ -166,7 +166,6 @@ namespace cylaza.ViewModels
             {
                 IsBusy = true;
                 RemoteResponseDTO remoteResponse = await orquestadorService.TiposMembresia();
-                // IsBusy is reset only on this path; if the call throws, the catch leaves it true.
                 IsBusy = false;
 
                 if (remoteResponse.Error != null && remoteResponse.Error.No != LorvoNo.Constants.ErrorCode.NO_ERROR)
@@ -206,6 +205,8 @@ namespace cylaza.ViewModels
             catch (Exception ex)
             {
                 ac.RegistroAppCenter(ex);
+                IsBusy = false;
+                await dialogService.ShowAlertAsync("Servicio no disponible en este momento, inténtalo más tarde.", "Atención", "OK");
             }
         }
 
@@ -259,6 +260,7 @@ namespace cylaza.ViewModels
             catch (Exception ex)
             {
                 ac.RegistroAppCenter(ex);
+                IsBusy = false;
             }
 
         }

@@ -40,6 +40,8 @@ namespace cylaza.ViewModels
 
         private CompraMembresia _compraMembresia;
 
+        private Services.AppCenter.RegistroError ac = new Services.AppCenter.RegistroError();
+
 
         public RegistroRenovacionViewModel()
         {
@@ -314,7 +316,9 @@ namespace cylaza.ViewModels
             }
             catch (Exception err)
             {
-                err.ToString();
+                ac.RegistroAppCenter(err);
+                IsBusy = false;
+                await this.dialogService.ShowAlertAsync("Servicio no disponible en este momento, inténtalo más tarde.", "Atención", "OK");
                 return false;
             }
         }
@@ -338,8 +342,10 @@ namespace cylaza.ViewModels
                         datos.MATERNO = MembresiaRenovar.Socios[0].MATERNO;
                         datos.CORREO = MembresiaRenovar.EMAIL;
                         datos.FECHA_NACIMIENTO = MembresiaRenovar.FECHA_NACIMIENTO;
-                        datos.LADA = MembresiaRenovar.telTelefono.Trim().Substring(0, 2);
-                        datos.TELEFONO = MembresiaRenovar.telTelefono.Trim().Substring(2);
+                        // A phone shorter than its two-digit area code leaves the number empty.
+                        var telefono = (MembresiaRenovar.telTelefono ?? "").Trim().PadRight(2);
+                        datos.LADA = telefono.Substring(0, 2).Trim();
+                        datos.TELEFONO = telefono.Substring(2);
                         datos.SEXO = MembresiaRenovar.Sexo;
                         datos.IdProgramaVenta = MembresiaRenovar.idProgramaVenta;
                         DetalleCompra detalle = new DetalleCompra();

@@ -220,7 +220,8 @@ namespace cylaza.ViewModels
             catch (Exception ex)
             {
                 ac.RegistroAppCenter(ex);
-
+                IsBusy = false;
+                await this.dialogService.ShowAlertAsync("No se puede agregar la membresía", "Atención", "OK");
             }
         }
 
@@ -234,7 +235,7 @@ namespace cylaza.ViewModels
 
             if  (valido)
             {
-                if (email.IndexOf('ñ') >= 0 || email.IndexOf('ñ') >= 0)
+                if (email.IndexOf('ñ') >= 0 || email.IndexOf('Ñ') >= 0)
                 {
                     return false;
                 }

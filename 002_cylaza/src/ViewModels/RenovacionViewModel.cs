@@ -441,6 +441,9 @@ namespace cylaza.ViewModels
             catch (Exception ex)
             {
                 registroError.RegistroAppCenter(ex);
+                IsBusy = false;
+                await dialogService.ShowAlertAsync("Ocurrió un error inesperado al enviar el pago.",
+                    "Error", "OK");
             }
         }
         /// <summary>
@@ -482,6 +485,9 @@ namespace cylaza.ViewModels
             catch (Exception ex)
             {
                 registroError.RegistroAppCenter(ex);
+                IsBusy = false;
+                await dialogService.ShowAlertAsync("Ocurrió un error inesperado al enviar el pago.",
+                    "Error", "OK");
             }
         }
 
@@ -601,7 +607,7 @@ namespace cylaza.ViewModels
                 // name and the second the last name. A third word, if present, becomes the second
                 // last name; otherwise the last name is repeated. For example, "Ana Ruiz Soto"
                 // gives Ana / Ruiz / Soto, and "Ana Ruiz" gives Ana / Ruiz / Ruiz. A one-word name
-                // throws here, and the outer catch only logs it.
+                // leaves both last names empty.
                 var nombretarjeta = Detalle.MEMBRESIA.NOMBRE_TARJETA.Split(' ');
                 PagoDTO pagoDTO = new PagoDTO
                 {
@@ -621,8 +627,8 @@ namespace cylaza.ViewModels
                     strike = new Empty(),
                     deviceDataId = deviceSessionId,
                     Name = nombretarjeta[0],
-                    last_name = nombretarjeta[1],
-                    last_name_mom = nombretarjeta.Length > 2 && nombretarjeta[2] != null ? nombretarjeta[2] : nombretarjeta[1],
+                    last_name = nombretarjeta.Length > 1 ? nombretarjeta[1] : "",
+                    last_name_mom = nombretarjeta.Length > 2 && nombretarjeta[2] != null ? nombretarjeta[2] : nombretarjeta.Length > 1 ? nombretarjeta[1] : "",
                     fecNac = Detalle.MEMBRESIA.FECHA_NACIMIENTO,
                     gen = Detalle.MEMBRESIA.Sexo,
                     email = this.Detalle.MEMBRESIA.EMAIL,
@@ -648,7 +654,7 @@ namespace cylaza.ViewModels
                 PagoResponse pagoResponse = JsonConvert.DeserializeObject<PagoResponse>
                     (orquestadorResponse.mensaje);
                 // The renewal is recorded only after the card charge reports "completed". If
-                // enviaPago then fails, the charge has already been made.
+                // enviaPago then fails, the charge has already been made and the user is told.
                 if (pagoResponse.status == "completed")
                 {
                     this.RenuevaMembresia.RECIBO = new Recibo()
@@ -671,6 +677,9 @@ namespace cylaza.ViewModels
             catch (Exception ex)
             {
                 registroError.RegistroAppCenter(ex);
+                IsBusy = false;
+                await dialogService.ShowAlertAsync("No se pudo procesar el pago",
+                    "Atención", "OK");
             }
 
         }
@@ -703,8 +712,8 @@ namespace cylaza.ViewModels
                     strike = new Empty(),
                     deviceDataId = deviceSessionId,
                     Name = nombretarjeta[0],
-                    last_name = nombretarjeta[1],
-                    last_name_mom = nombretarjeta.Length > 2 && nombretarjeta[2] != null ? nombretarjeta[2] : nombretarjeta[1],
+                    last_name = nombretarjeta.Length > 1 ? nombretarjeta[1] : "",
+                    last_name_mom = nombretarjeta.Length > 2 && nombretarjeta[2] != null ? nombretarjeta[2] : nombretarjeta.Length > 1 ? nombretarjeta[1] : "",
                     fecNac = Detalle.MEMBRESIA.FECHA_NACIMIENTO,
                     gen = Detalle.MEMBRESIA.Sexo,
                     email = this.Detalle.MEMBRESIA.EMAIL,
@@ -755,6 +764,9 @@ namespace cylaza.ViewModels
             catch (Exception ex)
             {
                 registroError.RegistroAppCenter(ex);
+                IsBusy = false;
+                await dialogService.ShowAlertAsync("No se pudo procesar el pago",
+                    "Atención", "OK");
             }
         }
 

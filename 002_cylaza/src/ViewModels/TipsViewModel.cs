@@ -69,8 +69,10 @@ namespace cylaza.ViewModels
                 {
                     selectedItem = value;
                     OnPropertyChanged("SelectedItem");
-                    // Fire and forget; a failure in navigation is not observed here.
-                    OpenWebPageAsync();
+                    // Fire and forget; a failure in navigation is not observed here. A cleared
+                    // selection opens nothing.
+                    if (selectedItem != null)
+                        OpenWebPageAsync();
                 }
             }
         }

@@ -397,7 +397,7 @@ namespace cylaza.Views
             saludTap.SetBinding(TapGestureRecognizer.CommandProperty, "MuestraTipoBusquedaCommand");
             saludOption.GestureRecognizers.Add(saludTap);
 
-            check1 = new CheckBox { StyleId = "check1" };
+            check1 = new CheckBox { StyleId = "check1", ClassId = "1" };
             check1.CheckedChanged += CheckBox_CheckedChanged;
             check1.SetBinding(CheckBox.IsCheckedProperty, "TipoSalud");
             saludOption.Children.Add(check1);
@@ -422,7 +422,7 @@ namespace cylaza.Views
             tdcTap.SetBinding(TapGestureRecognizer.CommandProperty, "MuestraTipoBusquedaCommand");
             tdcOption.GestureRecognizers.Add(tdcTap);
 
-            check2 = new CheckBox { StyleId = "check2" };
+            check2 = new CheckBox { StyleId = "check2", ClassId = "2" };
             check2.CheckedChanged += CheckBox_CheckedChanged;
             check2.SetBinding(CheckBox.IsCheckedProperty, "TipoTDC");
             tdcOption.Children.Add(check2);

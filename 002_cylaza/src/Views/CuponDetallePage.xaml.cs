@@ -86,7 +86,7 @@ namespace cylaza.Views
             // parameter "*0.44". A width of 400 gives a height of 176, which keeps the banner at a
             // fixed aspect as the screen width changes.
             image.SetBinding(VisualElement.HeightRequestProperty,
-                new Binding("Width", BindingMode.OneWay, GetResource<IValueConverter>("ArithmeticConverterKey"), "*0.44"));
+                new Binding("Width", BindingMode.OneWay, GetResource<IValueConverter>("ArithmeticConverterKey"), "*0.44", source: image));
             image.SetBinding(Image.SourceProperty, "Cupon.URL");
             content.Children.Add(image);
 

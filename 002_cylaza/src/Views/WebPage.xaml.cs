@@ -23,8 +23,11 @@ namespace cylaza.Views
 
         private void WebViewControl_Navigating(object sender, WebNavigatingEventArgs e)
         {
-            // Every navigation the view starts opens in the default browser; a URL that Uri cannot
-            // parse throws here.
+            // The page's own address loads in the view; every other navigation the view starts is
+            // cancelled and opens in the default browser. A URL that Uri cannot parse throws here.
+            if (e.Url == ((WebViewModel)BindingContext).URL)
+                return;
+            e.Cancel = true;
             Launcher.OpenAsync(new Uri(e.Url));
         }
     }

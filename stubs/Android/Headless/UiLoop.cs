@@ -1,5 +1,6 @@
 // Stand-in for the Android main (UI) thread: one thread that runs posted work in order,
-// as the device's Looper does. Exceptions thrown on it are printed.
+// as the device's Looper does. Exceptions thrown on it, which crash the app on a device, are
+// printed and kept with what the screen showed.
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
@@ -35,7 +36,7 @@ namespace HeadlessForms
                 }
                 catch (Exception e)
                 {
-                    Console.Error.WriteLine("[UI EXCEPTION] " + e);
+                    Headless.Show("[UI EXCEPTION] " + e);
                 }
             }
         }

@@ -34,6 +34,12 @@ namespace cylaza.Tests.AndroidHead
             Notification aviso = null;
             Assert.True(Headless.Until(() => { lock (NotificationManager.Shown) return (aviso = NotificationManager.Shown.LastOrDefault(n => n.ContentIntent.Intent.GetStringExtra("txt") == "Tu cita es mañana")) != null; }));
             Assert.Equal(("CYLAZA", "Aviso", typeof(MainActivity)), (aviso.ChannelId, aviso.ContentIntent.Intent.GetStringExtra("title"), aviso.ContentIntent.Intent.Component));
+
+            // A message with a data part only is shown from its data.
+            var datos = new RemoteMessage("GENERAL", new Dictionary<string, string> { ["title"] = "Recordatorio", ["txt"] = "Califica tu visita" }, null);
+            Headless.Run(() => { new MyFirebaseMessagingService().OnMessageReceived(datos); return 0; });
+            Assert.True(Headless.Until(() => { lock (NotificationManager.Shown) return (aviso = NotificationManager.Shown.LastOrDefault(n => n.Text == "Califica tu visita")) != null; }), Plataforma.Dialogos);
+            Assert.Equal("Recordatorio", aviso.Title);
         }
 
         static string TokenEnServidor(int idSocio)

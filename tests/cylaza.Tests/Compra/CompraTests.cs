@@ -56,6 +56,36 @@ namespace cylaza.Tests.Compra
 
         static void Ve(string texto) => Assert.True(Headless.Until(() => Plataforma.Dialogos.Contains(texto)), Plataforma.Dialogos);
 
+        static int Veces(string texto) => Plataforma.Dialogos.Split(texto).Length - 1;
+
+        /// <summary>Changes a field of a membership on the server.</summary>
+        static void Cambia(string tarjeta, string campo, string valor)
+        {
+            var estado = Plataforma.Estado;
+            lock (estado) estado["membresias"].AsArray().Single(m => m["NO_TARJETA"].ToString() == tarjeta)[campo] = valor;
+        }
+
+        [Fact]
+        public void Sign_up_screens_whose_plans_code_or_membership_get_no_reply_tell_it_and_free_the_screen()
+        {
+            Plataforma.Cae("TiposMembresia", "ValidaCodigo");
+            var registro = Opcion<RegistroMembresiaViewModel>("1");
+            Ve("Servicio no disponible");
+            Plataforma.Libre(registro);
+            Headless.Run(() => registro.Codigo = "BIENVENIDA20");
+            Plataforma.Ejecuta(registro.ValidarCommand);
+            Plataforma.Libre(registro);
+
+            Plataforma.Servidor();
+            var renovacion = Opcion<RegistroRenovacionViewModel>("4");
+            Assert.True(Headless.Until(() => renovacion.Tarjetas != null));
+            Plataforma.Cae("Login");
+            Headless.Run(() => renovacion.Membresia = "0738041600001002");
+            Plataforma.Ejecuta(renovacion.ValidarCommand);
+            Ve("Servicio no disponible");
+            Plataforma.Libre(renovacion);
+        }
+
         [Fact]
         public void Registro_membresia_takes_a_plan_to_the_cart_and_a_promotion_code_opens_compra()
         {
@@ -208,10 +238,59 @@ namespace cylaza.Tests.Compra
         }
 
         [Fact]
+        public void A_renewal_payment_that_fails_midway_is_told_and_frees_the_screen()
+        {
+            // The cardholder's name on the membership is one word.
+            Cambia("0738041600001002", "NOMBRE_TARJETA", "Luis");
+            var renovacion = Renovacion();
+            Headless.Run(() => renovacion.Acepta = true);
+            Plataforma.Ejecuta(renovacion.ComprarCommand);
+            Tarjeta(renovacion, "4111111111111111");
+            Plataforma.Ejecuta(renovacion.PagarCommand);
+            Ve("No se pudo procesar el pago");
+            Plataforma.Libre(renovacion);
+
+            // Charged, but the renewal gets no reply.
+            Plataforma.Cae("RenuevaMembresia");
+            Program.ApruebaCargos = true;
+            try
+            {
+                Plataforma.Ejecuta(renovacion.PagarCommand);
+                Ve("Ocurrió un error inesperado al enviar el pago.");
+                Plataforma.Libre(renovacion);
+            }
+            finally { Program.ApruebaCargos = false; }
+
+            Plataforma.Cae("Cobra");
+            Plataforma.Ejecuta(renovacion.PagarCommand);
+            Assert.True(Headless.Until(() => Veces("No se pudo procesar el pago") == 2), Plataforma.Dialogos);
+            Plataforma.Libre(renovacion);
+
+            // At a store: the reference is given, but the renewal gets no reply; then the store charge gets none.
+            Plataforma.Cae("RenuevaMembresiaTienda");
+            Headless.Run(() => renovacion.PagoEfectivo = true);
+            Plataforma.Ejecuta(renovacion.ComprarCommand);
+            Assert.True(Headless.Until(() => Veces("Ocurrió un error inesperado al enviar el pago.") == 2), Plataforma.Dialogos);
+            Assert.NotNull(renovacion.RenuevaMembresia.RECIBO_TIENDA);
+            Plataforma.Libre(renovacion);
+            Plataforma.Cae("CobraTienda");
+            Plataforma.Ejecuta(renovacion.ComprarCommand);
+            Assert.True(Headless.Until(() => Veces("No se pudo procesar el pago") == 3), Plataforma.Dialogos);
+            Plataforma.Libre(renovacion);
+        }
+
+        [Fact]
         public void PagarRenovacion_without_a_code_declines_the_card_and_at_a_store_opens_the_receipt()
         {
+            // The membership's phone on record is shorter than an area code.
+            Cambia("0738041600001002", "telTelefono", "5");
             var registro = Opcion<RegistroRenovacionViewModel>("4");
             Assert.True(Headless.Until(() => registro.Tarjetas != null));
+            Plataforma.Ejecuta(registro.Tarjetas[0].MuestraMasCommand);
+            Assert.True(Headless.Run(() => registro.Tarjetas[0].MuestraMas));
+            Plataforma.Ejecuta(registro.Tarjetas[0].MuestraMenosCommand);
+            Assert.True(Headless.Run(() => registro.Tarjetas[0].MuestraMenos));
+            Assert.DoesNotContain("[UI EXCEPTION]", Plataforma.Dialogos);
             Headless.Run(() => registro.Membresia = "0738041600001002");
             Plataforma.Ejecuta(registro.ValidarCommand);
             Assert.True(Headless.Until(() => registro.Items == "1"));
@@ -233,7 +312,27 @@ namespace cylaza.Tests.Compra
             Assert.True(Headless.Until(() => pagar.Detalles[0].Datos.RECIBO_TIENDA != null), Plataforma.Dialogos);
             Assert.Equal(599, pagar.Detalles[0].Datos.RECIBO_TIENDA.Pago);
             Plataforma.Ejecuta(pagar.ReciboCommand);
-            Assert.True(Headless.Until(() => Plataforma.Vm<WebViewModel>() != null));
+            var web = Plataforma.Espera<WebPage>();
+            // The receipt's own address loads in the page; a link it follows opens in the browser instead.
+            var vista = Headless.Run(() => Xamarin.Forms.NameScopeExtensions.FindByName<Xamarin.Forms.WebView>(web, "webViewControl"));
+            bool Navega(string url) => Headless.Run(() =>
+            {
+                var e = new Xamarin.Forms.WebNavigatingEventArgs(Xamarin.Forms.WebNavigationEvent.NewPage, new Xamarin.Forms.UrlWebViewSource { Url = url }, url);
+                ((Xamarin.Forms.IWebViewController)vista).SendNavigating(e);
+                return e.Cancel;
+            });
+            Xamarin.Essentials.Launcher.Opened.Clear();
+            Assert.False(Navega(((WebViewModel)web.BindingContext).URL));
+            Assert.Empty(Xamarin.Essentials.Launcher.Opened);
+            Assert.True(Navega("https://www.openpay.example/ayuda"));
+            Assert.Contains("https://www.openpay.example/ayuda", Xamarin.Essentials.Launcher.Opened);
+
+            // The store's answer names the membership otherwise than the app has it.
+            Headless.Run(() => ContainerService.Resolve<INavigationService>().PopPage());
+            Cambia("0738041600001002", "NO_TARJETA", "0738 0416 0000 1002");
+            Plataforma.Ejecuta(pagar.ComprarCommand);
+            Ve("Ocurrió un error al renovar la membresía");
+            Assert.DoesNotContain("[UI EXCEPTION]", Plataforma.Dialogos);
         }
     }
 }

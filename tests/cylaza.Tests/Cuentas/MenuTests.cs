@@ -38,6 +38,8 @@ namespace cylaza.Tests.Cuentas
 
             Headless.Run(() => { var busca = menu.FindByName<SearchBar>("SearchBar"); busca.Text = "tarjetas"; busca.OnSearchButtonPressed(); return 0; });
             Assert.Equal(new[] { "Multi tarjetas" }, Titulos());
+            Headless.Run(() => { var busca = menu.FindByName<SearchBar>("SearchBar"); busca.Text = "nosotros"; busca.OnSearchButtonPressed(); return 0; });
+            Assert.Equal(new[] { "Nosotros" }, Titulos());
 
             Plataforma.Menu("nosotros");
             Plataforma.Espera<NosotrosPage>();

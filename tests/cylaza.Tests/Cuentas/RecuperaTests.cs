@@ -47,5 +47,18 @@ namespace cylaza.Tests.Cuentas
 
             Plataforma.IniciaSesion("luis.hernandez@correo.example", "9753");
         }
+
+        [Fact]
+        public void A_recovery_request_that_gets_no_reply_is_told_and_frees_the_screen()
+        {
+            Plataforma.Inicia();
+            Plataforma.Ejecuta(Plataforma.Vm<LoginViewModel>().RecuperaCommand);
+            var recupera = Plataforma.Vm<RecuperaViewModel>();
+            Plataforma.Cae("Recupera");
+            Headless.Run(() => recupera.Email = "luis.hernandez@correo.example");
+            Plataforma.Ejecuta(recupera.EnviarCommand);
+            Assert.True(Headless.Until(() => Plataforma.Dialogos.Contains("Servicio no disponible")), Plataforma.Dialogos);
+            Plataforma.Libre(recupera);
+        }
     }
 }

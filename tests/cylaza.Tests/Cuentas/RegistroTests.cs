@@ -59,5 +59,19 @@ namespace cylaza.Tests.Cuentas
             Plataforma.Espera<MembresiaPage>();
             Assert.Equal("0738041600001002", Tarjeta());
         }
+
+        [Fact]
+        public void A_registration_that_gets_no_reply_is_told_and_frees_the_form()
+        {
+            Plataforma.Inicia();
+            Plataforma.Ejecuta(Plataforma.Vm<LoginViewModel>().RegistroCommand);
+            Plataforma.Ejecuta(Plataforma.Vm<MenuRegistroViewModel>().MuestraOpcionCommand, "3");
+            var registro = Plataforma.Vm<RegistroViewModel>();
+            Headless.Run(() => { registro.Membresia = "0738041600001006"; registro.Email = registro.Email2 = "carmen.flores@correo.example"; registro.Celular = "5567890123"; registro.Pin = registro.Pin2 = "1357"; return 0; });
+            Plataforma.Cae("ValidaCorreo");
+            Plataforma.Ejecuta(registro.RegistrarCommand);
+            Espera("No se puede agregar la membresía");
+            Plataforma.Libre(registro);
+        }
     }
 }

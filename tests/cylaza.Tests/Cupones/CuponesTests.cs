@@ -1,11 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using cylaza.Model;
 using cylaza.ViewModels;
 using cylaza.Views;
 using HeadlessForms;
 using LorvoNo.Services.Container;
 using LorvoNo.Services.Navigation;
+using Xamarin.Forms;
 using Xunit;
 
 namespace cylaza.Tests.Cupones
@@ -18,6 +20,8 @@ namespace cylaza.Tests.Cupones
         static string Ids(IEnumerable<Cupon> cupones) => string.Join(" ", cupones?.Select(c => c.idCuponUtilizado > 0 ? c.idCuponUtilizado : c.Id_Cupon) ?? new int[0]);
         static void Espera(System.Func<string> ids, string esperado) => Assert.True(Headless.Until(() => ids() == esperado), ids() + "\n" + Plataforma.Dialogos);
         static void Dialogo(string texto) => Assert.True(Headless.Until(() => Plataforma.Dialogos.Contains(texto)), Plataforma.Dialogos);
+
+        static IEnumerable<Element> Vistas(Element e) => ((IElementController)e).LogicalChildren.SelectMany(h => new[] { h }.Concat(Vistas(h)));
 
         static CuponesViewModel MisCupones(string esperado)
         {
@@ -36,6 +40,11 @@ namespace cylaza.Tests.Cupones
             string ids() => Ids(vm.Cupones?.Select(c => c.Cupon));
             Espera(ids, "1001 1002 1003 1006");
             Assert.Equal("Todos", vm.Estado.ESTADO);
+            // Checking one kind box unchecks the other.
+            var pagina = Plataforma.Espera<ChequeraPage>();
+            CheckBox Caja(string nombre) => (CheckBox)typeof(ChequeraPage).GetField(nombre, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pagina);
+            Assert.Equal((false, true), Headless.Run(() => { Caja("check2").IsChecked = true; return (Caja("check1").IsChecked, Caja("check2").IsChecked); }));
+            Assert.Equal((true, false), Headless.Run(() => { Caja("check1").IsChecked = true; return (Caja("check1").IsChecked, Caja("check2").IsChecked); }));
             Plataforma.Ejecuta(vm.MuestraTipoBusquedaCommand, "2");
             Espera(ids, "1007 1008");
             Headless.Run(() => vm.Estado = vm.Estados.First(e => e.ID_ESTADO == 19));
@@ -81,6 +90,36 @@ namespace cylaza.Tests.Cupones
         }
 
         [Fact]
+        public void Coupon_screens_that_get_no_reply_tell_it_and_free_the_screen()
+        {
+            Plataforma.IniciaSesion("ana.garcia@correo.example", "1234");
+            Plataforma.Cae("ObtenCatalogos");
+            Plataforma.Menu("_chequera");
+            var chequera = Plataforma.Vm<ChequeraViewModel>();
+            Dialogo("Servicio no disponible");
+            Plataforma.Libre(chequera);
+            Plataforma.Menu("oferta");
+            var oferta = Plataforma.Vm<OfertaLimitadaViewModel>();
+            Assert.True(Headless.Until(() => Plataforma.Dialogos.Split("Servicio no disponible").Length == 3), Plataforma.Dialogos);
+            Plataforma.Libre(oferta);
+
+            Plataforma.Servidor();
+            var anterior = oferta;
+            Plataforma.Menu("oferta");
+            Assert.True(Headless.Until(() => Headless.VisiblePage?.BindingContext is OfertaLimitadaViewModel v && v != anterior));
+            oferta = Plataforma.Vm<OfertaLimitadaViewModel>();
+            string ids() => Ids(oferta.Cupones?.Select(c => c.Cupon));
+            Espera(ids, "1003 1004");
+            Plataforma.Cae("GuardaCupon", "CuponesOferta");
+            Plataforma.Ejecuta(oferta.Cupones[1].GuardaCuponCommand);
+            Dialogo("No se pudo guardar el cupon");
+            Plataforma.Libre(oferta);
+            Headless.Run(() => oferta.Estado = oferta.Estados.First(e => e.ID_ESTADO == 14));
+            Dialogo("Ocurrió un error al recuperar los cupones");
+            Plataforma.Libre(oferta);
+        }
+
+        [Fact]
         public void A_guest_is_sent_to_the_guest_screen_instead_of_saving_an_offer()
         {
             Plataforma.Inicia();
@@ -120,8 +159,15 @@ namespace cylaza.Tests.Cupones
             Plataforma.IniciaSesion("ana.garcia@correo.example", "1234");
             var lista = MisCupones("7002 7001");
             Plataforma.Ejecuta(lista.DetalleCuponCommand, lista.Cupones[0]);
-            Plataforma.Espera<CuponDetallePage>();
+            var pagina = Plataforma.Espera<CuponDetallePage>();
             var vm = Plataforma.Vm<CuponDetalleViewModel>();
+            // The banner is 44% of its own width tall.
+            Assert.Equal(132, Headless.Run(() =>
+            {
+                var imagen = Vistas(pagina).OfType<Image>().First(i => i.Aspect == Aspect.AspectFill);
+                imagen.Layout(new Rectangle(0, 0, 300, 100));
+                return imagen.HeightRequest;
+            }), 3);
 
             Plataforma.Responde(true);
             Plataforma.Ejecuta(vm.CanjeaCuponCommand);

@@ -63,6 +63,28 @@ namespace cylaza.Tests.Facturacion
         }
 
         [Fact]
+        public void A_form_whose_neighbourhoods_did_not_load_is_marked_and_not_sent()
+        {
+            var v = Formulario();
+            Pon(() => v.RFC = "GAMA850214AB1");
+            Assert.True(Headless.Until(() => v.email != null && v.colonias.Count > 0 && !v.IsBusy));
+            Pon(() => v.codigoPostal = "99999");
+            Assert.True(Headless.Until(() => Plataforma.Dialogos.Contains("No se encontraron colonias") && !v.IsBusy));
+            Plataforma.Ejecuta(v.Enviar);
+            Assert.True(Headless.Until(() => Plataforma.Dialogos.Contains("Verifica los datos")), Plataforma.Dialogos);
+            Plataforma.Libre(v);
+
+            // The regimes of the other person type get no reply: no regime can be chosen.
+            Plataforma.Cae("ObtenRegimenFiscalCFDI");
+            Pon(() => v.tipoPersona = 1);
+            Assert.True(Headless.Until(() => v.regimenFiscal.Count == 0 && !v.IsBusy));
+            Plataforma.Ejecuta(v.Enviar);
+            Assert.True(Headless.Until(() => Plataforma.Dialogos.Split("Verifica los datos").Length == 3), Plataforma.Dialogos);
+            Assert.True(v.RegimenFiscalValid.HasError);
+            Plataforma.Libre(v);
+        }
+
+        [Fact]
         public void The_list_adds_checked_memberships_removes_confirms_edits_and_sends_the_request()
         {
             var v = Formulario();

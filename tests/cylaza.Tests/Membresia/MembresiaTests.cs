@@ -34,6 +34,11 @@ namespace cylaza.Tests.Membresias
             var frente = vm.CardImages[0];
             Assert.Equal(("0738 0416 0000 1001", " VENCE 31/12/2030", "Ana García Morales"), (frente.NumeroMembresia.Trim(), frente.Vigencia, frente.Titular));
             Assert.Equal("ana.garcia@correo.example", Headless.Run(() => vm.Membresia.EMAIL));
+            // No stored image for a product is none, not the last one read; clearing drops the one held.
+            var almacen = Almacen;
+            Assert.Null(Headless.Run(() => almacen.ImagenMembresia("ImagenMembresia27") == null ? (object)"sin tarjeta" : almacen.ImagenMembresia("ImagenMembresia99")));
+            Headless.Run(() => { almacen.GuardarImagenMembresia(new cylaza.Model.ImagenMembresia { Nombre = "ImagenMembresiaPrueba" }); return almacen.GuardarImagenMembresia(null); }).Wait();
+            Assert.Null(Headless.Run(() => almacen.ImagenMembresia("ImagenMembresiaPrueba")));
             Espera(() => Xamarin.Essentials.SecureStorage.GetAsync("CdnConfig").Result?.Contains("1.0.0") == true);
             Assert.DoesNotContain("actualizar", Plataforma.Dialogos);
 
@@ -87,6 +92,12 @@ namespace cylaza.Tests.Membresias
             var beneficios = Plataforma.Vm<BeneficiosViewModel>();
             Assert.Equal(4, beneficios.Beneficios.Count);
             Assert.Contains(beneficios.Beneficios, b => b.Title == "CUPONES CON DESCUENTOS ESPECIALES EN LA APP");
+
+            Plataforma.Cae("TiposMembresia");
+            Plataforma.Menu("membresia_cylaza");
+            planes = Plataforma.Vm<MembresiasViewModel>();
+            Espera(() => Plataforma.Dialogos.Contains("Servicio no disponible"));
+            Plataforma.Libre(planes);
         }
 
         [Fact]
@@ -120,6 +131,9 @@ namespace cylaza.Tests.Membresias
             var registro = Plataforma.Vm<RegistroBeneficiarioViewModel>();
             Plataforma.Ejecuta(registro.RegistroBeneficiarioCommand);
             Espera(() => Plataforma.Dialogos.Contains("Sólo el apellido materno es opcional."));
+            // The masked date entry takes a reset to no text.
+            Headless.Run(() => registro.Fecha = "05/03/2012");
+            Headless.Run(() => registro.Fecha = null);
             Headless.Run(() =>
             {
                 registro.Nombre = "Pedro"; registro.PrimerApellido = "García"; registro.SegundoApellido = "Morales"; registro.Fecha = "05/03/2012";
@@ -131,7 +145,7 @@ namespace cylaza.Tests.Membresias
 
             var nuevo = Plataforma.Vm<BeneficiarioViewModel>();
             Assert.NotSame(vm, nuevo);
-            Espera(() => nuevo.Beneficiario?.NombreCompleto == "Pedro  García Morales");
+            Espera(() => nuevo.Beneficiario?.NombreCompleto == "Pedro García Morales");
             Assert.Equal(("05/03/2012", 3), (nuevo.Beneficiario.fechaNacimiento, nuevo.Beneficiario.parentesco));
         }
 
@@ -161,6 +175,26 @@ namespace cylaza.Tests.Membresias
 
             Plataforma.IniciaSesion("ana.garcia@correo.example", "1234");
             Assert.Equal(new[] { 1004, 1002 }, Headless.Run(() => Almacen.MembresiaActual().MembresiasRelacion.Select(r => r.idMembresia).ToArray()));
+
+            // Offline, a linked membership whose stored copy has no phones is still switched to.
+            Headless.Run(() =>
+            {
+                var principal = Almacen.MembresiaPrincipal();
+                foreach (var r in principal.MembresiasRelacion)
+                    r.telTelefono = r.TelContactos = r.TelSinInternet = r.TelMedico = null;
+                return Almacen.GuardaMembresiaPrincipalAsync(principal);
+            }).Wait();
+            try
+            {
+                Plataforma.SinConexion(true);
+                Plataforma.Menu("multitarjetas");
+                var lista = Plataforma.Vm<BeneficiariosViewModel>();
+                Espera(() => lista.Beneficiarios?.Count == 2);
+                Plataforma.Responde(true);
+                Plataforma.Ejecuta(lista.Beneficiarios[0].SeleccionaCommand);
+                Espera(() => Almacen.MembresiaActual().NO_TARJETA == "0738041600001004");
+            }
+            finally { Plataforma.SinConexion(false); }
         }
     }
 }

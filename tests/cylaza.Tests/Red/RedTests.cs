@@ -70,6 +70,23 @@ namespace cylaza.Tests.Red
         }
 
         [Fact]
+        public void With_the_GPS_turned_on_after_the_map_opened_a_tapped_info_window_still_opens_its_branch()
+        {
+            CrossGeolocator.DevicePosition = null;
+            Plataforma.IniciaSesion("ana.garcia@correo.example", "1234");
+            Plataforma.Responde(true);
+            Plataforma.Menu("red");
+            var red = Plataforma.Vm<RedViewModel>();
+            Assert.True(Headless.Until(() => Plataforma.Dialogos.Contains("[START] android.settings.LOCATION_SOURCE_SETTINGS")), Plataforma.Dialogos);
+
+            CrossGeolocator.DevicePosition = new Position(19.4326, -99.1332);
+            Plataforma.Ejecuta(red.MuestraTipoBusquedaCommand, "1");
+            Assert.True(Headless.Until(() => red.Mapa?.CustomPins?.Count > 0), Plataforma.Dialogos);
+            TocaInfoDelPin(red, 0);
+            Assert.Equal("Clínica del Centro Zócalo", Plataforma.Vm<DetalleSucursalViewModel>().SucursalActual.NOMBRE_SUCURSAL);
+        }
+
+        [Fact]
         public void The_directory_search_goes_state_municipality_specialty_and_by_word_to_results()
         {
             Plataforma.IniciaSesion("ana.garcia@correo.example", "1234");
@@ -97,6 +114,45 @@ namespace cylaza.Tests.Red
             Plataforma.Ejecuta(buscador.BuscarCommand, "");
             Assert.Equal("101", Cercanas(Plataforma.Vm<ResultadosBusquedaViewModel>()));
         }
+
+        /// <summary>
+        /// The catalogue, then the specialties, then a search by word get no reply: each frees the screen
+        /// (the searches tell it); a word that matches nothing is told too.
+        /// </summary>
+        static void SinRespuesta<TVm>(string accion, string mensajeCatalogo) where TVm : LorvoNo.ViewModels.Base.ViewModelBase
+        {
+            Plataforma.IniciaSesion("ana.garcia@correo.example", "1234");
+            Plataforma.Cae("ObtenCatalogos");
+            Plataforma.Menu(accion);
+            dynamic buscador = Plataforma.Vm<TVm>();
+            Plataforma.Libre(buscador);
+            Assert.True(Headless.Until(() => mensajeCatalogo == null || Plataforma.Dialogos.Contains(mensajeCatalogo)), Plataforma.Dialogos);
+
+            Plataforma.Servidor();
+            Plataforma.Ejecuta((System.Windows.Input.ICommand)buscador.CargaCatalogosCommand);
+            Assert.True(Headless.Until(() => buscador.Estados.Count > 1));
+            Plataforma.Cae("CargaEspecialidades");
+            Headless.Run(() =>
+            {
+                buscador.Estado = ((List<Estado>)buscador.Estados).First(e => e.ESTADO == "CIUDAD DE MÉXICO");
+                buscador.Municipio = ((List<Municipio>)buscador.Municipios).First(m => m.MUNICIPIO == "CUAUHTÉMOC");
+                return 0;
+            });
+            Plataforma.Libre(buscador);
+
+            Plataforma.Ejecuta((System.Windows.Input.ICommand)buscador.BuscarCommand, "zzz");
+            Assert.True(Headless.Until(() => Plataforma.Dialogos.Contains("No se encontraron resultados")), Plataforma.Dialogos);
+            Plataforma.Cae("BuscaProveedoresPalabra");
+            Plataforma.Ejecuta((System.Windows.Input.ICommand)buscador.BuscarCommand, "clinica");
+            Assert.True(Headless.Until(() => Plataforma.Dialogos.Contains("Ocurrió un error al realizar la búsqueda.")), Plataforma.Dialogos);
+            Plataforma.Libre(buscador);
+        }
+
+        [Fact]
+        public void The_directory_search_without_replies_frees_the_screen_and_tells_a_failed_or_empty_search() => SinRespuesta<BuscadorViewModel>("buscador", null);
+
+        [Fact]
+        public void The_TDC_search_without_replies_frees_the_screen_and_tells_a_failed_or_empty_search() => SinRespuesta<BuscadorTDCViewModel>("buscador_tdc", "Ocurrió un error al cargar los resultados");
 
         [Fact]
         public void The_TDC_search_finds_TDC_branches_and_an_empty_choice_is_told()
@@ -132,8 +188,12 @@ namespace cylaza.Tests.Red
             Assert.Equal("101,102", Cercanas(resultados));
             Assert.Equal("428.00 m", resultados.Detalles[0].Detalle.DistanciaStr);
 
+            Plataforma.Cae("CuponesSucursal");
             Plataforma.Ejecuta(resultados.MuestraDetalleCommand, resultados.Detalles[1]);
-            Assert.Equal("Calle Orizaba 45, Roma Norte", Plataforma.Vm<DetalleSucursalViewModel>().SucursalActual.Direccion);
+            var detalle = Plataforma.Vm<DetalleSucursalViewModel>();
+            Assert.Equal("Calle Orizaba 45, Roma Norte", detalle.SucursalActual.Direccion);
+            Assert.True(Headless.Until(() => Plataforma.Dialogos.Contains("Servicio no disponible")), Plataforma.Dialogos);
+            Plataforma.Libre(detalle);
             Headless.Run(() => { ((DetalleSucursalPage)Plataforma.Pagina).Hide(); return 0; });
             Assert.Same(resultados, Plataforma.Vm<ResultadosBusquedaViewModel>());
 
@@ -170,9 +230,15 @@ namespace cylaza.Tests.Red
             Plataforma.Ejecuta(detalle.ComparteCommand, "3");
             Assert.True(Headless.Until(() => Xamarin.Essentials.Browser.Opened.Any(u => u.StartsWith("https://wa.me/?text=http%3A%2F%2Fwww.clinic-network.example"))));
 
-            Plataforma.Responde("Google Maps");
-            Plataforma.Ejecuta(detalle.MuestraRutaCommand);
-            Assert.True(Headless.Until(() => Xamarin.Essentials.Launcher.Opened.Contains("https://www.google.com/maps/dir/?api=1&destination=19.434%2C-99.137")));
+            // A phone set to a culture with a decimal comma.
+            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo("es-ES");
+            try
+            {
+                Plataforma.Responde("Google Maps");
+                Plataforma.Ejecuta(detalle.MuestraRutaCommand);
+                Assert.True(Headless.Until(() => Xamarin.Essentials.Launcher.Opened.Contains("https://www.google.com/maps/dir/?api=1&destination=19.434%2C-99.137")), string.Join("\n", Xamarin.Essentials.Launcher.Opened));
+            }
+            finally { System.Globalization.CultureInfo.DefaultThreadCurrentCulture = null; }
         }
 
         [Fact]

@@ -126,6 +126,10 @@ namespace cylaza.Helpers.Android
                 // first load and later reloads do not subscribe it twice.
                 bool nuevo = (Mapa == null);
                 Mapa = customMap;
+                if (nuevo)
+                {
+                    customMap.Ruta += PreguntaRuta;
+                }
                 // SE OBTIENE LA UBICACION ACTUAL
                 Plugin.Geolocator.Abstractions.Position currentPosition = await this.geoLocatorService.GetCurrentPosition();
                 // A null position is treated as GPS switched off. The user can open the settings
@@ -158,11 +162,6 @@ namespace cylaza.Helpers.Android
                 this.Mapa.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(currentPosition.Latitude, currentPosition.Longitude), Distance.FromKilometers(1)));
 
                 await obtenCercanas("0", currentPosition);
-
-                if (nuevo)
-                {
-                    customMap.Ruta += PreguntaRuta;
-                }
             }
             catch (Exception ex)
             {
@@ -187,8 +186,6 @@ namespace cylaza.Helpers.Android
             {
                 IsBusy = true;
                 RemoteResponseDTO response = await orquestadorService.BuscaProveedores ( 0, 0, 0, 0, currentPosition.Latitude, currentPosition.Longitude, storageService.MembresiaActual().idMembresia, TipoSalud ? 1 : 0);
-                // IsBusy is reset only on a normal return; if the call throws, it stays true until
-                // the next call.
                 IsBusy = false;
                 if (response.Error != null && response.Error.No != ErrorCode.NO_ERROR)
                 {
@@ -210,6 +207,7 @@ namespace cylaza.Helpers.Android
             catch (Exception ex)
             {
                 ac.RegistroAppCenter(ex);
+                IsBusy = false;
                 await dialogService.ShowAlertAsync("Error: " + ex.Message,
                     "Atención",
                     "Aceptar");
@@ -268,6 +266,7 @@ namespace cylaza.Helpers.Android
             catch (Exception ex)
             {
                 ac.RegistroAppCenter(ex);
+                IsBusy = false;
                 await dialogService.ShowAlertAsync("Error: " + ex.Message,
                                        "Atención",
                                        "Aceptar");

@@ -1272,10 +1272,10 @@ namespace cylaza.Services.Orquestador
                 "    " + @"""error"" : false," + "\n" +
                 "    " + @"""mensaje"":" + "\n" +
 @"""{
-    \""1\"": \""madre"",
-    \""2\"": \""padre"",
-    \""3\"": \""hermano"",
-    \""4\"": \""tio"",
+    \""1\"": \""madre\"",
+    \""2\"": \""padre\"",
+    \""3\"": \""hermano\"",
+    \""4\"": \""tio\"",
 }""
 }";
             return new RemoteResponseDTO
@@ -1295,7 +1295,7 @@ namespace cylaza.Services.Orquestador
                 "    " + @"""error"" : false," + "\n" +
                 "    " + @"""mensaje"":" + "\n" +
                @"""{
-\""EstatusCompras""\:""[
+\""EstatusCompras\"":[
 {
     \""folioseguimiento\"": \""folio123\"",
     \""membresia\"": \""000000111101\"",
@@ -1309,7 +1309,7 @@ namespace cylaza.Services.Orquestador
     \""ReferenciaOpenPay\"": \""tio\"",
     \""Pago\"": \""tio\""
     }
-]""
+]
 }"""+ "\n" +
 "}";
 

@@ -81,25 +81,26 @@ namespace cylaza.Services.Storage
 
         public async Task GuardarImagenMembresia(ImagenMembresia imagenMembresia)
         {
-            _imagenMembresia = imagenMembresia;
-            // The stored key is the image's own Nombre, so each image name gets its own entry.
+            // The stored key is the image's own Nombre, so each image name gets its own entry;
+            // null clears the entry of the image held last.
             if (imagenMembresia == null)
-                Application.Current.Properties.Remove(imagenMembresia.Nombre);
+                Application.Current.Properties.Remove(_imagenMembresia?.Nombre ?? "");
             else
             {
                 var serializedObject = JsonConvert.SerializeObject(imagenMembresia);
                 Application.Current.Properties[imagenMembresia.Nombre] = serializedObject;
             }
+            _imagenMembresia = imagenMembresia;
             await Application.Current.SavePropertiesAsync();
         }
         public ImagenMembresia ImagenMembresia(string Nombre)
         {
+            _imagenMembresia = null;
             if (Application.Current.Properties.ContainsKey(Nombre))
             {
                 _imagenMembresia = JsonConvert.DeserializeObject<cylaza.Model.ImagenMembresia>(Application.Current.Properties[Nombre].ToString());
             }
-            // When the key is absent, the previously cached image is returned, which may belong to
-            // another name.
+            // When the key is absent, null is returned.
             return _imagenMembresia;
         }
 
