@@ -148,14 +148,14 @@ namespace LorvoNo.Services.Navigation
                     {
                         NavigationPage.SetTitleView(pageBase, new TitleView());
                     }
-                    NavigationPage masterDetailPage = Application.Current.MainPage as NavigationPage;
+                    NavigationPage navigationPage = Application.Current.MainPage as NavigationPage;
                     if (pageBase.IsModal)
                     {
-                        masterDetailPage.Navigation.PushModalAsync(page);
+                        navigationPage.Navigation.PushModalAsync(page);
                     }
                     else
                     {
-                        masterDetailPage.PushAsync(page);
+                        navigationPage.PushAsync(page);
                         MessagingCenter.Send<NavigationService, PageBase>(this, "CheckBackNavigationButton", pageBase);
                     }
                 }
@@ -198,7 +198,7 @@ namespace LorvoNo.Services.Navigation
         /// <summary>
         /// Returns the top page of the active navigation stack, or MainPage when there is none.
         /// </summary>
-        public Page CurrenPage()
+        public Page CurrentPage()
         {
             if (Application.Current.MainPage is MasterDetailPage)
             {
@@ -241,15 +241,15 @@ namespace LorvoNo.Services.Navigation
         public Task PopModal(string action, object parameter)
         {
             ViewModelBase viewModel = null;
-            var masterDetailPage = (Application.Current.MainPage as NavigationPage);
+            var navigationPage = Application.Current.MainPage as NavigationPage;
             try
             {
-                masterDetailPage.Navigation.PopModalAsync();
+                navigationPage.Navigation.PopModalAsync();
                 var view = Activator.CreateInstance(actionsView[action]) as Page;
 
                 // The view is pushed before its BindingContext is set, so it appears briefly
                 // without a view model.
-                masterDetailPage.Navigation.PushAsync(view);
+                navigationPage.Navigation.PushAsync(view);
 
                 viewModel = Activator.CreateInstance(actionsViewModel[action]) as ViewModelBase;
                 view.BindingContext = viewModel;

@@ -1,6 +1,0 @@
-namespace LorvoNo.Helpers
-{
-    public static class GeneralHelper
-    {
-    }
-}
