@@ -54,7 +54,7 @@ namespace LorvoNo.Commons
                 return userAgent;
 
             string rndInt2 = RndInt2();
-            string trozo = GetWhirpoolHash(rnd1);
+            string trozo = GetWhirlpoolHash(rnd1);
             // The nonce is rnd1, then a random number, then the hash tail as decimal; for example
             // a tail of "00ff" adds 255.
             string value = string.Format("{0}{1}{2}", rnd1, rndInt2, Convert.ToInt32(trozo, 16));
@@ -113,7 +113,7 @@ namespace LorvoNo.Commons
                                         .Replace("}", "");
         }
 
-        private static string GetWhirpoolHash(string rnd1)
+        private static string GetWhirlpoolHash(string rnd1)
         {
             string hash = WhirlpoolCryptoServiceProvider.Hash(rnd1);
             // Keeps the last five characters of the hash with any dashes removed, so at most five
@@ -131,15 +131,8 @@ namespace LorvoNo.Commons
 
         private static string JoinUserAgent(string separator, params string[] parts)
         {
-            List<string> newParts = new List<string>();
-
-            foreach (var part in parts)
-            {
-                newParts.Add(part);
-            }
-
             // An empty separator joins the parts with nothing between them.
-            return string.Join(separator, newParts.ToArray());
+            return string.Join(separator, parts);
         }
 
         #endregion

@@ -18,7 +18,7 @@ namespace LorvoNo.ViewModels.Base
         private bool _isBusy;
         public bool IsBusy
         {
-            get { return _isBusy; ; }
+            get { return _isBusy; }
             set
             {
                 _isBusy = value;
@@ -31,7 +31,7 @@ namespace LorvoNo.ViewModels.Base
 
         public bool IsPago
         {
-            get { return _isPago; ; }
+            get { return _isPago; }
             set
             {
                 _isPago = value;
