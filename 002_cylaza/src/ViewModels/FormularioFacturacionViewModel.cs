@@ -16,7 +16,6 @@ using LorvoNo.Constants;
 using LorvoNo.ViewModels.Base;
 using cylaza.Services.Orquestador;
 using LorvoNo.Services.Remote;
-using static LorvoNo.Helpers.GeneralHelper;
 
 namespace cylaza.ViewModels
 {
