@@ -25,10 +25,10 @@ namespace cylaza.Droid.Controls
             Control.SetPadding(20, 0, 0, 0);
             Control.SetTextColor(Android.Graphics.Color.Rgb(161, 161, 161));
             //Border.
-            Android.Graphics.Drawables.GradientDrawable d = new Android.Graphics.Drawables.GradientDrawable();
-            d.SetCornerRadius(25);
-            d.SetColor(Android.Graphics.Color.Transparent); //surrounding color
-            d.SetStroke(3, Android.Graphics.Color.Black);//color which u want to display  
+            Android.Graphics.Drawables.GradientDrawable border = new Android.Graphics.Drawables.GradientDrawable();
+            border.SetCornerRadius(25);
+            border.SetColor(Android.Graphics.Color.Transparent); //surrounding color
+            border.SetStroke(3, Android.Graphics.Color.Black);//color which u want to display  
             // Mutate keeps the black tint from being shared with other views that use the same
             // background drawable.
             Control.Background.Mutate().SetColorFilter(Android.Graphics.Color.Black, PorterDuff.Mode.SrcIn);
@@ -44,9 +44,9 @@ namespace cylaza.Droid.Controls
             // form. Setting the text fires this handler again, and that second call turns the date
             // text black.
             Control.TextChanged += (sender, arg) => {
-                var t = arg.Text.ToString();
+                var text = arg.Text.ToString();
                 // A date that differs from the placeholder switches the text from grey to black.
-                if (t == element.Placeholder) {
+                if (text == element.Placeholder) {
                     Control.Text = DateTime.Now.ToString("dd/MM/yyyy");
                 } else {
                     Control.SetTextColor(Android.Graphics.Color.Black);
