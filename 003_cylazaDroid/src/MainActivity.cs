@@ -40,7 +40,7 @@ namespace cylaza.Droid
         /// <summary>
         /// These permissions are all requested together at the end of OnCreate.
         /// </summary>
-        readonly string[] Permission = new string[] {
+        readonly string[] Permissions = new string[] {
             Android.Manifest.Permission.AccessFineLocation,
             Android.Manifest.Permission.AccessCoarseLocation,
             Android.Manifest.Permission.Camera,
@@ -102,15 +102,12 @@ namespace cylaza.Droid
             // These are raw pixel sizes, not density-independent units.
             DisplayMetrics metrics = new DisplayMetrics();
             WindowManager.DefaultDisplay.GetMetrics(metrics);
-            var width = metrics.WidthPixels;
-            var height = metrics.HeightPixels;
-
-            App.ScreenWidth = width;
-            App.ScreenHeight = height;
+            App.ScreenWidth = metrics.WidthPixels;
+            App.ScreenHeight = metrics.HeightPixels;
             
             // Permissions are requested only after the app is loaded. The answer arrives in
             // OnRequestPermissionsResult.
-            RequestPermissions(Permission, RequestId);
+            RequestPermissions(Permissions, RequestId);
             
         }
 
