@@ -523,7 +523,7 @@ namespace cylaza.Views
             {
                 // The title sits in row 0 spanning both star columns, so it is centred across the
                 // full card width.
-                Label label = new Label {
+                Label titulo = new Label {
                     Margin = new Thickness(0d),
                     FontAttributes = FontAttributes.Bold,
                     FontSize = 30,
@@ -531,15 +531,14 @@ namespace cylaza.Views
                     Text = "¡FELICIDADES!",
                     VerticalTextAlignment = TextAlignment.Center,
                 };
-                Grid.SetRow(label, 0);
-                Grid.SetColumn(label, 0);
-                Grid.SetColumnSpan(label, 2);
+                Grid.SetRow(titulo, 0);
+                Grid.SetColumn(titulo, 0);
+                Grid.SetColumnSpan(titulo, 2);
                 // Indexing Resources throws KeyNotFoundException if the page does not define this
                 // key, so the page's resources must be loaded before the template is built.
-                Style style = (Style)this.Resources["SubtitleStyle"];
                 // Assigning the style after the initializer means any property the style sets
                 // overrides the font size and bold set above.
-                label.Style = style;
+                titulo.Style = (Style)this.Resources["SubtitleStyle"];
                 CachedImage cachedImage = new CachedImage {
                     DownsampleToViewSize = true,
                     HeightRequest = 300,
@@ -553,13 +552,12 @@ namespace cylaza.Views
                 cachedImage.SetBinding(CachedImage.SourceProperty, new Binding("IMAGEN_PROC"));
                 // Without Grid.Set calls this label defaults to row 0, column 0 and is drawn over
                 // the title.
-                Label label1 = new Label {
+                Label etiquetaImagen = new Label {
                 };
                 // This label shows the same IMAGEN_PROC value formatted as "Imagen {0}", and the
                 // transparent text colour keeps it from being seen.
-                Binding binding = new Binding("IMAGEN_PROC", stringFormat: "Imagen {0}");
-                label1.SetBinding(Label.TextProperty, binding);
-                label1.TextColor = Color.Transparent;
+                etiquetaImagen.SetBinding(Label.TextProperty, new Binding("IMAGEN_PROC", stringFormat: "Imagen {0}"));
+                etiquetaImagen.TextColor = Color.Transparent;
                 Grid grid = new Grid {
                     RowDefinitions = {
                         new RowDefinition {
@@ -572,30 +570,29 @@ namespace cylaza.Views
                             Width = new GridLength(1, GridUnitType.Star)},
                     },
                     Children = {
-                        label,
+                        titulo,
                         cachedImage,
-                        label1,
+                        etiquetaImagen,
                     },
                 };
                 // The card is a vertical stack: the title and image grid, the benefits note, a
                 // one-unit separator, the email notice, then the membership and user rows.
-                StackLayout stackLayout = new StackLayout {
+                StackLayout contenido = new StackLayout {
                     Orientation = StackOrientation.Vertical,
                 };
-                stackLayout.Children.Add(grid);
-                StackLayout stackLayout1 = new StackLayout {
+                contenido.Children.Add(grid);
+                StackLayout filaBeneficios = new StackLayout {
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     Orientation = StackOrientation.Horizontal,
                 };
                 {
-                    Label label3 = new Label {
+                    Label beneficios = new Label {
                         Text = "Ahora puedes gozar de todos los beneficios de tu membresía CYLAZA.",
                     };
-                    Style style2 = (Style)this.Resources["LabelStyle"];
-                    label3.Style = style2;
-                    stackLayout1.Children.Add(label3);
+                    beneficios.Style = (Style)this.Resources["LabelStyle"];
+                    filaBeneficios.Children.Add(beneficios);
                 }
-                stackLayout.Children.Add(stackLayout1);
+                contenido.Children.Add(filaBeneficios);
                 {
                     // HeightRequest 1 with FillAndExpand draws a thin full-width line between the
                     // benefits note and the email notice.
@@ -604,79 +601,69 @@ namespace cylaza.Views
                         HeightRequest = 1,
                         HorizontalOptions = LayoutOptions.FillAndExpand,
                     };
-                    stackLayout.Children.Add(boxView);
+                    contenido.Children.Add(boxView);
                 }
                 {
-                    Label label4 = new Label {
+                    Label avisoCorreo = new Label {
                         Text = "Enviamos un correo electrónico con tus datos:",
                     };
-                    Style style3 = (Style)this.Resources["LabelStyle"];
-                    label4.Style = style3;
-                    stackLayout.Children.Add(label4);
+                    avisoCorreo.Style = (Style)this.Resources["LabelStyle"];
+                    contenido.Children.Add(avisoCorreo);
                 }
                 {
-                    StackLayout stackLayout2 = new StackLayout {
+                    StackLayout filaMembresia = new StackLayout {
                         HorizontalOptions = LayoutOptions.FillAndExpand,
                         Orientation = StackOrientation.Horizontal,
                     };
                     {
-                        Label label5 = new Label {
+                        Label etiquetaMembresia = new Label {
                             Text = "Membresía:",
                         };
-                        Style style4 = (Style)this.Resources["LabelStyle"];
-                        label5.Style = style4;
-                        stackLayout2.Children.Add(label5);
+                        etiquetaMembresia.Style = (Style)this.Resources["LabelStyle"];
+                        filaMembresia.Children.Add(etiquetaMembresia);
                     }
                     {
-                        Label label6 = new Label {
+                        Label valorMembresia = new Label {
                         };
-                        Style style6 = (Style)this.Resources["LabelStyle"];
-                        label6.Style = style6;
+                        valorMembresia.Style = (Style)this.Resources["LabelStyle"];
                         // The dotted path resolves Datos first, then MEMBRESIA; if Datos is null
                         // the label shows no text and no exception is raised.
-                        Binding binding1 = new Binding("Datos.MEMBRESIA");
-                        label6.SetBinding(Label.TextProperty, binding1);
-                        Color cOLOR = (Color)this.Resources["AppOrangeColor"];
-                        label6.TextColor = cOLOR;
-                        stackLayout2.Children.Add(label6);
+                        valorMembresia.SetBinding(Label.TextProperty, new Binding("Datos.MEMBRESIA"));
+                        valorMembresia.TextColor = (Color)this.Resources["AppOrangeColor"];
+                        filaMembresia.Children.Add(valorMembresia);
                     }
-                    stackLayout.Children.Add(stackLayout2);
+                    contenido.Children.Add(filaMembresia);
                 }
                 {
-                    StackLayout stackLayout3 = new StackLayout {
+                    StackLayout filaUsuario = new StackLayout {
                         HorizontalOptions = LayoutOptions.FillAndExpand,
                         Orientation = StackOrientation.Horizontal,
                     };
                     {
-                        Label label7 = new Label {
+                        Label etiquetaUsuario = new Label {
                             Text = "Usuario:",
                         };
-                        Style style5 = (Style)this.Resources["LabelStyle"];
-                        label7.Style = style5;
-                        stackLayout3.Children.Add(label7);
+                        etiquetaUsuario.Style = (Style)this.Resources["LabelStyle"];
+                        filaUsuario.Children.Add(etiquetaUsuario);
                     }
                     {
-                        Label label8 = new Label {
+                        Label valorUsuario = new Label {
                         };
-                        Style style7 = (Style)this.Resources["LabelStyle"];
-                        label8.Style = style7;
+                        valorUsuario.Style = (Style)this.Resources["LabelStyle"];
                         // This path starts at MEMBRESIA on the context, not at Datos as the
                         // membership number does, so both objects must be reachable from the same
                         // context.
-                        Binding binding2 = new Binding("MEMBRESIA.EMAIL");
-                        label8.SetBinding(Label.TextProperty, binding2);
-                        Color cOLOR1 = (Color)this.Resources["AppOrangeColor"];
-                        label8.TextColor = cOLOR1;
-                        stackLayout3.Children.Add(label8);
+                        valorUsuario.SetBinding(Label.TextProperty, new Binding("MEMBRESIA.EMAIL"));
+                        valorUsuario.TextColor = (Color)this.Resources["AppOrangeColor"];
+                        filaUsuario.Children.Add(valorUsuario);
                     }
-                    stackLayout.Children.Add(stackLayout3);
+                    contenido.Children.Add(filaUsuario);
                 }
                 // The stack is wrapped in a ViewCell because templates for list items must return
                 // a Cell rather than a bare View.
-                ViewCell viewCell = new ViewCell {
-                    View = stackLayout,
+                return new ViewCell {
+                    View = contenido,
                 };
-                return viewCell;
             }
         }
         #endregion
