@@ -8,7 +8,7 @@ namespace cylaza.Views
 #pragma warning disable CS4014
     public partial class CuponDetallePage : CustomNavBar
     {
-        private ImageButton s1, s2, s3, s4, s5;
+        private ImageButton estrella1, estrella2, estrella3, estrella4, estrella5;
         private Button okButton;
        
         /// <summary>
@@ -310,16 +310,16 @@ namespace cylaza.Views
             };
             // The five stars are kept in fields so the click handler can change their images. All
             // five share one handler.
-            s1 = CreateStar();
-            s2 = CreateStar();
-            s3 = CreateStar();
-            s4 = CreateStar();
-            s5 = CreateStar();
-            stars.Children.Add(s1);
-            stars.Children.Add(s2);
-            stars.Children.Add(s3);
-            stars.Children.Add(s4);
-            stars.Children.Add(s5);
+            estrella1 = CreateStar();
+            estrella2 = CreateStar();
+            estrella3 = CreateStar();
+            estrella4 = CreateStar();
+            estrella5 = CreateStar();
+            stars.Children.Add(estrella1);
+            stars.Children.Add(estrella2);
+            stars.Children.Add(estrella3);
+            stars.Children.Add(estrella4);
+            stars.Children.Add(estrella5);
             body.Children.Add(stars);
 
             var comments = new Editor
@@ -406,9 +406,9 @@ namespace cylaza.Views
                 Source = GetResource<ImageSource>("StarIn"),
                 WidthRequest = 30
             };
-            // Every star raises s1_Clicked, so the handler must tell the stars apart by sender and
+            // Every star raises Estrella_Clicked, so the handler must tell the stars apart by sender and
             // not by the handler name.
-            star.Clicked += s1_Clicked;
+            star.Clicked += Estrella_Clicked;
             return star;
         }
 
@@ -416,9 +416,9 @@ namespace cylaza.Views
         /// The tapped star and those before it stay lit, the rest dim; the count (1 to 5) goes
         /// to CalificaCuponCommand as its parameter.
         /// </summary>
-        private void s1_Clicked(object sender, System.EventArgs e)
+        private void Estrella_Clicked(object sender, System.EventArgs e)
         {
-            var estrellas = new[] { s1, s2, s3, s4, s5 };
+            var estrellas = new[] { estrella1, estrella2, estrella3, estrella4, estrella5 };
             var calificacion = System.Array.IndexOf(estrellas, sender) + 1;
             for (int i = 0; i < estrellas.Length; i++)
                 estrellas[i].Opacity = i < calificacion ? 1 : 0.3;

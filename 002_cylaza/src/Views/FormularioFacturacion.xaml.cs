@@ -14,7 +14,7 @@ namespace cylaza.Views
 			this.IsRoot = true;
 		}
 
-		private void Picker_SelectedIndexChanged(object sender, EventArgs e)
+		private void TipoPersona_SelectedIndexChanged(object sender, EventArgs e)
 		{
 			// The handler does nothing until the view model is bound.
 			FormularioFacturacionViewModel model = this.BindingContext as FormularioFacturacionViewModel;
@@ -24,7 +24,7 @@ namespace cylaza.Views
 			}
 		}
 
-        private void Picker_SelectedIndexChanged_1(object sender, EventArgs e)
+        private void RegimenFiscal_SelectedIndexChanged(object sender, EventArgs e)
         {
            FormularioFacturacionViewModel model = this.BindingContext as FormularioFacturacionViewModel;
 			if (model != null)
@@ -33,7 +33,7 @@ namespace cylaza.Views
 			}
         }
 
-        private void LoginEntry_TextChanged(object sender, TextChangedEventArgs e)
+        private void CodigoPostal_TextChanged(object sender, TextChangedEventArgs e)
         {
             // Exact length match, so the neighbourhood load runs only when the fifth digit
             // arrives, not on every keystroke; pasting six characters skips it.
@@ -47,12 +47,12 @@ namespace cylaza.Views
             }
         }
 
-        private void Picker_SelectedIndexChanged_2(object sender, EventArgs e)
+        private void UsoCFDI_SelectedIndexChanged(object sender, EventArgs e)
         {
             MessagingCenter.Send(this, "usoCFDI", ".ok.");
         }
 
-        private void LoginEntry_TextChanged_1(object sender, TextChangedEventArgs e)
+        private void RFC_TextChanged(object sender, TextChangedEventArgs e)
         {
             // Fires at both 12 and 13 characters, so typing through to 13 requests the tax details
             // twice.

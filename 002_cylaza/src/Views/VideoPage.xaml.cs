@@ -16,10 +16,10 @@ namespace cylaza.Views
             IsRoot = true;
             // The source is set in the constructor, so loading starts as soon as the page is
             // built.
-            VideoClick();
+            CargaVideo();
         }
 
-        private void VideoClick()
+        private void CargaVideo()
         {
             // The signed query string has an expiry, so this URL stops working once it passes.
             string uriWeb = "https://embedwistia-a.akamaihd.net/deliveries/<VIDEO_ID>.bin?Expires=<EXPIRES>&Signature=<SIGNATURE>&Key-Pair-Id=<KEY_PAIR_ID>";
