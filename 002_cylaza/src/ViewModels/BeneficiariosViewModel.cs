@@ -69,16 +69,16 @@ namespace cylaza.ViewModels
         /// </summary>
         private async Task CargaOpciones()
         {
-            ObservableCollection<MembresiaRelacionContainer> _beneficiarios = new ObservableCollection<MembresiaRelacionContainer>();
+            ObservableCollection<MembresiaRelacionContainer> beneficiarios = new ObservableCollection<MembresiaRelacionContainer>();
             // A membership with no linked list yields an empty collection, not null.
             if (storageService.MembresiaActual().MembresiasRelacion != null)
             {
                 foreach (MembresiaRelacion membresiaRel in storageService.MembresiaActual().MembresiasRelacion)
                 {
-                        _beneficiarios.Add(new MembresiaRelacionContainer(membresiaRel, this));
+                        beneficiarios.Add(new MembresiaRelacionContainer(membresiaRel, this));
                 }
             }
-            Beneficiarios = _beneficiarios;
+            Beneficiarios = beneficiarios;
 
         }
 

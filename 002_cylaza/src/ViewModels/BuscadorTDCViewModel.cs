@@ -343,10 +343,10 @@ namespace cylaza.ViewModels
 
                 IsBusy = true;
 
-                // Affiliation 1 is sent to the service while the results are tagged with 4.
-                byte afiliacion = 1;
+                // Sort flag 1 is sent with affiliation 4, the affiliation the results are tagged with.
+                byte banOrdena = 1;
 
-                var result = await orquestadorService.BuscaProveedoresManual(Estado.ID_ESTADO, Municipio.ID_MUNICIPIO, Especialidad.ID_ESPECIALIDAD, position.Latitude, position.Longitude, 4, storageService.MembresiaActual().idMembresia, afiliacion);
+                var result = await orquestadorService.BuscaProveedoresManual(Estado.ID_ESTADO, Municipio.ID_MUNICIPIO, Especialidad.ID_ESPECIALIDAD, position.Latitude, position.Longitude, Constants.Numbers.AFILIACION_TDC, storageService.MembresiaActual().idMembresia, banOrdena);
 
                 IsBusy = false;
 
@@ -376,7 +376,7 @@ namespace cylaza.ViewModels
                 }
 
                 var results = new BusquedaDTO();
-                results.Afiliacion = 4;
+                results.Afiliacion = Constants.Numbers.AFILIACION_TDC;
                 results.Sucursales = busqueda;
                 // Marks the results as coming from the state/city/specialty filters rather than a
                 // keyword search.
@@ -448,7 +448,7 @@ namespace cylaza.ViewModels
 
                 IsBusy = true;
 
-                var result = await orquestadorService.BuscaProveedoresPalabra(TextoBuscar, position.Latitude, position.Longitude, 4, storageService.MembresiaActual().idMembresia);
+                var result = await orquestadorService.BuscaProveedoresPalabra(TextoBuscar, position.Latitude, position.Longitude, Constants.Numbers.AFILIACION_TDC, storageService.MembresiaActual().idMembresia);
 
                 IsBusy = false;
 
@@ -479,7 +479,7 @@ namespace cylaza.ViewModels
                     }
 
                     var results = new BusquedaDTO();
-                    results.Afiliacion = 4;
+                    results.Afiliacion = Constants.Numbers.AFILIACION_TDC;
                     results.Sucursales = busquedas;
                     await navigationService.ProcessAction("resultados_busqueda", results);
                 }

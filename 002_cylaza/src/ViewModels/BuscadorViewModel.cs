@@ -211,10 +211,10 @@ namespace cylaza.ViewModels
                 OrquestadorResponse lista = (OrquestadorResponse)_dto.Datos;
                 // The sentinel is prepended so "Todas" stays first; an empty or null server array
                 // would throw inside AddRange and be logged.
-                Especialidad[] _especialidades = JsonConvert.DeserializeObject<Especialidad[]>(lista.mensaje);
+                Especialidad[] especialidades = JsonConvert.DeserializeObject<Especialidad[]>(lista.mensaje);
                 List<Especialidad> esp = new List<Especialidad>();
                 esp.Add(especialidadTodas);
-                esp.AddRange(_especialidades);
+                esp.AddRange(especialidades);
                 Especialidades = esp;
                 Especialidad = especialidadTodas;
             }
@@ -267,13 +267,13 @@ namespace cylaza.ViewModels
                     }
 
                     OrquestadorResponse catalogo = (OrquestadorResponse)_dto.Datos;
-                    Catalogos[] ca = JsonConvert.DeserializeObject<Catalogos[]>(catalogo.mensaje);
+                    Catalogos[] catalogos = JsonConvert.DeserializeObject<Catalogos[]>(catalogo.mensaje);
 
                     List<Estado> estados = new List<Estado>();
                     estados.Add(estadoTodos);
                     // Only the first catalog entry supplies states; an empty array throws and is
                     // logged.
-                    estados.AddRange(ca[0].Estados);
+                    estados.AddRange(catalogos[0].Estados);
                     // Estados selects element 0, and Estado is then set explicitly so
                     // municipalities and specialties are rebuilt for the new list.
                     Estados = estados;
@@ -306,7 +306,7 @@ namespace cylaza.ViewModels
                 // 7 is the affiliation id sent with every search in this view model; BanOrdena is
                 // always 0 here.
                 var _dto = await orquestadorService.BuscaProveedoresManual(Estado.ID_ESTADO, Municipio.ID_MUNICIPIO, Especialidad.ID_ESPECIALIDAD, position.Latitude, position.Longitude,
-                7, storageService.MembresiaActual().idMembresia, BanOrdena);
+                Constants.Numbers.AFILIACION_MEDICA, storageService.MembresiaActual().idMembresia, BanOrdena);
                 IsBusy = false;
 
                 if (_dto.Error != null && _dto.Error.No != ErrorCode.NO_ERROR)
@@ -326,7 +326,7 @@ namespace cylaza.ViewModels
 
                 DetalleSucursal[] _sucursales = JsonConvert.DeserializeObject<DetalleSucursal[]>(lista.mensaje);
                 BusquedaDTO _busqueda = new BusquedaDTO();
-                _busqueda.Afiliacion = 7;
+                _busqueda.Afiliacion = Constants.Numbers.AFILIACION_MEDICA;
                 _busqueda.Sucursales = _sucursales;
                 _busqueda.BusquedaManual = true;
                 await navigationService.ProcessAction("resultados_busqueda", _busqueda); 
@@ -381,7 +381,7 @@ namespace cylaza.ViewModels
 
 
                 IsBusy = true;
-                var _dto = await orquestadorService.BuscaProveedoresPalabra(TextoBuscar, position.Latitude, position.Longitude, 7, storageService.MembresiaActual().idMembresia);
+                var _dto = await orquestadorService.BuscaProveedoresPalabra(TextoBuscar, position.Latitude, position.Longitude, Constants.Numbers.AFILIACION_MEDICA, storageService.MembresiaActual().idMembresia);
                 IsBusy = false;
 
                 if (_dto.Error != null && _dto.Error.No != ErrorCode.NO_ERROR)
@@ -401,7 +401,7 @@ namespace cylaza.ViewModels
 
                 DetalleSucursal[] _sucursales = JsonConvert.DeserializeObject<DetalleSucursal[]>(lista.mensaje);
                 BusquedaDTO _busqueda = new BusquedaDTO();
-                _busqueda.Afiliacion = 7;
+                _busqueda.Afiliacion = Constants.Numbers.AFILIACION_MEDICA;
                 _busqueda.Sucursales = _sucursales;
 
                 await navigationService.ProcessAction("resultados_busqueda", _busqueda);

@@ -200,13 +200,13 @@ namespace cylaza.ViewModels
                     }
 
                     OrquestadorResponse catalogo = (OrquestadorResponse)_dto.Datos;
-                    Catalogos[] ca = JsonConvert.DeserializeObject<Catalogos[]>(catalogo.mensaje);
+                    Catalogos[] catalogos = JsonConvert.DeserializeObject<Catalogos[]>(catalogo.mensaje);
 
-                    List<Estado> aregloEstados = new List<Estado>();
-                    aregloEstados.Add(new Estado() { ID_ESTADO = 0, ESTADO = "Todos" });
-                    aregloEstados.AddRange(ca[0].Estados);
+                    List<Estado> arregloEstados = new List<Estado>();
+                    arregloEstados.Add(new Estado() { ID_ESTADO = 0, ESTADO = "Todos" });
+                    arregloEstados.AddRange(catalogos[0].Estados);
 
-                    Estados = aregloEstados;
+                    Estados = arregloEstados;
                     await storageService.GuardaEstadosAsync(Estados);
                 }
                 else
@@ -248,10 +248,10 @@ namespace cylaza.ViewModels
             var carga = ++_cargas;
 
             if (TipoSalud)
-                await CargaCuponesAfiliacion(7, lista);
+                await CargaCuponesAfiliacion(Constants.Numbers.AFILIACION_MEDICA, lista);
 
             if (TipoTDC)
-                await CargaCuponesAfiliacion(4, lista);
+                await CargaCuponesAfiliacion(Constants.Numbers.AFILIACION_TDC, lista);
 
             // A new list instance is assigned rather than mutating the old one, so bindings see a
             // changed reference. A load overtaken by a later one (another state or type) is dropped.
@@ -268,7 +268,7 @@ namespace cylaza.ViewModels
             {
                 IsBusy = true;
                 //Servicio Metodo ListaCuponesDestacados
-                var _dto = await orquestadorService.CuponesDestacados(Estado.ID_ESTADO, idAfiliacion.Equals(4) ? 1 : 0);
+                var _dto = await orquestadorService.CuponesDestacados(Estado.ID_ESTADO, idAfiliacion.Equals(Constants.Numbers.AFILIACION_TDC) ? 1 : 0);
                 IsBusy = false;
 
                 if (_dto.Error != null && _dto.Error.No != ErrorCode.NO_ERROR)
@@ -315,7 +315,7 @@ namespace cylaza.ViewModels
                                     // Card coupons share one icon; health coupons pick by provider
                                     // type, with the clinic icon as the fallback for unknown
                                     // types.
-                                    if (idAfiliacion == 4)
+                                    if (idAfiliacion == Constants.Numbers.AFILIACION_TDC)
                                         cupon.Icono = "buscadoriconotdc.png";
                                     else
                                     {

@@ -99,7 +99,7 @@ namespace cylaza.ViewModels
 
                 // Affiliation 4 is sent as flag 1 and every other value as 0; the same value
                 // chooses the icon below.
-                RemoteResponseDTO respuesta = await orquestadorService.CuponesSucursal(SucursalActual.ID_PROVEEDOR, SucursalActual.ID_SUCURSAL, storageService.MembresiaActual().idMembresia, 2, SucursalActual.Afiliacion == 4?1:0);
+                RemoteResponseDTO respuesta = await orquestadorService.CuponesSucursal(SucursalActual.ID_PROVEEDOR, SucursalActual.ID_SUCURSAL, storageService.MembresiaActual().idMembresia, App.idAplicacion, SucursalActual.Afiliacion == Constants.Numbers.AFILIACION_TDC ? 1 : 0);
                 // Cleared before the dialogs so the busy indicator does not stay up; the catch
                 // clears it for a thrown call.
                 IsBusy = false;
@@ -118,7 +118,7 @@ namespace cylaza.ViewModels
 
                         // Affiliation 4 takes priority over the provider type; unknown provider
                         // types reuse the clinics icon.
-                        if (SucursalActual.Afiliacion == 4)
+                        if (SucursalActual.Afiliacion == Constants.Numbers.AFILIACION_TDC)
                             cupon.Icono = "buscadoriconotdc_new.png";
                         else if (SucursalActual.idTipoProveedor == 1)
                             cupon.Icono = "buscadoriconoclinicas.png";

@@ -138,12 +138,12 @@ namespace cylaza.ViewModels
         }
         private async System.Threading.Tasks.Task ConfirmaEdicion()
         {
-            var pinact = cryptoService.MD5(ConfirmaPIN);
-            var pinaux = Pin != "" ? cryptoService.MD5(Pin) : pinact;
+            var pinActual = cryptoService.MD5(ConfirmaPIN);
+            var pinNuevo = Pin != "" ? cryptoService.MD5(Pin) : pinActual;
             IsBusy = true;
             var fecha = Fecha.Split('/');
             var fechaNacimiento = fecha[2] + "/" + fecha[1] + "/" + fecha[0];
-            var result = await orquestadorService.ActualizaMembresia(Membresia.idMembresia, Email, Telefono, pinact, pinaux, fechaNacimiento);
+            var result = await orquestadorService.ActualizaMembresia(Membresia.idMembresia, Email, Telefono, pinActual, pinNuevo, fechaNacimiento);
 
             IsBusy = false;
             Confirma = false;
@@ -169,7 +169,7 @@ namespace cylaza.ViewModels
             Membresia.EMAIL = Email;
             Membresia.telTelefono = Telefono;
             Membresia.FECHA_NACIMIENTO = Fecha;
-            Membresia.pin = pinaux != pinact ? Pin : Membresia.pin;
+            Membresia.pin = pinNuevo != pinActual ? Pin : Membresia.pin;
             await storageService.GuardaMembresiaActualAsync(Membresia);
 
         }
@@ -216,13 +216,13 @@ namespace cylaza.ViewModels
 				return;
 			}
 			var años = new TimeSpan(40150, 0, 0, 0);
-			DateTime base0 = DateTime.Now.Subtract(años);
+			DateTime fechaMasAntigua = DateTime.Now.Subtract(años);
 			if (DateTime.Now < fecha)
 			{
 				await dialogService.ShowAlertAsync("La fecha de nacimiento no puede ser posterior a la fecha actual", "Atención", "OK");
 				return;
 			}
-			if (base0.Year > fecha.Year)
+			if (fechaMasAntigua.Year > fecha.Year)
 			{
 				await dialogService.ShowAlertAsync("Ingresa una fecha menor a 110 años", "atención", "ok");
 				return;

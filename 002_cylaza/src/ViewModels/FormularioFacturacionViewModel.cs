@@ -491,21 +491,21 @@ namespace cylaza.ViewModels
 
             // The service numbers person types from 1. Example: picker position 0 sends "1",
             // position 1 sends "2".
-            int aux = _tipoPersona + 1;
+            int idTipoPersona = _tipoPersona + 1;
 
             // Type 1 allows 13 RFC characters and type 2 allows 12.
-            sizeRFC = aux == 1 ? 13 : 12;
+            sizeRFC = idTipoPersona == 1 ? 13 : 12;
 
             APaternoValid = validatorVacio;
             AMaternoValid = validatorVacio;
-            isPersonaFisica = aux == 1 ? true : false;
-            phNombreRazonSocial = aux == 1 ? "Nombre" : "Nombre o Razón Social";
+            isPersonaFisica = idTipoPersona == 1 ? true : false;
+            phNombreRazonSocial = idTipoPersona == 1 ? "Nombre" : "Nombre o Razón Social";
 
             #region Servicio
 
             try
             {
-                RemoteResponseDTO response = await orquestadorService.ObtenRegimenFiscalCFDI(aux.ToString());
+                RemoteResponseDTO response = await orquestadorService.ObtenRegimenFiscalCFDI(idTipoPersona.ToString());
 
 
                 // A reply without an error object counts as success.
@@ -602,15 +602,15 @@ namespace cylaza.ViewModels
         {
             IsBusy = true;
 
-            var aux2 = false; //auxiliar para validar errores
+            var errorApellidos = false; //auxiliar para validar errores
 
             // Picker position 1 is validated as a company RFC and any other value as an individual
             // one.
-            var rfcFlag = tipoPersona == 1 ? "moral" : "fisica";
+            var tipoPersonaRfc = tipoPersona == 1 ? "moral" : "fisica";
             // The RFC is stored in upper case before it is validated and sent.
             RFC = !string.IsNullOrEmpty(RFC) ? RFC.ToUpper() : string.Empty;
 
-            RFCValid = _validator.RFCValidator(RFC, rfcFlag);
+            RFCValid = _validator.RFCValidator(RFC, tipoPersonaRfc);
             // regimen and CFDI are positions: one outside its loaded list counts as empty.
             RegimenFiscalValid = _validator.VoidValidator(regimen >= 0 && regimen < regimenFiscal.Count ? regimen.ToString() : "", "El Regimen Fiscal");
             UsoCFDIValid = _validator.VoidValidator(CFDI >= 0 && CFDI < usosCFDI.Count ? CFDI.ToString() : "", "El Uso de CFDI");
@@ -625,7 +625,7 @@ namespace cylaza.ViewModels
             {
                 APaternoValid = _validator.VoidValidator(ApellidoPaterno, "El apellido paterno");
                 AMaternoValid = _validator.VoidValidator(ApellidoMaterno, "El apellido materno");
-                aux2 = APaternoValid.HasError || AMaternoValid.HasError;
+                errorApellidos = APaternoValid.HasError || AMaternoValid.HasError;
             }
             else
             {
@@ -633,7 +633,7 @@ namespace cylaza.ViewModels
                 AMaternoValid = validatorVacio;
             }
 
-            if (aux2 || RFCValid.HasError || RegimenFiscalValid.HasError || UsoCFDIValid.HasError || CodigoPostalValid.HasError || EmailValid.HasError ||
+            if (errorApellidos || RFCValid.HasError || RegimenFiscalValid.HasError || UsoCFDIValid.HasError || CodigoPostalValid.HasError || EmailValid.HasError ||
                 TelefonoValid.HasError || NombreValid.HasError || coloniaSelected < 0 || coloniaSelected >= colonias.Count)
             {
                 // IsBusy is cleared before the alert so the form can be used while the alert is
@@ -681,12 +681,12 @@ namespace cylaza.ViewModels
         /// </summary>
         public async Task ObtenerDatosFiscales()
         {
-            int aux;
+            int longitudRFC;
             // Position 0 expects 13 characters and any other position expects 12.
-            aux = _tipoPersona == 0 ? 13 : 12;
+            longitudRFC = _tipoPersona == 0 ? 13 : 12;
 
             // This throws when RFC is null.
-            if (RFC.Length != aux)
+            if (RFC.Length != longitudRFC)
             {
                 return;
             }
@@ -696,7 +696,7 @@ namespace cylaza.ViewModels
                 IsBusy = true;
                 RemoteResponseDTO response = await orquestadorService.ConsultaDatosFiscales(RFC);
 
-                if (response.Error.No == 0)
+                if (response.Error.No == ErrorCode.NO_ERROR)
                 {
                     OrquestadorResponse datos = (OrquestadorResponse)response.Datos;
                     ConsultaDireccionFiscalResponse responseResult = JsonConvert.DeserializeObject<ConsultaDireccionFiscalResponse>(datos.mensaje);
@@ -713,12 +713,12 @@ namespace cylaza.ViewModels
                         .Where(r => r.claveRegimenFiscal.Equals(Convert.ToInt32(responseResult.datos.datosFiscales.clvRegimenFiscal))).FirstOrDefault();
                     // IndexOf gives -1 when no regime has the stored key, and the next lookup then
                     // throws. The catch below swallows it, so the rest of the prefill is skipped.
-                    int _idRegimenFiscal = regimenFiscal.IndexOf(objectRegimenFiscal);
-                    regimen = _idRegimenFiscal;
+                    int indiceRegimen = regimenFiscal.IndexOf(objectRegimenFiscal);
+                    regimen = indiceRegimen;
 
-                    var usoCfdi = regimenFiscal[_idRegimenFiscal].usoCFDI
+                    var usoCfdi = regimenFiscal[indiceRegimen].usoCFDI
                         .Where(c => c.claveUsoCFDI.ToLower().Equals(responseResult.datos.datosFiscales.clvUsoCFDI.ToLower())).FirstOrDefault();
-                    CFDI = regimenFiscal[_idRegimenFiscal].usoCFDI.FindIndex(usoCfdi);
+                    CFDI = regimenFiscal[indiceRegimen].usoCFDI.FindIndex(usoCfdi);
 
                     codigoPostal = responseResult.datos.datosFiscales.codigoPostal;
                     // Neighbourhoods must be loaded before the stored neighbourhood name can be
@@ -729,8 +729,7 @@ namespace cylaza.ViewModels
                         .FirstOrDefault();
 
                     // -1 when no loaded neighbourhood name matches the stored one.
-                    int _coloniaSelected = colonias.IndexOf(coloniaEncontrada);
-                    coloniaSelected = _coloniaSelected;
+                    coloniaSelected = colonias.IndexOf(coloniaEncontrada);
 
                     Calle = responseResult.datos.datosFiscales.calle;
                     NumInt = responseResult.datos.datosFiscales.numeroInterior;

@@ -218,7 +218,7 @@ namespace cylaza.ViewModels
             {
                 return new Command(async () =>
                 {
-                    await OpenPoUp();
+                    await OpenPopUp();
                 });
             }
         }
@@ -239,9 +239,8 @@ namespace cylaza.ViewModels
             Usuario usr = storageService.ObtenInicioMembresia();
             if (usr != null)
             {
-                var lgn = new string[] { usr.cuenta, usr.pin };
-                Email = lgn[0];
-                Pin = lgn[1];
+                Email = usr.cuenta;
+                Pin = usr.pin;
                 Entrar();
             }
             MessagingCenter.Subscribe<CompraViewModel, string[]>(this, "QuickAccessLogin", async (sender, login) =>
@@ -523,7 +522,7 @@ namespace cylaza.ViewModels
             await navigationService.ProcessAction("recupera");
         }
 
-        async Task OpenPoUp()
+        async Task OpenPopUp()
         {
             popupInfo = await storageService.CrearPopUp(ContenidoPopUp.IconType.ERROR, "Atención", "", "¿Desea facturar?", true, "Si", "Despues", "formulario_facturacion", null);
             await navigationService.ProcessAction("popUp_generico", popupInfo);

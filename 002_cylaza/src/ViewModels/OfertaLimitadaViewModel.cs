@@ -209,7 +209,7 @@ namespace cylaza.ViewModels
             List<CuponContainerOF> lista = new List<CuponContainerOF>();
             var carga = ++_cargas;
             // Only affiliation 7 is loaded; the helper appends into the list it is given.
-            await CargaCuponesAfiliacion(7, lista);
+            await CargaCuponesAfiliacion(Constants.Numbers.AFILIACION_MEDICA, lista);
             if (carga == _cargas)
                 Cupones = lista;
         }
@@ -257,7 +257,7 @@ namespace cylaza.ViewModels
                         // Affiliation 4 gets its own icon whatever the provider type; otherwise
                         // type 1 clinics, 2 labs, 3 hospitals, 4 pharmacies, and anything else
                         // falls back to the clinic icon.
-                        if (idAfiliacion == 4)
+                        if (idAfiliacion == Constants.Numbers.AFILIACION_TDC)
                         {
                             cupon.Icono = "buscadoriconotdc.png";
                         }

@@ -938,7 +938,7 @@ namespace cylaza.ViewModels
             // These flags mark the request as a paid renewal sent from application id 2.
             compraMembresiaRequest.EsRenovacion = true;
             compraMembresiaRequest.EsCompraGratis = false;
-            compraMembresiaRequest.idAplicacion = 2;
+            compraMembresiaRequest.idAplicacion = App.idAplicacion;
             return compraMembresiaRequest;
         }
 

@@ -277,7 +277,7 @@ namespace cylaza.ViewModels
                 data.Email = "";
                 data.Pin = "";
                 data.Membresia = Membresia;
-                data.idAplicacion = 2;
+                data.idAplicacion = App.idAplicacion;
 
                 IsBusy = true;
                 RemoteResponseDTO response = await this.orquestadorService.Login(data);

@@ -191,7 +191,7 @@ namespace cylaza.ViewModels
 
                 // Affiliation 7 selects the health search texts; every other value uses the
                 // TDConsentido texts.
-                if (busquedaDTO.Afiliacion == 7)
+                if (busquedaDTO.Afiliacion == Constants.Numbers.AFILIACION_MEDICA)
                 {
                     TextoBusqueda = "BUSCADOR SALUD";
                     TextoResultados = "RESULTADOS ESPECIALIDAD";
