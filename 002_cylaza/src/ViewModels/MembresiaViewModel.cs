@@ -67,7 +67,7 @@ namespace cylaza.ViewModels
 
                 // Scales the 230-unit design height to the screen width against a 1440 reference,
                 // for example a width of 720 gives 720 * 230 / 1440 = 115.
-                Height = (int)((App.ScreenWidth * 230) / 1440);
+                Height = (App.ScreenWidth * 230) / 1440;
 
                 // A width of exactly 1201 matches none of the first four branches and falls
                 // through to the last one, as does any width of 400 or less.
@@ -98,8 +98,7 @@ namespace cylaza.ViewModels
                 ValidateVersion();
                 // The card drawn below comes from this stored copy, not from what
                 // ValidacionMembresia later saves.
-                Membresia membresiaActual = storageService.MembresiaActual();
-                membresia = membresiaActual;
+                membresia = storageService.MembresiaActual();
                 CargarMembresiasRelacionadas();
                 RegisterTokenFireBase();
                 ValidacionMembresia(membresia);
@@ -107,13 +106,13 @@ namespace cylaza.ViewModels
                 WebClient webClient = new WebClient();
                 // Card images are cached per product under the key "ImagenMembresia" plus the
                 // product; on a cache miss both sides are downloaded synchronously on this thread.
-                ImagenMembresia imgfrente = storageService.ImagenMembresia(string.Format("ImagenMembresia{0}", membresia.Producto));
+                ImagenMembresia imagenGuardada = storageService.ImagenMembresia(string.Format("ImagenMembresia{0}", membresia.Producto));
                 byte[] ImagenFrente;
                 byte[] ImagenReverso;
-                if (imgfrente != null)
+                if (imagenGuardada != null)
                 {
-                    ImagenFrente = imgfrente.MembresiaFrente;
-                    ImagenReverso = imgfrente.MembresiaReverso;
+                    ImagenFrente = imagenGuardada.MembresiaFrente;
+                    ImagenReverso = imagenGuardada.MembresiaReverso;
                 }
                 else
                 {
@@ -225,8 +224,7 @@ namespace cylaza.ViewModels
         /// </summary>
         bool OnTimerTick()
         {
-            var _fecha = DateTime.Now;
-            Fecha = _fecha.ToString("HH:mm:ss");
+            Fecha = DateTime.Now.ToString("HH:mm:ss");
             return true;
         }
         ObservableCollection<CardItem> _cardImages;
@@ -418,9 +416,9 @@ namespace cylaza.ViewModels
                 if (Firebaseregistered ==false)
                 {
                     var tokenFB = await SecureStorage.GetAsync("tokenFB");
-                    var yesno = await SecureStorage.GetAsync("DeviceHuawei");
+                    var deviceHuawei = await SecureStorage.GetAsync("DeviceHuawei");
 
-                    var esHuawei = string.IsNullOrEmpty(yesno)?"false":yesno;
+                    var esHuawei = string.IsNullOrEmpty(deviceHuawei)?"false":deviceHuawei;
 
                     // Only holders ("TITULAR") register a push token, and a token has to be stored
                     // already.

@@ -157,15 +157,13 @@ namespace cylaza.ViewModels
 
                 Array.Sort(tarjetas, (x, y) =>
                 {
-                    var valor1 = x;
-                    var valor2 = y;
                     var result = 0;
 
-                    if(valor2.PRECIO > valor1.PRECIO)
+                    if(y.PRECIO > x.PRECIO)
                     {
                         result = 1;
                     }
-                    else if(valor2.PRECIO < valor1.PRECIO)
+                    else if(y.PRECIO < x.PRECIO)
                     {
                         result = -1;
                     }

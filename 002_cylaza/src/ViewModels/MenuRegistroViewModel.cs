@@ -24,8 +24,8 @@ namespace cylaza.ViewModels
             storageService = ContainerService.Resolve<IStorageService>();
         }
 
-        public ICommand MuestraOpcionCommand { get { return new Command<string>(async (string opt) => await PopupDescuentos(opt)); } }
-        async Task PopupDescuentos(string opt)
+        public ICommand MuestraOpcionCommand { get { return new Command<string>(async (string opt) => await MuestraOpcion(opt)); } }
+        async Task MuestraOpcion(string opt)
         {
             switch (opt)
             {

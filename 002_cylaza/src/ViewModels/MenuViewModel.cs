@@ -232,7 +232,7 @@ namespace cylaza.ViewModels
         /// </summary>
         void CargaOpciones()
         {
-            var MenuList = new List<MasterPageItem> {
+            _allMenuItems = new List<MasterPageItem> {
 
 
 
@@ -280,8 +280,6 @@ namespace cylaza.ViewModels
                 new MasterPageItem { Title="Versión "+Xamarin.Forms.Application.Current.Resources["Version"], Header=true },
              #endregion
             };
-
-            _allMenuItems = MenuList;
 
 
             // Starts with the first section open: its header title matches Text, which toggles

@@ -47,9 +47,9 @@ namespace cylaza.ViewModels
         /// The tapped notification is passed as the navigation parameter for the
         /// "detalle_notificacion" action.
         /// </summary>
-        private async Task DetalleNotificacion(Notificacion not)
+        private async Task DetalleNotificacion(Notificacion notificacion)
         {
-            await navigationService.ProcessAction("detalle_notificacion", not);
+            await navigationService.ProcessAction("detalle_notificacion", notificacion);
         }
     }
 }

@@ -453,7 +453,7 @@ namespace cylaza.ViewModels
             _detalles = navigationData as DetalleCompra[];
             Saldo = 0;
             // Every detail starts as not validated for this screen.
-            foreach (var c in _detalles) c.valido = false;
+            foreach (var detalle in _detalles) detalle.valido = false;
 
             foreach (var detalleCompra in _detalles)
             {
@@ -920,7 +920,7 @@ namespace cylaza.ViewModels
 
             // A device session id is created on every request, but it is only sent for card
             // payments; store payments send an empty string.
-            var devideSessionId = await CrossOpenpay.Current.CreateDeviceSessionId();
+            var deviceSessionId = await CrossOpenpay.Current.CreateDeviceSessionId();
             compraMembresiaRequest.openpayPago = new Parametros
             {
                 name = Detalle.Datos.NOMBRE,
@@ -928,7 +928,7 @@ namespace cylaza.ViewModels
                 phone_number = long.Parse(Detalle.Datos.LADA + Detalle.Datos.TELEFONO),
                 email = Detalle.Datos.CORREO,
                 amount = (decimal) Saldo,
-                deviceDataId = TDC?  devideSessionId:"",
+                deviceDataId = TDC?  deviceSessionId:"",
                 TokenId = TDC? (await GetTokenCard()).Id:"",
                 msi = TDC? (PagoUnico ? 0 : 3):0,
                 description = "ventas app cylaza",
@@ -955,8 +955,7 @@ namespace cylaza.ViewModels
             IsBusy = true;
             try
             {
-                var newToken = await CrossOpenpay.Current.CreateTokenFromCard(card);
-                return newToken;
+                return await CrossOpenpay.Current.CreateTokenFromCard(card);
             }
             catch (Exception ex)
             {

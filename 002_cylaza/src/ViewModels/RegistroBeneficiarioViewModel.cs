@@ -285,10 +285,10 @@ namespace cylaza.ViewModels
                 return;
             }
 
-            DateTime d;
+            DateTime nacimiento;
             // The string must be exactly dd/MM/yyyy with two-digit day and month; "5/3/1990" fails
             // and "05/03/1990" passes.
-            if (!DateTime.TryParseExact(Fecha, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out d))
+            if (!DateTime.TryParseExact(Fecha, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out nacimiento))
             {
                 await dialogService.ShowAlertAsync("El formato de fecha de nacimiento no es válido", "Atención", "OK");
                 return;
@@ -296,15 +296,15 @@ namespace cylaza.ViewModels
             // 110 calendar years back, the same bound as FechaMinima.
             DateTime caduque = DateTime.Now.AddYears(-110);
 
-            // A birth date of today passes, because d is midnight and Now is later in the day.
-            if (DateTime.Now < d)
+            // A birth date of today passes, because nacimiento is midnight and Now is later in the day.
+            if (DateTime.Now < nacimiento)
             {
                 await dialogService.ShowAlertAsync("La fecha de nacimiento no puede ser posterior a la fecha actual", "Atención", "OK");
                 return;
             }
 
             // Whole dates are compared, so a day more than 110 years back is refused.
-            if (caduque > d)
+            if (caduque > nacimiento)
             {
                 await dialogService.ShowAlertAsync("Ingresa una fecha menor a 110 años", "atención", "ok");
                 return;
@@ -316,10 +316,10 @@ namespace cylaza.ViewModels
 
             if (confirm)
             {
-                var comp = Fecha.Split('/');
+                var partesFecha = Fecha.Split('/');
                 // Reorders dd/MM/yyyy into yyyy/MM/dd; for "05/03/1990" this gives "1990/03/05"
                 // before Convert.ToDateTime parses it with the current culture.
-                String fechaConvert = comp[2] + "/" + comp[1] + "/" + comp[0];
+                String fechaConvert = partesFecha[2] + "/" + partesFecha[1] + "/" + partesFecha[0];
 
                 RemoteResponseDTO response = await orquestadorService.AltaBeneficiarioSeguro(
                     membresia.idMembresia,

@@ -176,19 +176,17 @@ namespace cylaza.ViewModels
 
                 // The service returns the card list as a JSON string inside mensaje, so it is
                 // deserialized a second time here.
-                Tarjeta[] orquestadorResponses = JsonConvert.DeserializeObject<Tarjeta[]>(((OrquestadorResponse)remoteResponse.Datos).mensaje);
+                Tarjeta[] tarjetas = JsonConvert.DeserializeObject<Tarjeta[]>(((OrquestadorResponse)remoteResponse.Datos).mensaje);
                 // Sorts by price from highest to lowest; equal prices compare as 0, and Array.Sort
                 // does not keep their original order.
-                Array.Sort(orquestadorResponses, (Tarjeta x, Tarjeta y) =>
+                Array.Sort(tarjetas, (Tarjeta x, Tarjeta y) =>
                 {
-                    Tarjeta tarjeta = x;
-                    Tarjeta tarjeta2 = y;
                     int result = 0;
-                    if (tarjeta2.PRECIO > tarjeta.PRECIO)
+                    if (y.PRECIO > x.PRECIO)
                     {
                         result = 1;
                     }
-                    else if (tarjeta2.PRECIO < tarjeta.PRECIO)
+                    else if (y.PRECIO < x.PRECIO)
                     {
                         result = -1;
                     }
@@ -196,7 +194,7 @@ namespace cylaza.ViewModels
                     return result;
                 });
                 List<ContenedorTarjeta> listContenedorTarjeta = new List<ContenedorTarjeta>();
-                foreach (var tarjeta in orquestadorResponses)
+                foreach (var tarjeta in tarjetas)
                 {
                     listContenedorTarjeta.Add(new ContenedorTarjeta(tarjeta, this));
                 }
@@ -349,15 +347,15 @@ namespace cylaza.ViewModels
         {
             // Totals the quantities and prices; two of a 100 card plus one of a 50 card give Items
             // "3" and TotalCarro 250.
-            int c = 0;
-            double t = 0;
+            int items = 0;
+            double total = 0;
             foreach (ContenedorTarjeta contenedorTarjeta in Carro)
             {
-                c += contenedorTarjeta.Cantidad;
-                t += contenedorTarjeta.Cantidad * contenedorTarjeta.Tarjeta.PRECIO;
+                items += contenedorTarjeta.Cantidad;
+                total += contenedorTarjeta.Cantidad * contenedorTarjeta.Tarjeta.PRECIO;
             }
-            Items = c > 0 ? c.ToString() : "";
-            TotalCarro = t;
+            Items = items > 0 ? items.ToString() : "";
+            TotalCarro = total;
         }
 
         /// <summary>
@@ -394,17 +392,17 @@ namespace cylaza.ViewModels
         /// </summary>
         /// <param name="contenedorTarjetaAgregar"></param>
         /// <returns></returns>
-        public async Task QuitaTarjeta(ContenedorTarjeta contenedorTarjetaAgregar)
+        public async Task QuitaTarjeta(ContenedorTarjeta contenedorTarjetaQuitar)
         {
             // A quantity of zero or less is ignored, so repeated taps never go negative.
-            if (contenedorTarjetaAgregar.Cantidad > 0)
+            if (contenedorTarjetaQuitar.Cantidad > 0)
             {
-                contenedorTarjetaAgregar.Cantidad = contenedorTarjetaAgregar.Cantidad - 1;
-                if (contenedorTarjetaAgregar.Cantidad == 0)
+                contenedorTarjetaQuitar.Cantidad = contenedorTarjetaQuitar.Cantidad - 1;
+                if (contenedorTarjetaQuitar.Cantidad == 0)
                 {
                     // Remove matches the instance in the collection; a different instance with the
                     // same ID is not removed.
-                    Carro.Remove(contenedorTarjetaAgregar);
+                    Carro.Remove(contenedorTarjetaQuitar);
                 }
                 sumarizaCarro();
             }

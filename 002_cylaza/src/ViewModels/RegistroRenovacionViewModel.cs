@@ -183,18 +183,18 @@ namespace cylaza.ViewModels
             {
                 var yPrecio = y.PRECIO;
                 var xPrecio = x.PRECIO;
-                var comparation = 0;
+                var comparacion = 0;
                 if (yPrecio > xPrecio)
                 {
-                    comparation = 1;
+                    comparacion = 1;
                 }
                 else if (yPrecio < xPrecio)
                 {
-                    comparation = -1;
+                    comparacion = -1;
                 } else {
-                    comparation = 0;
+                    comparacion = 0;
                 }
-                return comparation;
+                return comparacion;
             });
 
             List<ContenedorTarjeta> paraMostrar = new List<ContenedorTarjeta>();
@@ -246,8 +246,8 @@ namespace cylaza.ViewModels
                     detalles[0].Datos = new CompraMembresia();
                     await this.navigationService.ProcessAction("renovacion", detalles);
                 } else {
-                    ContenedorTarjeta tarjetaABCD = new ContenedorTarjeta(this.TarjetaRenovar,this);
-                    this.AgregaTarjeta(tarjetaABCD);
+                    ContenedorTarjeta contenedorTarjeta = new ContenedorTarjeta(this.TarjetaRenovar,this);
+                    this.AgregaTarjeta(contenedorTarjeta);
 
 
                 }
@@ -429,14 +429,14 @@ namespace cylaza.ViewModels
             
 
         }
-        public async Task  QuitaTarjeta(ContenedorTarjeta contenedorTarjetaAgregar)
+        public async Task  QuitaTarjeta(ContenedorTarjeta contenedorTarjetaQuitar)
         {
-            if (contenedorTarjetaAgregar.Cantidad > 0)
+            if (contenedorTarjetaQuitar.Cantidad > 0)
             {
-                contenedorTarjetaAgregar.Cantidad -=  1;
-                if (contenedorTarjetaAgregar.Cantidad == 0)
+                contenedorTarjetaQuitar.Cantidad -=  1;
+                if (contenedorTarjetaQuitar.Cantidad == 0)
                 {
-                    Carro.Remove(contenedorTarjetaAgregar);
+                    Carro.Remove(contenedorTarjetaQuitar);
                 }
                 sumarizaCarro();
 

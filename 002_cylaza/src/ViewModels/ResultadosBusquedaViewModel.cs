@@ -298,7 +298,7 @@ namespace cylaza.ViewModels
 
                     // Only the first returned branch is used, and its first address supplies the
                     // coordinates.
-                    DetalleSucursal Detalle = data[0];
+                    DetalleSucursal detalle = data[0];
 
                     // Ruta
                     string[] actionOptions = new string[2] { "Google Maps", "Waze" };
@@ -314,17 +314,17 @@ namespace cylaza.ViewModels
                     {
                         // EJEY is used as latitude and EJEX as longitude. Invariant culture keeps
                         // a dot decimal separator, e.g. 19.43%2C-99.13.
-                        await Launcher.OpenAsync(new Uri("https://www.google.com/maps/dir/?api=1&destination=" + Detalle.DIRECCION[0].EJEY.ToString(System.Globalization.CultureInfo.InvariantCulture) + "%2C" + Detalle.DIRECCION[0].EJEX.ToString(System.Globalization.CultureInfo.InvariantCulture) + "&travelmode=driving"));
+                        await Launcher.OpenAsync(new Uri("https://www.google.com/maps/dir/?api=1&destination=" + detalle.DIRECCION[0].EJEY.ToString(System.Globalization.CultureInfo.InvariantCulture) + "%2C" + detalle.DIRECCION[0].EJEX.ToString(System.Globalization.CultureInfo.InvariantCulture) + "&travelmode=driving"));
                     }
 
                     if (action == "Waze")
                     {
-                        await Launcher.OpenAsync(new Uri("https://www.waze.com/ul?ll=" + Detalle.DIRECCION[0].EJEY.ToString(System.Globalization.CultureInfo.InvariantCulture) + "%2C" + Detalle.DIRECCION[0].EJEX.ToString(System.Globalization.CultureInfo.InvariantCulture) + "&navigate=yes&zoom=17"));
+                        await Launcher.OpenAsync(new Uri("https://www.waze.com/ul?ll=" + detalle.DIRECCION[0].EJEY.ToString(System.Globalization.CultureInfo.InvariantCulture) + "%2C" + detalle.DIRECCION[0].EJEX.ToString(System.Globalization.CultureInfo.InvariantCulture) + "&navigate=yes&zoom=17"));
                     }
 
                     if (action == "Apple Maps")
                     {
-                        await Launcher.OpenAsync(new Uri("http://maps.apple.com/?&daddr=" + Detalle.DIRECCION[0].EJEY.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + Detalle.DIRECCION[0].EJEX.ToString(System.Globalization.CultureInfo.InvariantCulture)));
+                        await Launcher.OpenAsync(new Uri("http://maps.apple.com/?&daddr=" + detalle.DIRECCION[0].EJEY.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + detalle.DIRECCION[0].EJEX.ToString(System.Globalization.CultureInfo.InvariantCulture)));
                     }
                 }
             }

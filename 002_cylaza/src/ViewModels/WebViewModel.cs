@@ -33,18 +33,18 @@ namespace cylaza.ViewModels
             }
         }
 
-        private string compra;
+        private string direccion;
         
         public override async Task InitializeAsync(object navigationData)
         {
             // Navigation data must be a string; any other type throws InvalidCastException.
-            compra = (string)navigationData;
-            URL = compra;
+            direccion = (string)navigationData;
+            URL = direccion;
 
             if (DeviceInfo.Platform == DevicePlatform.iOS)
             {
                  // Opens outside the app on iOS in addition to setting URL for the embedded view.
-                 await Xamarin.Essentials.Browser.OpenAsync(compra, BrowserLaunchMode.SystemPreferred);
+                 await Xamarin.Essentials.Browser.OpenAsync(direccion, BrowserLaunchMode.SystemPreferred);
             }
         }
     }
