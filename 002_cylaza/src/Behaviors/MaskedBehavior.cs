@@ -73,11 +73,11 @@ namespace cylaza.Behaviors
             int refPos = entry.CursorPosition;
             var text = entry.Text;
 
-            var newLenght = args.NewTextValue?.Length;
+            var newLength = args.NewTextValue?.Length;
             var oldLen = args.OldTextValue?.Length;
 
             // Deletions are left alone so the user can erase a separator.
-            if (newLenght < oldLen)
+            if (newLength < oldLen)
                 return;
 
             if (string.IsNullOrWhiteSpace(text) || _positions == null)

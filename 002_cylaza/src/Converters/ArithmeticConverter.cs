@@ -18,7 +18,7 @@ namespace cylaza.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             var result = "0";
-            double decVal;
+            double operand;
 
             try
             {
@@ -30,7 +30,7 @@ namespace cylaza.Converters
                     return 0;
                 }
                 char type = '+';
-                var operatorString = string.Empty;
+                var operandString = string.Empty;
 
                 var param = parameter as string;
                 if (!string.IsNullOrEmpty(param))
@@ -40,7 +40,7 @@ namespace cylaza.Converters
                     if ("*/+-".IndexOf(type) < 0)
                         return result;
 
-                    operatorString = param.Substring(1);
+                    operandString = param.Substring(1);
                 }
 
 
@@ -50,9 +50,9 @@ namespace cylaza.Converters
                     value = "0";
                 }
 
-                if (string.IsNullOrEmpty(operatorString))
+                if (string.IsNullOrEmpty(operandString))
                 {
-                    operatorString = "0";
+                    operandString = "0";
                 }
 
 
@@ -62,23 +62,23 @@ namespace cylaza.Converters
                 {
                     return result;
                 }
-                if (!double.TryParse(operatorString, out decVal))
+                if (!double.TryParse(operandString, out operand))
                 {
                     return value.ToString();
                 }
 
                 if (type == Multiply)
-                    result = (decValue * decVal).ToString();
+                    result = (decValue * operand).ToString();
 
                 if (type == Divide)
-                    result = (decValue / decVal).ToString();
+                    result = (decValue / operand).ToString();
 
                 if (type == Add)
-                    result = (decValue + decVal).ToString();
+                    result = (decValue + operand).ToString();
 
 
                 if (type == Subtract)
-                    result = (decValue - decVal).ToString();
+                    result = (decValue - operand).ToString();
 
             }
             catch (Exception)

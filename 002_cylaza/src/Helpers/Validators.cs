@@ -160,11 +160,11 @@ namespace cylaza.Helpers
 
             try
             {
-                var dataDevice = await service.GetDataVersion();
+                var cdnConfig = await service.GetDataVersion();
 
-                if (dataDevice != null)
+                if (cdnConfig != null)
                 {
-                    _expectedVersion = dataDevice.App.AppVersion;
+                    _expectedVersion = cdnConfig.App.AppVersion;
                     appVersionValid = IsValidVersion((string)Xamarin.Forms.Application.Current.Resources["Version"], _expectedVersion);
                 }
             }
@@ -185,9 +185,9 @@ namespace cylaza.Helpers
         private static bool IsValidVersion(string currentVersion, string expectedVersion)
         {
             Version current = ParseVersion(currentVersion);
-            Version minimun = ParseVersion(expectedVersion);
+            Version minimum = ParseVersion(expectedVersion);
 
-            return (minimun.CompareTo(current) <= 0);
+            return (minimum.CompareTo(current) <= 0);
         }
 
         /// <summary>

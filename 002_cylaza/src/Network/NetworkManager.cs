@@ -44,9 +44,8 @@ namespace cylaza.Network
 			resp.EnsureSuccessStatusCode();
 			string network_result = await resp.Content.ReadAsStringAsync();
 
-			String response_string = network_result;
 			FeedItemParser parser = new FeedItemParser();
-			return await Task.Run(() => parser.ParseFeed(response_string));
+			return await Task.Run(() => parser.ParseFeed(network_result));
 		}
 		/// <summary>
 		/// Reports only what Plugin.Connectivity sees at this moment; it does not prove the feed

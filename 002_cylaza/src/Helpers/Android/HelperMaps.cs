@@ -185,7 +185,7 @@ namespace cylaza.Helpers.Android
             try
             {
                 IsBusy = true;
-                RemoteResponseDTO response = await orquestadorService.BuscaProveedores ( 0, 0, 0, 0, currentPosition.Latitude, currentPosition.Longitude, storageService.MembresiaActual().idMembresia, TipoSalud ? 1 : 0);
+                RemoteResponseDTO response = await orquestadorService.BuscaProveedores ( 0, 0, 0, 0, currentPosition.Latitude, currentPosition.Longitude, storageService.MembresiaActual().idMembresia, TipoSalud ? Constants.Numbers.VALTDC_MEDICA : 0);
                 IsBusy = false;
                 if (response.Error != null && response.Error.No != ErrorCode.NO_ERROR)
                 {
@@ -249,10 +249,10 @@ namespace cylaza.Helpers.Android
 
                 var respuesta = (OrquestadorResponse)response.Datos;
 
-                var Datos = JsonConvert.DeserializeObject<DetalleSucursal[]>(respuesta.mensaje);
+                var detalles = JsonConvert.DeserializeObject<DetalleSucursal[]>(respuesta.mensaje);
 
                 // Only the first detail is used, since only one branch ID is requested.
-                SucursalActual = Datos[0];
+                SucursalActual = detalles[0];
 
                 SucursalActual.origen = e.origen;
                 // Health mode tags the detail with the medical affiliation (7), otherwise with TDC

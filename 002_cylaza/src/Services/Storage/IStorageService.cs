@@ -29,7 +29,7 @@ namespace cylaza.Services.Storage
         void CreaAlertaCupones();
         List<Parentesco> ObtenerValoresParentesco();
         List<Genero> ObtenerValoresGenero();
-        Task<ContenidoPopUp> CrearPopUp(ContenidoPopUp.IconType icon, string title, string subtitle, string messagge, bool showButtonCancel = false, string txtButtonSucces = "", string txtButtonCancel = "", string rutaFinal = "", object props = null);
+        Task<ContenidoPopUp> CrearPopUp(ContenidoPopUp.IconType icon, string title, string subtitle, string message, bool showButtonCancel = false, string txtButtonSuccess = "", string txtButtonCancel = "", string rutaFinal = "", object props = null);
         Task GuardaDetalleSucursalSeleccionada(DetalleSucursal detalleSucursal);
     }
 }

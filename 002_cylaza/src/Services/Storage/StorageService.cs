@@ -260,8 +260,7 @@ namespace cylaza.Services.Storage
         public bool HayNotificacion()
         {
             // Missing key reads as no pending notification.
-            bool hayNotificacion = Application.Current.Properties.ContainsKey("notificacion") && Application.Current.Properties["notificacion"].ToString().Equals("True");
-            return hayNotificacion;
+            return Application.Current.Properties.ContainsKey("notificacion") && Application.Current.Properties["notificacion"].ToString().Equals("True");
         }
 
         /// <summary>
@@ -422,7 +421,7 @@ namespace cylaza.Services.Storage
         /// error text, "Aceptar", "Cancelar"). The subtitle, route and props are passed through
         /// unchanged. Never throws, and always returns a model.
         /// </summary>
-        public async Task<ContenidoPopUp> CrearPopUp(ContenidoPopUp.IconType icon, string title, string subtitle, string messagge, bool showButtonCancel = false, string txtButtonSucces = "", string txtButtonCancel = "", string rutaFinal = "", object props = null)
+        public async Task<ContenidoPopUp> CrearPopUp(ContenidoPopUp.IconType icon, string title, string subtitle, string message, bool showButtonCancel = false, string txtButtonSuccess = "", string txtButtonCancel = "", string rutaFinal = "", object props = null)
         {
             ContenidoPopUp popModel = new ContenidoPopUp();
             try
@@ -430,10 +429,10 @@ namespace cylaza.Services.Storage
                 popModel.PopUpIcon = icon;
                 popModel.Title = (string.IsNullOrEmpty(title) || title == "") ? "Atención" : title;
                 popModel.SubTitle = subtitle;
-                popModel.Messagge = (string.IsNullOrEmpty(messagge) || messagge == "") ? Strings.CATCH_ERROR_DESCRIPTION : messagge;
+                popModel.Messagge = (string.IsNullOrEmpty(message) || message == "") ? Strings.CATCH_ERROR_DESCRIPTION : message;
                 popModel.IsVisibleButtonCancel = showButtonCancel;
                 popModel.BtnCancelText = (string.IsNullOrEmpty(txtButtonCancel) || txtButtonCancel == "") ? "Cancelar" : txtButtonCancel;
-                popModel.BtnSuccessText = (string.IsNullOrEmpty(txtButtonSucces) || txtButtonSucces == "") ? "Aceptar" : txtButtonSucces;
+                popModel.BtnSuccessText = (string.IsNullOrEmpty(txtButtonSuccess) || txtButtonSuccess == "") ? "Aceptar" : txtButtonSuccess;
                 popModel.RutaFinal = rutaFinal;
                 popModel.Props = props;
                 return popModel;
